@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DeathCrystalTrigger : MonoBehaviour
+{
+
+    void OnTriggerEnter(Collider other){
+        if (other.gameObject == Global.osySphere) {
+            Global.HitDeathCrystal();
+        }
+    }
+}

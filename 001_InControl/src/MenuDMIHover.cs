@@ -1,0 +1,50 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class MenuDMIHover : MonoBehaviour
+{
+	DVDMenuItem menuItem;
+	DVDMenu.delegateWithNoParams hoverCallback;
+	DVDMenu.delegateWithNoParams stopHoveringCallback;
+	public GameObject hoverObj;
+	
+	// Use this for initialization
+	void Start()
+	{
+		hoverCallback = new DVDMenu.delegateWithNoParams(Hover);
+		stopHoveringCallback = new DVDMenu.delegateWithNoParams(StopHovering);
+		menuItem = this.GetComponent<DVDMenuItem>();
+		menuItem.Hovered += hoverCallback;
+		menuItem.StoppedHovering += stopHoveringCallback;
+		hoverObj.SetActive(false);
+	}
+	
+	void OnEnable()
+	{
+		hoverObj.SetActive(false);
+	}
+	
+	void OnDisable()
+	{
+		if (hoverObj != null) hoverObj.SetActive(false);
+	}
+
+	void Update()
+	{
+		if (Application.isPlaying == false)
+		{
+			if (hoverObj == null)
+				hoverObj = transform.Find("hover").gameObject;
+		}
+	}
+	
+	void Hover()
+	{
+		hoverObj.SetActive(true);
+	}
+	
+	void StopHovering()
+	{
+		if (gameObject.activeInHierarchy) hoverObj.SetActive(false);
+	}
+}

@@ -1,0 +1,4 @@
+using InControl;
+
+using UnityEngine;
+using XInputDotNetPure;

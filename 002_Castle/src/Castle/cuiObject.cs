@@ -1,0 +1,7 @@
+namespace Castle
+{
+	public class cuiObject
+	{
+        protected cuiObject() { }
+	}
+}

@@ -1,0 +1,100 @@
+#region Header
+/**
+ * cuiTextArea_MobileUnity3D.cs
+ *   Provides a text area that responds to mobile input
+ */
+#endregion Header
+
+#region Using Statements
+using Castle;
+
+
+using Castle.Units;
+
+using UnityEngine;
+#endregion Using Statements
+
+namespace Castle
+{
+	public class cuiTextArea_MobileUnity3D : cuiTextArea_Unity3D
+	{
+		#region Constructors
+		
+		protected cuiTextArea_MobileUnity3D(cuiWindow parent, string name)
+			: base(parent, name)
+		{
+			this.onWindowFocus += this.focusChanged;
+			this.drawCursor = false;
+		}
+		
+		protected cuiTextArea_MobileUnity3D(cuiWindow parent, string val, string name)
+			: base(parent, val, name)
+		{
+			this.onWindowFocus += this.focusChanged;
+			this.drawCursor = false;
+		}
+
+		protected cuiTextArea_MobileUnity3D(cuiWindow parent, dtTextInterface text, string name)
+			: base(parent, text, name)
+		{
+			this.onWindowFocus += this.focusChanged;
+			this.drawCursor = false;
+		}
+
+		public static cuiTextArea_MobileUnity3D makeTextArea_MoblieUnity3D(cuiWindow parent, string name = "") {
+			cuiTextArea_MobileUnity3D newWindow = new cuiTextArea_MobileUnity3D (parent, name);
+			return newWindow;
+		}
+
+		public static cuiTextArea_MobileUnity3D makeTextArea_MoblieUnity3D(cuiWindow parent, string val, string name) {
+			cuiTextArea_MobileUnity3D newWindow = new cuiTextArea_MobileUnity3D (parent, val, name);
+			return newWindow;
+		}
+		
+		public static cuiTextArea_MobileUnity3D makeTextArea_MoblieUnity3D(cuiWindow parent, dtTextInterface text, string name) {
+			cuiTextArea_MobileUnity3D newWindow = new cuiTextArea_MobileUnity3D (parent, text, name);
+			return newWindow;
+		}
+
+		#endregion Constructors
+		
+		#region cuiWindow Implementation
+		public override int getRequiredHeight () {
+			return this.anchor.getRequiredHeight ();
+		}
+		public override int getRequiredWidth () {
+			return this.anchor.getRequiredWidth ();
+		}
+		#endregion cuiWindow Implementation
+
+		public void focusChanged(cuiWindow sender, bool focused) {
+			if (focused) {
+				this.OnUpdateEvent += this.updateText;
+			} else {
+				this.OnUpdateEvent -= this.updateText;
+			}
+		}
+
+		protected override void receiveMouseInput (cuiMouseEvent mouseEvent) {
+			if(!mouseEvent.Used
+				&& containsScreenPos(mouseEvent.Pos)
+				&& mouseEvent.isButton(0, cuiMouseEvent.MouseState.PRESS)) {
+				mouseEvent.use();
+				if (windowManager != null) {
+					this.windowManager.setWindowFocus(this);
+				}
+			}
+		}
+		
+		protected override void receiveKeyInput (cuiKeyEvent keyEvent) {
+		}
+
+		protected void updateText() {
+
+		}
+
+		protected override int returnStringIndex(Vector2i pt) {
+			return anchor.returnStringIndex(pt);
+		}
+	}
+}

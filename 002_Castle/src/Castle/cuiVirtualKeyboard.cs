@@ -1,0 +1,12 @@
+namespace Castle {
+	public class cuiVirtualKeyboard {
+		public delegate void onKeyboardCloseDelegate();
+		public static event onKeyboardCloseDelegate onKeyboardCloseEvent;
+
+		private static bool active = false;
+
+
+		public static void update() {
+		}
+	}
+}

@@ -1,0 +1,8 @@
+/*
+ * Validity check shared by dtFontInterface and dtTextInterface.
+ */
+namespace Castle {
+    public interface dtAliasable {
+        bool isValid();
+    }
+}
