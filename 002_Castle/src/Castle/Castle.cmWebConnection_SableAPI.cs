@@ -9,7 +9,6 @@ using System.Net.Security;
 using Castle.Utilities;
 using System.Collections.Generic;
 using System.Threading;
-using Castle.JSON_IO;
 
 namespace Castle
 {

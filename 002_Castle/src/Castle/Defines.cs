@@ -30,7 +30,8 @@ namespace Castle
 		public enum CastleImplementation
 		{
 			UNITY_GUI,
-			UNITY3D
+			UNITY3D,
+			BASE = UNITY_GUI, UNITY = UNITY_GUI, CASTLE = UNITY_GUI, DtFonts = UNITY_GUI, NONE = UNITY_GUI
 		};
     public static CastleImplementation UseCastleImpl = CastleImplementation.UNITY_GUI;
 

@@ -144,7 +144,7 @@ namespace Castle
     void updateCurrentTime()
     {
       // Update the current time
-      if ( state == animationState.play )
+      if ( state == AnimationState.PLAYING )
       {
         float tempCurr = CurrentTime + windowManager.getElapsedTime();
 

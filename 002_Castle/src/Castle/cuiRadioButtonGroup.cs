@@ -169,7 +169,7 @@ namespace Castle
 
         private bool validateClick(cuiRadioButton sender, cuiButton.ButtonState state)
         {
-            return state != cuiButton.ButtonState.Released || (SelectionOption != SelectionOptions.MutuallyExclusive_PreventRelease);
+            return state != cuiButton.ButtonState.Normal || (SelectionOption != SelectionOptions.MutuallyExclusive_PreventRelease);
         }
         // end callbacks
 

@@ -270,8 +270,8 @@ namespace Castle
             {
                 if (containsScreenPos(mouseEvent.Pos))
                 {
-                    if (mouseEvent.isButton(cuiMouseEvent.MouseButtonType.LEFT, cuiMouseEvent.MouseState.PRESS) ||
-                        mouseEvent.isButton(cuiMouseEvent.MouseButtonType.LEFT, cuiMouseEvent.MouseState.DOWN))
+                    if (mouseEvent.isButton(0, cuiMouseEvent.MouseState.PRESS) ||
+                        mouseEvent.isButton(0, cuiMouseEvent.MouseState.DOWN))
                     {
                         if (windowManager != null)
                             windowManager.setWindowFocus(this);
@@ -287,7 +287,7 @@ namespace Castle
                 if (Vector2i.Distance(mouseEvent.Pos, prevMousePos) > 0)
                     scrolled = true;
 
-                if (mouseEvent.isButton(cuiMouseEvent.MouseButtonType.LEFT, cuiMouseEvent.MouseState.DOWN))
+                if (mouseEvent.isButton(0, cuiMouseEvent.MouseState.DOWN))
                 {
                     updateState_ActiveScrolling(mouseEvent.Pos);
                 }
@@ -373,7 +373,7 @@ namespace Castle
         private Vector2f prevTouchPos;
         protected override void receiveTouchInput(cuiTouchEvent touchEvent)
         {
-            if (!touchEvent.Used && containsScreenPos(new Vector2i(touchEvent.Pos)) && touchEvent.State == cuiTouchEvent.TouchState.STARTED)
+            if (!touchEvent.Used && containsScreenPos(new Vector2i(touchEvent.Pos)) && touchEvent.State == cuiTouchEvent.TouchState.BEGAN)
             {
                 if (windowManager != null)
                     windowManager.setWindowFocus(this);

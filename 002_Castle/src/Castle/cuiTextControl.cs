@@ -7,14 +7,14 @@ namespace Castle
         #region Construction Methods
         protected cuiTextControl(cuiWindow parent, string name) : base(parent, name)
         {
-            textValue = dtText.makeText(null, string.Empty);
+            textValue = dtText.makeText((dtManager)null, string.Empty);
             //call the textControlFocusChange method when onWindowFocus event is called
             onWindowFocus += textControlFocusChange;
             onWindowShowEvent += textControlShowChange;
         }
         protected cuiTextControl(cuiWindow parent, string val, string name) : base(parent, name)
         {
-            textValue = dtText.makeText(null, string.Empty);
+            textValue = dtText.makeText((dtManager)null, string.Empty);
             textValue.RawValue = val;
             onWindowFocus += textControlFocusChange;
             onWindowShowEvent += textControlShowChange;
@@ -23,7 +23,7 @@ namespace Castle
         {
             textValue = text;
             if (textValue == null)
-                textValue = dtText.makeText(null, string.Empty);
+                textValue = dtText.makeText((dtManager)null, string.Empty);
             onWindowFocus += textControlFocusChange;
             onWindowShowEvent += textControlShowChange;
         }
@@ -252,7 +252,7 @@ namespace Castle
         #region Text Event
         protected override void receiveMouseInput(cuiMouseEvent mouseEvent)
         {
-            if (!mouseEvent.Used && containsScreenPos(mouseEvent.Pos) && mouseEvent.isButton(cuiMouseEvent.MouseButtonType.LEFT, cuiMouseEvent.MouseState.PRESS))
+            if (!mouseEvent.Used && containsScreenPos(mouseEvent.Pos) && mouseEvent.isButton(0, cuiMouseEvent.MouseState.PRESS))
             {
                 int strIndex = returnStringIndex(mouseEvent.Pos);
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Security;
+using Castle.Units;
 
 namespace Castle
 {
@@ -83,7 +84,7 @@ namespace Castle
 		{
 			Vector2i nativeSize = getNativeSize ();
 			Vector2i renderSize = size;
-			if (Fit == FitStyle.FILL)
+			if (Fit == FitStyle.STRETCH_1to1)
 			{
 			} else {
 				if(Fit == FitStyle.CONSTRAIN_BY_HEIGHT) {

@@ -756,7 +756,7 @@ namespace Castle
 
         protected virtual void receiveTouchInput(cuiTouchEvent touchEvent)
         {
-	        if (!touchEvent.Used && containsScreenPos(new Vector2i(touchEvent.Pos)) && touchEvent.State==cuiTouchEvent.TouchState.DOWN)
+	        if (!touchEvent.Used && containsScreenPos(new Vector2i(touchEvent.Pos)) && touchEvent.State==cuiTouchEvent.TouchState.BEGAN)
 	        {
                 if (windowManager != null)
                 {

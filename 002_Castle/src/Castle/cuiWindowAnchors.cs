@@ -1,5 +1,5 @@
 using UnityEngine;
-using Castle.Defines;
+using static Castle.Defines;
 using Castle.Units;
 
 namespace Castle

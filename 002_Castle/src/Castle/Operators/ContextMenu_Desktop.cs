@@ -1,3 +1,4 @@
+using Castle.Units;
 namespace Castle.Operators
 {
     public class ContextMenu_Desktop : ContextMenu

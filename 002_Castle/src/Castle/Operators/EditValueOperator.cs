@@ -1,4 +1,5 @@
 using Castle;
+using Castle.Units;
 
 namespace Castle.Operators
 {

@@ -13,7 +13,7 @@ namespace Castle.Utilities
   using System; // use <Exception>
   using System.Reflection;
   using System.Collections.Generic;
-  using Defines;
+  using static Defines;
   using Units; // use Vector2i
 using CommonGenius.Collections;
 
@@ -64,7 +64,7 @@ using CommonGenius.Collections;
     /// <summary>
     /// Stores all of the page names in earliest insertion order.
     /// </summary>
-    protected OrderedDictionary<String, cauPage> pageDict = new OrderedDictionary<String, cauPage> ();
+    protected CommonGenius.Collections.OrderedDictionary<String, cauPage> pageDict = new CommonGenius.Collections.OrderedDictionary<String, cauPage> ();
 
     /// <summary>
     /// showPage keeps this in step with currentPage through IndexOfKey. OnFirstPage and OnLastPage
@@ -80,7 +80,7 @@ using CommonGenius.Collections;
     /// <summary>
     /// Stores all of the book names in earliest insertion order.
     /// </summary>
-    protected OrderedDictionary<String, cauBook> bookDict = new OrderedDictionary<String, cauBook> ();
+    protected CommonGenius.Collections.OrderedDictionary<String, cauBook> bookDict = new CommonGenius.Collections.OrderedDictionary<String, cauBook> ();
 
     /// <summary>
     /// Only showBook updates this, so it stays 0 until then and OnFirstBook reports true before any

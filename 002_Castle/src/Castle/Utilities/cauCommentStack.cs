@@ -7,7 +7,7 @@
  */
 namespace Castle.Utilities
 {
-	using Defines;
+	using static Defines;
 	using Units;
 	using System;
 	using System.Collections.Generic;

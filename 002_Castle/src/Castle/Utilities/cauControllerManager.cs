@@ -5,7 +5,7 @@
 namespace Castle.Utilities
 {
 	using System.Collections.Generic;
-	using Castle.Defines;
+	using static Castle.Defines;
 	using System.Xml.Serialization;
 
 	/// <summary>
