@@ -268,7 +268,7 @@ namespace UnityEngine
                 bool engineType = t.Assembly == typeof(Engine).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(engineType || f.IsPublic)) continue;
+                    if (f.IsInitOnly || !(engineType || f.IsPublic)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }

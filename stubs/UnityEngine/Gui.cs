@@ -154,7 +154,7 @@ namespace UnityEngine
 
         public static void BeginGroup(Rect position) { Vector2 o = Offset; groups.Push(new Vector2(o.x + position.x, o.y + position.y)); }
         public static void EndGroup() { if (groups.Count > 0) groups.Pop(); }
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar)
         {
             Vector2 o = Offset;
             groups.Push(new Vector2(o.x + position.x - scrollPosition.x, o.y + position.y - scrollPosition.y));
