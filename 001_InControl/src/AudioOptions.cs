@@ -10,8 +10,8 @@ public class AudioOptions : MonoBehaviour
 {
 	public TextMesh musicTxt;
 	public TextMesh fxTxt;
-	public Slider musicSlider;
-	public Slider fxSlider;
+	public VerticalSlider musicSlider;
+	public VerticalSlider fxSlider;
 	public AudioSource musicAudioSource;
 	public AudioSource fxAudioSource;
 	
@@ -44,13 +44,13 @@ public class AudioOptions : MonoBehaviour
 		// from center.
 		vlm = PreviewLabs.PlayerPrefs.GetFloat("MusicVolume", 1);
 		musicAudioSource.volume = vlm;
-		musicSlider.ForceHandlePos(vlm-0.5f, Slider .handleStartPositions.center);
+		musicSlider.ForceHandlePos(vlm-0.5f, VerticalSlider.handleStartPositions.center);
 		musicTxtVal = (int)(vlm*volMax);
 		musicTxt.text = ""+musicTxtVal;
 		
 		vlm = PreviewLabs.PlayerPrefs.GetFloat("FXVolume", 1);
 		fxAudioSource.volume = vlm;
-		fxSlider.ForceHandlePos(vlm-0.5f, Slider .handleStartPositions.center);
+		fxSlider.ForceHandlePos(vlm-0.5f, VerticalSlider.handleStartPositions.center);
 		fxTextVal = (int)(vlm*volMax);
 		fxTxt.text = ""+fxTextVal;
 	}

@@ -13,6 +13,6 @@ public class AutoVersionTextMesh : MonoBehaviour {
 		//Get the textmesh from this entity.
 		Find.ComponentIfNull(ref this.tm,this.gameObject);
 
-		this.tm.text = "version " + GitAutoVersion.Version;
+		this.tm.text = "version " + AutoVersion.Version;
 	}
 }

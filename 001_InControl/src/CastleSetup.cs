@@ -69,7 +69,7 @@ public class CastleSetup : MonoBehaviour
 		// files are written.
 		if (!DelayLocalWriter)
 		{
-			startLocalWriter(applicationStub + "_" + GitAutoVersion.Version);
+			startLocalWriter(applicationStub + "_" + AutoVersion.Version);
 		}
 
 		if (Screen.width < MinimumHorizontalResolution) // 3DS, for example, is 400px wide

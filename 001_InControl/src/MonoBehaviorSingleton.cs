@@ -24,7 +24,7 @@ public class MonoBehaviorSingleton<T> : MonoBehaviour where T : MonoBehaviour {
 		}
 	}
 
-	protected void OnEnable() {
+	protected virtual void OnEnable() {
 		if(Application.isPlaying)
 			if(instance != null && instance != this) {
 				GlobalUtils.DebugLogWarning("There's already an instance of " + typeof(T).Name + " MonoBehaviorSingleton. Is it more than once in the scene?", this);

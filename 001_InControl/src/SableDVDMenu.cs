@@ -151,7 +151,7 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
                 // With no connection, attemptingAuth stays true and polling resumes next frame.
                 return;
             }
-            if (castleConnection.AuthenticationStatus == cmWebConnectionState.WaitingForAuthenication)
+            if (castleConnection.AuthenticationStatus == cmWebConnectionState.ATTEMPT_AUTH)
             {
                 tickerTimer += Time.deltaTime;
                 if (tickerTimer > tickerLength)
@@ -171,7 +171,7 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
                 // Any status other than waiting ends the attempt; the branches below pick the
                 // outcome.
                 attemptingAuth = false;
-                if (castleConnection.AuthenticationStatus == cmWebConnectionState.Connected)
+                if (castleConnection.AuthenticationStatus == cmWebConnectionState.AUTH_SUCCESS)
                 {
                     statusText.text = "logged in as\n"+email.GetText();
                     SableHelper.singleton.sessionEmail = email.GetText().Trim();
@@ -201,7 +201,7 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
                     loginControlsParent.SetActive(false);
                     logoutControlsParent.SetActive(true);
                 }
-                else if (castleConnection.AuthenticationStatus == cmWebConnectionState.FailedToAuthorize)
+                else if (castleConnection.AuthenticationStatus == cmWebConnectionState.AUTH_FAILED)
                 {
                     // Shows the back button again, which was hidden when login started.
                     DataStoreLoaded();
@@ -210,7 +210,7 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
                     loginControlsParent.SetActive(true);
                     logoutControlsParent.SetActive(false);
                 }
-                else if (castleConnection.AuthenticationStatus == cmWebConnectionState.NoConnection)
+                else if (castleConnection.AuthenticationStatus == cmWebConnectionState.CANNOT_FIND_SERVER)
                 {
                     DataStoreLoaded();
                     // Errors mentioning "ProxyNameResolution" get a proxy hint that includes the

@@ -6,7 +6,7 @@
  */
 using UnityEngine;
 using Castle;
-using cmSableAPI;
+using static cmSableAPI;
 
 
 public class SableHelper : MonoBehaviorSingleton<SableHelper> {
@@ -31,7 +31,7 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
                 return false;
         }
         Debug.Log("AssignmentID: "+ castleConnection.AssignmentID +" PP: "+ PreviewLabs.PlayerPrefs.GetString(sessionEmail) );
-        return (CastleSetup.get().castleConnection.AuthenticationStatus == cmWebConnectionState.Connected);
+        return (CastleSetup.get().castleConnection.AuthenticationStatus == cmWebConnectionState.AUTH_SUCCESS);
     }
     public void RequestNewAssignmentID()
     {
@@ -45,8 +45,8 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
     {
         cmWebConnectionInterface castleConnection = CastleSetup.get().castleConnection;
         // Saves the connection's AssignmentID, not the parameter, under the email key in
-        // UnityEngine.PlayerPrefs.
-        PlayerPrefs.SetString(sessionEmail, castleConnection.AssignmentID);
+        // PreviewLabs.PlayerPrefs, where SableDVDMenu reads it back at the next login.
+        PreviewLabs.PlayerPrefs.SetString(sessionEmail, castleConnection.AssignmentID);
         Debug.Log("new AssignmentID: " + castleConnection.AssignmentID);
     }
     public void SaveToDataStoreReplyCallback(cmPacket sender, StoreDatePacketReply reply)

@@ -42,6 +42,18 @@ public class VerticalSlider : MonoBehaviour {
                 break;
         }
     }
+    public bool IsDragging () {
+        return dragging;
+    }
+    // Moves the handle by offset, in lengths of the whole track, from a start position.
+    public void ForceHandlePos (float offset, handleStartPositions from) {
+        bounds = trackLine.renderer.bounds;
+        trackExtents = bounds.extents.y;
+        trackCenter = bounds.center;
+        float start = from == handleStartPositions.top ? 1 : (from == handleStartPositions.bottom ? -1 : 0);
+        val = Mathf.Clamp (start + offset * 2, -1, 1);
+        handle.transform.position = new Vector3 (handle.transform.position.x, trackCenter.y + val * trackExtents, handle.transform.position.z);
+    }
     void Update () {
         if (Input.GetMouseButtonDown (0)) {
             // Casts a ray for drag start

@@ -88,7 +88,7 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pan, panLevel = 1f, spread;
+        public float volume = 1f, pitch = 1f, pan, panLevel = 1f, spread;
         public bool mute, loop, playOnAwake = true;
         internal bool playing;
         internal float startedAt, pausedAt = -1;

@@ -1,5 +1,5 @@
 // Stand-in for the game engine (UnityEngine): logging, time, the application and its folders,
-// the screen, random numbers, quality and render settings, and the platform's preference store.
+// the screen, random numbers, quality and render settings, sign-in and editor gizmos.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -118,28 +118,23 @@ namespace UnityEngine
         public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1);
     }
 
-    /// <summary>The platform's preference store, kept in the file "PlayerPrefs.txt" in persistentDataPath.</summary>
-    public static class PlayerPrefs
+    /// <summary>The platform's sign-in service: no platform account here, so signing in always fails.</summary>
+    public static class Social
     {
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+        public static LocalUser localUser { get; } = new LocalUser();
+    }
 
-        static Dictionary<string, string> Read()
-        {
-            Dictionary<string, string> values = new Dictionary<string, string>();
-            if (File.Exists(FilePath))
-                foreach (string line in File.ReadAllLines(FilePath))
-                {
-                    int tab = line.IndexOf('\t');
-                    if (tab > 0) values[Uri.UnescapeDataString(line.Substring(0, tab))] = Uri.UnescapeDataString(line.Substring(tab + 1));
-                }
-            return values;
-        }
+    public sealed class LocalUser
+    {
+        public void Authenticate(Action<bool> callback) { callback(false); }
+    }
 
-        public static void SetString(string key, string value)
-        {
-            Dictionary<string, string> values = Read();
-            values[key] = value ?? string.Empty;
-            File.WriteAllLines(FilePath, values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
-        }
+    /// <summary>Editor drawing aids: nothing is drawn.</summary>
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -12,7 +12,8 @@ namespace Castle
 			HIGH,
 			MID,
 			LOW,
-			VERBOSE
+			VERBOSE,
+			NORMAL = MID
 		};
 		public enum EventClass
 		{
@@ -24,6 +25,7 @@ namespace Castle
 			DATA,
 			USER_PROGRESS,
 			EDIT_COMMENT,
+			BLANK,
 		};
 		public enum EventInstance
 		{
@@ -31,6 +33,7 @@ namespace Castle
 			BEGIN,
 			END,
 			CUMULATIVE,
+			COMPLETE,
 		};
 		public enum EventAccess
 		{	
