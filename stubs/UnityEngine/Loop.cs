@@ -150,9 +150,12 @@ namespace UnityEngine
 
         // ---- input, fed before a frame ----
 
+        /// <summary>Backspace and Return also type '\b' and '\n', as the engine's inputString has them.</summary>
         public static void KeyDown(KeyCode key)
         {
             Input.held.Add(key); Input.pressed.Add(key);
+            if (key == KeyCode.Backspace) Input.typed += "\b";
+            if (key == KeyCode.Return || key == KeyCode.KeypadEnter) Input.typed += "\n";
             frameEvents.Add(new Event { type = EventType.KeyDown, keyCode = key });
         }
         public static void KeyUp(KeyCode key)
