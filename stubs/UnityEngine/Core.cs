@@ -55,6 +55,7 @@ namespace UnityEngine
         }
 
         public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static int levelCount { get { return Engine.SceneCount; } }
         public static int loadedLevel { get { return Engine.LoadedScene; } }

@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GameScriptTests
+    {
+        [Fact]
+        public void FindFillsOnlyEmptyFieldsAndLeavesThemEmptyWhenNothingIsFound()
+        {
+            Engine.Reset();
+            GameObject parent = null, child = null;
+            Engine.Build(() =>
+            {
+                parent = new GameObject("Managers");
+                parent.AddComponent<AudioSource>();
+                child = new GameObject("ControlLayout");
+                child.transform.parent = parent.transform;
+                child.SetActive(false);
+            });
+
+            AudioSource source = null;
+            Find.ComponentIfNull(ref source, "Managers");
+            Assert.Same(parent.GetComponent<AudioSource>(), source);
+
+            AudioSource set = parent.AddComponent<AudioSource>();
+            AudioSource kept = set;
+            Find.ComponentIfNull(ref kept, parent);
+            Assert.Same(set, kept);
+
+            AudioSource missing = null;
+            Find.ComponentIfNull(ref missing, "Nobody");
+            Assert.Null(missing);
+
+            GameObject found = null, none = null;
+            Find.FindGameobjectInChildrenIfNull(parent, ref found, "ControlLayout");
+            Find.GameobjectIfNull(ref none, "ControlLayout");
+            Assert.Same(child, found);
+            Assert.Null(none);
+        }
+    }
+}
