@@ -73,7 +73,8 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        /// <summary>Every live object of the type on an active GameObject (enabled or not, as the engine does).</summary>
+        /// <summary>Every live object of the type on an active GameObject (enabled or not, as the engine does),
+        /// in an array of that type, so that callers may cast it (as the engine allows).</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
@@ -83,7 +84,10 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (Component c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
             }
-            return found.ToArray();
+            if (!typeof(Object).IsAssignableFrom(type)) return found.ToArray();
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     }

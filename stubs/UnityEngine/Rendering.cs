@@ -189,7 +189,8 @@ namespace UnityEngine
     {
         public delegate void FontTextureRebuildCallback();
         public FontTextureRebuildCallback textureRebuildCallback;
-        public Material material = new Material((Shader)null);
+        /// <summary>The font's own material, which shows its glyph texture.</summary>
+        public Material material = new Material((Shader)null) { mainTexture = new Texture2D(256, 256) };
 
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)

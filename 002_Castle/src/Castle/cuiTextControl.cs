@@ -8,6 +8,7 @@ namespace Castle
         protected cuiTextControl(cuiWindow parent, string name) : base(parent, name)
         {
             textValue = dtText.makeText((dtManager)null, string.Empty);
+            textValue.OnValueChange += valueChangedDelegate;
             //call the textControlFocusChange method when onWindowFocus event is called
             onWindowFocus += textControlFocusChange;
             onWindowShowEvent += textControlShowChange;
@@ -16,6 +17,7 @@ namespace Castle
         {
             textValue = dtText.makeText((dtManager)null, string.Empty);
             textValue.RawValue = val;
+            textValue.OnValueChange += valueChangedDelegate;
             onWindowFocus += textControlFocusChange;
             onWindowShowEvent += textControlShowChange;
         }
@@ -24,6 +26,7 @@ namespace Castle
             textValue = text;
             if (textValue == null)
                 textValue = dtText.makeText((dtManager)null, string.Empty);
+            textValue.OnValueChange += valueChangedDelegate;
             onWindowFocus += textControlFocusChange;
             onWindowShowEvent += textControlShowChange;
         }
