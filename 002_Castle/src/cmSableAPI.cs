@@ -203,6 +203,7 @@ public class cmSableAPI {
 
     public static AuthPacketReply parseAuthPacketReply(string reply, string status) {
         AuthPacketReply ret = new AuthPacketReply();
+        ret.message = string.Empty;
 
         JSONObject obj = new JSONObject(reply);
         runParseAuthPacketReply(obj, ref ret);
@@ -232,6 +233,7 @@ public class cmSableAPI {
 
     public static AssignmentPacketReply parseAssignmentRequestPacket(string reply, string status) {
         AssignmentPacketReply ret = new AssignmentPacketReply();
+        ret.message = string.Empty;
 
         JSONObject obj = new JSONObject(reply);
         runParseAssignmentPacketReply(obj, ref ret);
@@ -307,7 +309,7 @@ public class cmSableAPI {
 
         
 
-        if (status == "200") {
+        if (status == "OK") {
             ret.success = true;
         } else {
             ret.success = false;

@@ -140,14 +140,19 @@ public class cmWebConnection_WebPlayer : MonoBehaviour, cmWebConnectionInterface
 		{
 			Debug.LogWarning("cmWebConnect.authentication SUCCESS!");
 			this.authenticationSuccess = true;
-			
+			this.authenticationStatus = cmWebConnectionState.AUTH_SUCCESS;
 		}
 		else
 		{
 			Debug.LogWarning("cmWebConnect.authentication FAILED "+this.authenticationWWW.text + " ERROR: "+this.authenticationWWW.error);
-
+			this.failedToConnect = this.authenticationWWW.error != null;
+			this.authenticationStatus = this.failedToConnect ? cmWebConnectionState.CANNOT_FIND_SERVER : cmWebConnectionState.AUTH_FAILED;
 		}
 		this.authenticationDone = true;
+		if(this.onAuthentication != null)
+		{
+			this.onAuthentication(this, this.authenticationStatus);
+		}
 		
 	}
 	#endregion
@@ -211,6 +216,10 @@ public class cmWebConnection_WebPlayer : MonoBehaviour, cmWebConnectionInterface
 			else
 			{
 				Debug.LogError("cmWebConnect.sessionID FAILED: " + sessionWww.error);
+			}
+			if(this.onAssignmentRequestReply != null)
+			{
+				this.onAssignmentRequestReply(this, sessionWww.size != 0, this.AssignmentID);
 			}
 		}
 	}

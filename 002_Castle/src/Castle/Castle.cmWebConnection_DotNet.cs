@@ -199,25 +199,32 @@ namespace Castle
 			string responseStr;
 			string status;
 			List<string> args = (List<string>)(param);
-			sendURL("/validateLogin.php",cmResearchAPI.getAuthenticationParamStr(args[0], args[1],database), out responseStr, out status);
+			bool reached = sendURL("/validateLogin.php",cmResearchAPI.getAuthenticationParamStr(args[0], args[1],database), out responseStr, out status);
 			
 			
 			if(responseStr == "1")
 			{
 				UnityEngine.Debug.LogWarning("cmWebConnect.authenticate SUCESS!");
 				this.authenticationSuccess = true;
+				this.authenticationStatus = cmWebConnectionState.AUTH_SUCCESS;
 			}
-			else if (status == "404")
+			else if (!reached)
 			{
 				UnityEngine.Debug.LogWarning("cmWebConnect.authenticate Error: failed to reach auth website");
 				failedToConnect = true;
+				this.authenticationStatus = cmWebConnectionState.CANNOT_FIND_SERVER;
 			}
 			else
 			{
 				UnityEngine.Debug.LogWarning("cmWebConnect.authenticate failed for unknown reason");
+				this.authenticationStatus = cmWebConnectionState.AUTH_FAILED;
 			}
 			
 			UnityEngine.Debug.LogWarning("cmWebConnect.authenticate DONE");
+			if(this.onAuthentication != null)
+			{
+				this.onAuthentication(this, this.authenticationStatus);
+			}
 		}
 		
 		public void requestAssignmentID()
@@ -237,14 +244,23 @@ namespace Castle
 		{
 			string responseStr;
 			string status;
+			bool success = false;
 			if((this.authenticationSuccess == true) && (failedToConnect == false))
 			{
 				if(sendURL("/getSession.php",cmResearchAPI.getSessionParamStr(applicationID, userName, database), out responseStr, out status))
 				{
 					//success
 					SessionLogManager.SessionID = responseStr;
+					success = true;
 				}
 			}
+			cuiWindowManager_Unity.get().OnUpdateOnce += delegate()
+			{
+				if(this.onAssignmentRequestReply != null)
+				{
+					this.onAssignmentRequestReply(this, success, this.AssignmentID);
+				}
+			};
 		}
 		
 		
@@ -293,7 +309,7 @@ namespace Castle
 				request.Credentials = CredentialCache.DefaultCredentials;
 				request.CookieContainer = cookieJar;
 				request.Method = "POST";
-				request.Proxy = voidTestProxy((WebProxy)request.Proxy);
+				request.Proxy = voidTestProxy(request.Proxy as WebProxy);
 			}
 			catch(Exception ex)
 			{

@@ -28,8 +28,8 @@ namespace Castle
 			cmManager.get ().addWriter(this);
 		}
 		
-		public event AuthenticationDelegate onAuthentication;
-		public event AssignmentDelegate onAssignmentRequestReply;
+		public event AuthenticationDelegate onAuthentication { add { inst.onAuthentication += value; } remove { inst.onAuthentication -= value; } }
+		public event AssignmentDelegate onAssignmentRequestReply { add { inst.onAssignmentRequestReply += value; } remove { inst.onAssignmentRequestReply -= value; } }
 		
 		public static cmWebConnectionInterface makeWebConnection (string url, string applicationID = "none", string database = "castle")
 		{
@@ -74,7 +74,7 @@ namespace Castle
 			{
 				if (this.AuthenticationDone)
 				{
-					return this.authenticationStatus;
+					return inst.AuthenticationStatus;
 				}
 				return cmWebConnectionState.ATTEMPT_AUTH;
 			}

@@ -170,6 +170,7 @@ namespace Castle
 		public void assignAssignmentID(string id)
 		{
 			assignmentID = id;
+			Castle.SessionLogManager.SessionID = id;
 		}
 		
 		public void onNewEvent(cmEvent ev)
@@ -480,7 +481,7 @@ namespace Castle
 				request.Credentials = CredentialCache.DefaultCredentials;
 				request.CookieContainer = cookieJar;
 				request.Method = "POST";
-				request.Proxy = voidTestProxy((WebProxy)request.Proxy);
+				request.Proxy = voidTestProxy(request.Proxy as WebProxy);
 			}
 			catch(Exception ex)
 			{

@@ -24,6 +24,7 @@ namespace Castle {
         public cmHTTPPostJSONRequest_ThreadSafe(int sleepTimeMS = 3000, string proxyServer = "") {
             this.sleepTimeMS = sleepTimeMS;
             thread = new Thread(new ParameterizedThreadStart(this.loop));
+            thread.IsBackground = true;
             thread.Start(null);
             ProxyServer = proxyServer;
 
@@ -99,7 +100,7 @@ namespace Castle {
             req.CookieContainer = cookieJar;
             req.Method = "POST";
 
-            req.Proxy = voidTestProxy((WebProxy)req.Proxy);
+            req.Proxy = voidTestProxy(req.Proxy as WebProxy);
 
             byte[] pdata = GetBytes(param);
 

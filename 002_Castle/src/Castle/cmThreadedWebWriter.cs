@@ -46,6 +46,8 @@ namespace Castle
 
 		private Mutex writeMutex = new Mutex();
 		private Mutex aliveMutex = new Mutex();
+		// set when an event is added or the writer stops, to wake the write thread
+		private AutoResetEvent wake = new AutoResetEvent(false);
 
 		protected cmThreadedWebWriter_Standalone ( cmWebConnectionInterface connect, string url, string urlParams = "")
 		{
@@ -62,6 +64,7 @@ namespace Castle
 			if( writeThread == null )
 			{
 				writeThread = new Thread(fullWrite);
+				writeThread.IsBackground = true;
 			}
 			alive = true;
 			writeThread.Start();
@@ -71,6 +74,7 @@ namespace Castle
 			aliveMutex.WaitOne();
 			alive = false;
 			aliveMutex.ReleaseMutex();
+			wake.Set();
 		}
 		public bool isAlive()
 		{
@@ -85,10 +89,7 @@ namespace Castle
 			{
 				writeMutex.WaitOne();
 				evQueue.Enqueue(ev);
-				if(writeThread.ThreadState == ThreadState.Suspended)
-				{
-					writeThread.Resume();
-				}
+				wake.Set();
 				writeMutex.ReleaseMutex();
 			}
 			else
@@ -100,7 +101,7 @@ namespace Castle
 		{
 			while(!connect.AuthenticationDone)
 			{
-				writeThread.Suspend();
+				wake.WaitOne();
 			}
 
 			aliveMutex.WaitOne();
@@ -128,7 +129,10 @@ namespace Castle
 						UnityEngine.Debug.LogWarning("cmWriter_WebDb cannot write because SessionID is not set");
 					}
 				}
-				Thread.Sleep(0);
+				if(sendString == string.Empty)
+				{
+					wake.WaitOne();
+				}
 				aliveMutex.WaitOne();
 				temp = alive;
 				aliveMutex.ReleaseMutex();
