@@ -290,11 +290,12 @@ public class cuiWindowManager_Unity : MonoBehaviour, Castle.cuiWindowManager
             OnUpdate();
         }
 
-        // because it is an event we need to singal just once
-        if (_onUpdateOnce != null)
+        // because it is an event we need to singal just once; taken off in one step, so that a
+        // handler added meanwhile from another thread waits for the next frame instead of being lost
+        Castle.Defines.OnWindowUpdate once = Interlocked.Exchange(ref _onUpdateOnce, null);
+        if (once != null)
         {
-            _onUpdateOnce();
-            _onUpdateOnce = null;
+            once();
         }
 	}
 

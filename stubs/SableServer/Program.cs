@@ -1,8 +1,9 @@
-// Stand-in for the learning-platform server: the console start. It serves until standard input
-// closes or Ctrl-C.
+// Stand-in for the learning-platform server: the console start. It serves until Ctrl-C or a
+// termination signal.
 using System;
 using System.IO;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace SableServer
@@ -44,13 +45,7 @@ namespace SableServer
 
             ManualResetEventSlim done = new ManualResetEventSlim();
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; done.Set(); };
-            Thread input = new Thread(() =>
-            {
-                while (Console.In.ReadLine() != null) { }
-                done.Set();
-            });
-            input.IsBackground = true;
-            input.Start();
+            using PosixSignalRegistration term = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => { context.Cancel = true; done.Set(); });
 
             done.Wait();
             server.Stop();

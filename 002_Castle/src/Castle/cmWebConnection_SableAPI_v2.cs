@@ -427,6 +427,12 @@ namespace Castle
 				{
 					this.lastError = packet.ReplyException.ToString();
 				}
+				// a reply the server refused is not sent again; one that did not arrive is, after a wait
+				if(packet.Status != cmPacket.STATUS.FAILED)
+				{
+					return;
+				}
+				System.Threading.Thread.Sleep(3000);
 				cmPacket resend = new cmPacket(packet.TargetAddress,null,packet.SendMessage);
 				resend.OnReply += this.handleNewEvent;
 				connection.sendPacket(resend);

@@ -1,0 +1,170 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Castle;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The learning-platform connections, each built by CastleSetup from a server.conf that points at a
+    /// stand-in server started on a free loopback port for the test.</summary>
+    public class PlatformTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "platform-" + Guid.NewGuid());
+        readonly SableServer.Server server;
+
+        public PlatformTests()
+        {
+            Directory.CreateDirectory(dir);
+            string accounts = Path.Combine(dir, "accounts.txt");
+            File.WriteAllText(accounts, "student " + Convert.ToHexString(SHA256.HashData(Encoding.ASCII.GetBytes("student123"))).ToLowerInvariant() + "\n");
+            server = new SableServer.Server(0, accounts, Path.Combine(dir, "server"));
+            server.Start();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(dir, "data"));
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Path.Combine(dir, "persistent"));
+        }
+
+        public void Dispose() { server.Stop(); }
+
+        /// <summary>Writes server.conf for the server type, and starts a scene with the window manager and CastleSetup.</summary>
+        cmWebConnectionInterface Connect(cmConfiguration.ServerType type, int port = 0)
+        {
+            string url = "http://127.0.0.1:" + (port == 0 ? server.Port : port);
+            cmConfiguration.Write(Path.Combine(Application.dataPath, cmConfiguration.CONF_NAME), new cmConfiguration
+            {
+                Server = type, ServerURL = url + "/research", AuthenticationURL = url + "/api/v1/tokens",
+                AssignmentURL = url + "/api/v1/assignments", MetricURL = url + "/api/v1/metrics",
+                SaveDataURL = url + "/api/v1/assignments/save_progress", DataSaveURL = url + "/api/v1/assignments/get_progress"
+            });
+            Engine.Reset();
+            Engine.Build(() =>
+            {
+                GameObject managers = new GameObject("Managers");
+                managers.AddComponent<cuiWindowManager_Unity>();
+                CastleSetup setup = managers.AddComponent<CastleSetup>();
+                setup.applicationStub = "osy";
+                setup.EventPriorityThreshold = cmEvent.EventPriority.MID;
+            });
+            Engine.Frame();
+            return CastleSetup.get().castleConnection;
+        }
+
+        /// <summary>Runs frames until the condition holds, for at most 20 seconds.</summary>
+        static void FramesUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Engine.Frame();
+                Thread.Sleep(20);
+            }
+        }
+
+        cmWebConnectionInterface SignIn(cmConfiguration.ServerType type, string password)
+        {
+            cmWebConnectionInterface connection = Connect(type);
+            connection.startAuthenication("student", password);
+            FramesUntil(() => connection.AuthenticationStatus != cmWebConnectionState.ATTEMPT_AUTH);
+            return connection;
+        }
+
+        string ServerFile(string name)
+        {
+            string path = Path.Combine(dir, "server", name);
+            return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
+        }
+
+        [Fact]
+        public void SignInWithTheRightPasswordSucceeds()
+        {
+            cmWebConnectionInterface connection = SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
+            Assert.Equal(cmWebConnectionState.AUTH_SUCCESS, connection.AuthenticationStatus);
+            Assert.False(string.IsNullOrEmpty(connection.SessionToken));
+        }
+
+        [Fact]
+        public void SignInWithAWrongPasswordOrNoServerFails()
+        {
+            Assert.Equal(cmWebConnectionState.AUTH_FAILED, SignIn(cmConfiguration.ServerType.SABLEv2, "wrong").AuthenticationStatus);
+
+            server.Stop();
+            Assert.Equal(cmWebConnectionState.CANNOT_FIND_SERVER, SignIn(cmConfiguration.ServerType.SABLEv2, "student123").AuthenticationStatus);
+        }
+
+        [Fact]
+        public void AnAssignmentAttemptIsNumberedByTheServerAndASavedOneIsReused()
+        {
+            cmWebConnectionInterface connection = SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
+            string replied = null;
+            connection.onAssignmentRequestReply += (sender, success, id) => replied = success ? id : "failed";
+            connection.requestAssignmentID();
+            FramesUntil(() => replied != null);
+            Assert.Equal("1", replied);
+            Assert.Equal("1", SessionLogManager.SessionID);
+
+            connection.assignAssignmentID("7");
+            Assert.Equal("7", connection.AssignmentID);
+        }
+
+        [Fact]
+        public void MetricEventsAreReceivedByTheServer()
+        {
+            SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
+            cmManager.AddEvent("Test.v2metric", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
+            FramesUntil(() => ServerFile("metrics.log").Contains("Test.v2metric"));
+        }
+
+        [Fact]
+        public void SavedProgressLoadsBackAndIsListed()
+        {
+            cmWebConnection_SableAPI_v2 connection = (cmWebConnection_SableAPI_v2)SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
+            connection.assignAssignmentID("5");
+            cmSableAPI.StoreDatePacketReply? stored = null;
+            connection.saveToDataStore(connection.AssignmentID, "3 0 1 0.5", (p, reply) => stored = reply);
+            FramesUntil(() => stored != null);
+            Assert.True(stored.Value.success);
+
+            cmSableAPI.RetrieveDatePacketReply? loaded = null;
+            connection.loadFromDataStore("5", (p, reply) => loaded = reply);
+            FramesUntil(() => loaded != null);
+            Assert.True(loaded.Value.success);
+            Assert.Equal("3 0 1 0.5", loaded.Value.data);
+
+            cmSableAPI.ListStoreDataPacketReply? listed = null;
+            connection.requestDataStoreList((p, reply) => listed = reply);
+            FramesUntil(() => listed != null);
+            Assert.True(listed.Value.success);
+            Assert.Single(listed.Value.packages);
+        }
+
+        [Fact]
+        public void SableVersionOneSignsInAndSendsMetrics()
+        {
+            cmWebConnectionInterface connection = SignIn(cmConfiguration.ServerType.SABLE, "student123");
+            Assert.IsType<cmWebConnection_SableAPI>(connection);
+            Assert.Equal(cmWebConnectionState.AUTH_SUCCESS, connection.AuthenticationStatus);
+
+            cmManager.AddEvent("Test.v1metric", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
+            FramesUntil(() => ServerFile("metrics.log").Contains("Test.v1metric"));
+        }
+
+        [Fact]
+        public void ResearchSignsInStartsASessionAndSendsMetrics()
+        {
+            cmWebConnectionInterface connection = SignIn(cmConfiguration.ServerType.RESEARCH, "student123");
+            Assert.Equal(cmWebConnectionState.AUTH_SUCCESS, connection.AuthenticationStatus);
+            bool? sessionStarted = null;
+            connection.onAssignmentRequestReply += (sender, success, id) => sessionStarted = success;
+            connection.requestAssignmentID();
+            FramesUntil(() => sessionStarted != null);
+            Assert.True(sessionStarted.Value);
+
+            cmManager.AddEvent("Test.researchmetric", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
+            FramesUntil(() => ServerFile("research_metrics.log").Contains("Test.researchmetric"));
+        }
+    }
+}
