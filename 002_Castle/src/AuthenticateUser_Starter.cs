@@ -7,14 +7,14 @@ using Castle.Units;
 public class AuthenticateUser_Starter : MonoBehaviour
 {
     public cuiWindowManager_Unity manager;
-    public MonoBehaviour castleSetup;
+    public CastleSetup castleSetup;
 
     protected AuthenticateUser_GUI authGUI;
 
 	// Use this for initialization
 	void Start () 
 	{
-        authGUI = new AuthenticateUser_GUI(manager, ((CastleSetupTemp)castleSetup).castleConnection);
+        authGUI = new AuthenticateUser_GUI(manager, castleSetup.castleConnection);
         authGUI.OnAuthentication += onAuth;
         authGUI.start();
 	}

@@ -284,6 +284,18 @@ public class cuiWindowManager_Unity : MonoBehaviour, Castle.cuiWindowManager
 	
 	public virtual void Update()
 	{
+		updateThreadID = Thread.CurrentThread.ManagedThreadId;
+		elapsedTime = Time.deltaTime;
+		if (windowOrderChanged) {
+			windowOrderChanged = false;
+			calculateWindowOrder();
+			updateCameraDistanceToWindowStack();
+		}
+		input();
+		if (topWindow != null) {
+			topWindow.update();
+		}
+
         // tell anyone watching the update when appropriate
         if (OnUpdate != null)
         {
@@ -297,6 +309,11 @@ public class cuiWindowManager_Unity : MonoBehaviour, Castle.cuiWindowManager
         {
             once();
         }
+	}
+
+	public void OnGUI()
+	{
+		draw();
 	}
 
     /// <summary>

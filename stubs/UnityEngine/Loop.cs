@@ -44,6 +44,7 @@ namespace UnityEngine
             destroyQueue.RemoveAll(d => d.obj.destroyed);
             LoadedScene = index;
             Time.levelLoadTime = Time.scaledTime;
+            guiTexts.Clear();
             if (SceneLoaded != null) SceneLoaded(index, scenes[index].name);
             Build(scenes[index].build);
             foreach (MonoBehaviour mb in LiveBehaviours(false)) Send(mb, "OnLevelWasLoaded", index);
@@ -70,8 +71,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.scaledTime += Time.deltaTime;
-            foreach (MonoBehaviour mb in LiveBehaviours(true))
-                if (started.Add(mb) && !mb.destroyed) Send(mb, "Start");
+            StartNew();
             fixedTime += Time.deltaTime;
             while (Time.fixedDeltaTime > 0 && fixedTime >= Time.fixedDeltaTime)
             {
@@ -83,12 +83,20 @@ namespace UnityEngine
             ResumeCoroutines(LiveBehaviours(false));
             Each("LateUpdate");
             SendVisibility();
+            StartNew();
             RunGUI();
             DestroyDue();
             if (PendingScene >= 0) LoadScene(PendingScene);
             Input.pressed.Clear(); Input.released.Clear(); Input.typed = string.Empty; Input.mouseDelta = Vector3.zero;
             for (int i = 0; i < 3; i++) { Input.mousePressed[i] = false; Input.mouseReleased[i] = false; }
             frameEvents.Clear();
+        }
+
+        /// <summary>Start, once, for the scripts that have not had it (also those made during the frame, before their OnGUI).</summary>
+        static void StartNew()
+        {
+            foreach (MonoBehaviour mb in LiveBehaviours(true))
+                if (started.Add(mb) && !mb.destroyed) Send(mb, "Start");
         }
 
         static void SendVisibility()

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using Castle;
+using Castle.Units;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -40,6 +42,48 @@ namespace Game.Tests
 
             dt.getText("Test.Name").RawValue = "Bob";
             Assert.Equal("Hello Bob, and $5", dt.getTextValue("Test.Greeting"));
+        }
+
+        [Fact]
+        public void TheWindowManagerPassesClicksToButtonsAndTypingToTheFocusedField()
+        {
+            Engine.Reset();
+            cuiWindowManager_Unity manager = null;
+            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
+            Engine.Frame();
+            cuiWindow top = cuiWindow.makeWindow(null, "Top");
+            top.Size = new Vector2i(Screen.width, Screen.height);
+            cuiButton button = cuiButton.makeButton(top, "Press", "Button");
+            button.Pos = new Vector2i(100, 100);
+            button.Size = new Vector2i(200, 50);
+            cuiTextField field = cuiTextField.makeTextField(top, string.Empty, "Field");
+            field.Pos = new Vector2i(100, 300);
+            field.Size = new Vector2i(200, 30);
+            manager.setTopWindow(top);
+            int clicks = 0;
+            button.onClickDelegate += sender => clicks++;
+
+            Engine.MouseMove(150, 120);
+            Engine.MouseDown(0);
+            Engine.Frame();
+            Engine.MouseUp(0);
+            Engine.Frame();
+            Assert.Equal(1, clicks);
+            Engine.MouseMove(150, 200);
+            Engine.MouseDown(0);
+            Engine.Frame();
+            Engine.MouseUp(0);
+            Engine.Frame();
+            Assert.Equal(1, clicks);
+
+            manager.setWindowFocus(field);
+            foreach (char c in "osy")
+            {
+                Engine.Type(c.ToString());
+                Engine.Frame();
+            }
+            Assert.Equal("osy", field.Value);
+            Assert.Contains("osy|", Engine.VisibleTexts());
         }
     }
 }

@@ -29,16 +29,22 @@ namespace Game.Tests
 
         public void Dispose() { server.Stop(); }
 
-        /// <summary>Writes server.conf for the server type, and starts a scene with the window manager and CastleSetup.</summary>
-        cmWebConnectionInterface Connect(cmConfiguration.ServerType type, int port = 0)
+        /// <summary>Writes server.conf for the server type, pointing at the test's server.</summary>
+        void WriteServerConf(cmConfiguration.ServerType type)
         {
-            string url = "http://127.0.0.1:" + (port == 0 ? server.Port : port);
+            string url = "http://127.0.0.1:" + server.Port;
             cmConfiguration.Write(Path.Combine(Application.dataPath, cmConfiguration.CONF_NAME), new cmConfiguration
             {
                 Server = type, ServerURL = url + "/research", AuthenticationURL = url + "/api/v1/tokens",
                 AssignmentURL = url + "/api/v1/assignments", MetricURL = url + "/api/v1/metrics",
                 SaveDataURL = url + "/api/v1/assignments/save_progress", DataSaveURL = url + "/api/v1/assignments/get_progress"
             });
+        }
+
+        /// <summary>Writes server.conf, and starts a scene with the window manager and CastleSetup.</summary>
+        cmWebConnectionInterface Connect(cmConfiguration.ServerType type)
+        {
+            WriteServerConf(type);
             Engine.Reset();
             Engine.Build(() =>
             {
@@ -165,6 +171,51 @@ namespace Game.Tests
 
             cmManager.AddEvent("Test.researchmetric", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
             FramesUntil(() => ServerFile("research_metrics.log").Contains("Test.researchmetric"));
+        }
+
+        /// <summary>Boots the sign-in screen as the host does, types the name and password, and presses Return.</summary>
+        string SignInOnScreen(string password)
+        {
+            WriteServerConf(cmConfiguration.ServerType.SABLEv2);
+            Engine.Reset();
+            Engine.RegisterScene("BOOT", () =>
+            {
+                GameObject managers = new GameObject("Managers");
+                CastleSetup setup = managers.AddComponent<CastleSetup>();
+                cuiWindowManager_Unity windows = managers.AddComponent<cuiWindowManager_Unity>();
+                SableAuthStartup startup = new GameObject("SignIn").AddComponent<SableAuthStartup>();
+                startup.windowMgr = windows;
+                startup.setup = setup;
+            });
+            Engine.RegisterScene("LVL_TITLE", () => new GameObject("Title"));
+            Engine.LoadScene(0);
+            Engine.Frame();
+            foreach (char c in "student\t" + password)
+            {
+                if (c == '\t') { Engine.KeyDown(KeyCode.Tab); Engine.Frame(); Engine.KeyUp(KeyCode.Tab); }
+                else Engine.Type(c.ToString());
+                Engine.Frame();
+            }
+            Assert.Contains(new string('*', password.Length) + "|", Engine.VisibleTexts());
+            Engine.KeyDown(KeyCode.Return);
+            Engine.Frame();
+            Engine.KeyUp(KeyCode.Return);
+            Assert.Contains("Connecting", Engine.VisibleTexts());
+            FramesUntil(() => Application.loadedLevelName == "LVL_TITLE" || Engine.VisibleTexts().Exists(t => t.StartsWith("Error")));
+            return Application.loadedLevelName;
+        }
+
+        [Fact]
+        public void TheSignInScreenGoesOnToTheTitleWithTheRightPassword()
+        {
+            Assert.Equal("LVL_TITLE", SignInOnScreen("student123"));
+        }
+
+        [Fact]
+        public void TheSignInScreenShowsTheErrorForAWrongPassword()
+        {
+            Assert.Equal("BOOT", SignInOnScreen("wrong"));
+            Assert.Contains("Error: Your login name and password do not match.", Engine.VisibleTexts());
         }
     }
 }
