@@ -16,7 +16,7 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
     public SableHelper.delegateWithNoParams LoadFromDataStoreString;
 
 
-    public string sessionEmail { get; set; }
+    public string sessionEmail { get; set; } = string.Empty;
     public string dataStoreString { get; set; }
 	
     /// <summary>

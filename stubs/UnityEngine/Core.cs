@@ -34,6 +34,8 @@ namespace UnityEngine
         /// <summary>Scaled seconds since the start, advanced by the fixed frame time each frame.</summary>
         public static float time { get { return scaledTime; } }
         public static float deltaTime { get { return frameDelta * timeScale; } }
+        /// <summary>The fixed frame time, whatever the time scale.</summary>
+        public static float unscaledDeltaTime { get { return frameDelta; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float timeSinceLevelLoad { get { return scaledTime - levelLoadTime; } }

@@ -61,10 +61,12 @@ namespace UnityEngine
             return list;
         }
 
+        /// <summary>Sends the message to the live scripts that have had their Start: one made or enabled during
+        /// the frame gets its Start, and then its updates, from the next frame on.</summary>
         static void Each(string message)
         {
             foreach (MonoBehaviour mb in LiveBehaviours(true))
-                if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy && Has(mb, message)) Send(mb, message);
+                if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy && started.Contains(mb) && Has(mb, message)) Send(mb, message);
         }
 
         /// <summary>Runs one frame of the fixed frame time.</summary>
