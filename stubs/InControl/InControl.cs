@@ -64,7 +64,6 @@ namespace InControl
                 return Math.Abs(v) < device.Profile.LowerDeadZone ? 0 : Mathf.Clamp(v, -device.Profile.UpperDeadZone, device.Profile.UpperDeadZone);
             }
         }
-        public bool IsPressed { get { return sources.Any(s => s.GetState(device)); } }
         /// <summary>Went down this frame.</summary>
         public bool WasPressed { get { return sources.OfType<KeyCodeButton>().Any(s => s.WentDown()); } }
     }

@@ -20,7 +20,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
 
         /// <summary>The folder that holds the shipped data: "Resources" beside the program.</summary>
-        public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+        static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         public static Object Load(string path) { return Load(path, null); }
 

@@ -29,7 +29,6 @@ namespace UnityEngine
         public Camera camera { get { return owner.camera; } }
         public Rigidbody rigidbody { get { return owner.rigidbody; } }
         public Light light { get { return owner.light; } }
-        public Collider collider { get { return owner.collider; } }
     }
 
     public class Behaviour : Component

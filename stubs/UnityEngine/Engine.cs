@@ -158,7 +158,7 @@ namespace UnityEngine
 
         /// <summary>Calls the message method of this name, with the arguments when it takes them, else without;
         /// an exception in it is logged, as the engine does, and the frame goes on.</summary>
-        public static object Call(Component target, string name, params object[] args)
+        internal static object Call(Component target, string name, params object[] args)
         {
             MethodInfo[] methods = Methods(target.GetType(), name);
             MethodInfo m = methods.FirstOrDefault(x => x.GetParameters().Length == args.Length)

@@ -37,7 +37,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
         public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && mouseHeld[button]; }
         public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && mousePressed[button]; }
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && mouseReleased[button]; }

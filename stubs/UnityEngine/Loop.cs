@@ -197,8 +197,6 @@ namespace UnityEngine
         }
         static Vector2 GuiMouse() { return new Vector2(Input.mousePos.x, Screen.height - Input.mousePos.y); }
 
-        public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
-
         /// <summary>Ends the run as the engine does on quit: OnApplicationPause(true) and OnApplicationQuit, then every object goes.</summary>
         public static void Quit()
         {

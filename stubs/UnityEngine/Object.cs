@@ -20,8 +20,6 @@ namespace UnityEngine
         public virtual string name { get { return objectName; } set { objectName = value ?? string.Empty; } }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return instanceID; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public static bool operator ==(Object a, Object b)

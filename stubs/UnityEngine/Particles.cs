@@ -36,11 +36,7 @@ namespace UnityEngine
         public bool emit;
     }
 
-    public struct BoneWeight
-    {
-        public int boneIndex0;
-        public float weight0;
-    }
+    public struct BoneWeight { }
 
     public class ScriptableObject : Object { }
 

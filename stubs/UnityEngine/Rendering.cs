@@ -77,7 +77,6 @@ namespace UnityEngine
         public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
         public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
         /// <summary>The mesh's box in world space, or a unit box at the object's position.</summary>
         public Bounds bounds
         {
@@ -158,7 +157,6 @@ namespace UnityEngine
         public int renderQueue = 2000;
         readonly Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
         public void SetTextureOffset(string propertyName, Vector2 offset) { textureOffsets[propertyName] = offset; }
-        public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return textureOffsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
     }
 
     public class Texture : Object
@@ -207,13 +205,11 @@ namespace UnityEngine
         public Color color = Color.white;
         public Font font;
         public int fontSize;
-        public float characterSize = 1;
         public TextAnchor anchor;
     }
 
     public sealed class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1;
     }
 }
