@@ -121,6 +121,7 @@ public class MenuManager : MonoBehaviorSingleton<MenuManager>
 					//add Yes No callbacks
 					y = new DVDMenu.delegateWithNoParams(ClearAllData);
 					n = new DVDMenu.delegateWithNoParams(ReturnToMainMenu);
+					ClearYesNoDelegates();
 					ynPrompt.yesDMI.Selected	+= y;
 					ynPrompt.noDMI.Selected		+= n;
 				}
@@ -134,6 +135,7 @@ public class MenuManager : MonoBehaviorSingleton<MenuManager>
 				//add Yes No callbacks
 				y = new DVDMenu.delegateWithNoParams(OpenURL);
 				n = new DVDMenu.delegateWithNoParams(YesNoReturnToMenu);
+				ClearYesNoDelegates();
 				ynPrompt.yesDMI.Selected	+= y;
 				ynPrompt.noDMI.Selected		+= n;
 				deleteDataParent.SetActive(true);

@@ -1,5 +1,5 @@
-// The host's boot, run in-process as `dotnet run --project host` runs it: scene 0 hands over to the
-// title, whose start menu offers a new game when nothing is saved.
+// The game's jobs through the host, run in-process as `dotnet run --project host` runs them, each from
+// a fresh engine and empty data folders.
 using System;
 using System.IO;
 using UnityEngine;
@@ -7,38 +7,84 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class HostTests
+    public class HostTests : IDisposable
     {
+        readonly TextWriter console = Console.Out;
+        readonly StringWriter output = new StringWriter();
+
+        public HostTests()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(dir, "Data"));
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
+            Console.SetOut(output);
+            Host.Program.Start("");
+        }
+
+        public void Dispose()
+        {
+            Host.Program.Run("quit");
+            Console.SetOut(console);
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
+            Assert.DoesNotContain("Exception", output.ToString());
+        }
+
+        static string Run(params string[] lines)
+        {
+            string shown = string.Empty;
+            foreach (string line in lines) shown += Host.Program.Run(line);
+            return shown;
+        }
+
         [Fact]
         public void BootReachesTheTitleWhoseStartMenuShowsNewGameWithNoSavedProgress()
         {
-            Engine.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "host-boot-" + Guid.NewGuid());
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(dir, "Data"));
-            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Path.Combine(dir, "Persistent"));
-            TextWriter console = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                Host.Program.Start("");
-                string shown = Host.Program.Run("show");
-                Assert.Equal("LVL_TITLE", Application.loadedLevelName);
-                Assert.Contains("menu: Start (StartMenu)" + Environment.NewLine + "  NEW GAME" + Environment.NewLine, shown);
+            string shown = Run("show");
+            Assert.Equal("LVL_TITLE", Application.loadedLevelName);
+            Assert.Contains("menu: Start (StartMenu)" + Environment.NewLine + "  NEW GAME" + Environment.NewLine, shown);
 
-                Host.Program.Run("key Return");
-                Assert.Equal("LVL_01", Application.loadedLevelName);
-                Host.Program.Run("quit");
-            }
-            finally
-            {
-                Console.SetOut(console);
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
-            }
+            Run("key Return");
+            Assert.Equal("LVL_01", Application.loadedLevelName);
             Assert.Contains("Scene 0: Boot" + Environment.NewLine + "Scene 1: LVL_TITLE", output.ToString());
-            Assert.Contains("Scene 2: LVL_01", output.ToString());
-            Assert.DoesNotContain("Exception", output.ToString());
+        }
+
+        [Fact]
+        public void TakingEveryStarOfALevelLoadsTheNextAndSavesTheProgress()
+        {
+            Run("key Return", "seconds 1", "hold RightArrow 35", "hold UpArrow 35", "hold LeftArrow 25", "seconds 1");
+            Assert.Equal("LVL_02", Application.loadedLevelName);
+            Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("level", 1));
+
+            Run("key Escape");
+            Assert.Contains("PAUSED", Run("show"));
+            Run("key DownArrow", "key Return", "seconds 1");
+            Assert.Equal("LVL_TITLE", Application.loadedLevelName);
+            Assert.Contains("  CONTINUE", Run("show"));
+        }
+
+        [Fact]
+        public void TheDemoLeadsLevelTwoOfTheLevelSelectToTheBuyMenu()
+        {
+            Run("click 512 151");
+            Assert.Contains("menu: LevelSelect", Run("show"));
+            Run("click 512 151");
+            Assert.Contains("menu: Buy", Run("show"));
+        }
+
+        [Fact]
+        public void AnAbandonedClearDataPromptDoesNotClearTheProgressWhenALinkIsOpened()
+        {
+            PreviewLabs.PlayerPrefs.SetInt("level", 2);
+            Run("click 512 384");
+            Assert.Contains("Are you sure you want to delete saved progress?", Run("show"));
+            Run("key Escape", "click 512 462", "key Return");
+
+            Assert.Contains("OpenURL: https://example.com/", output.ToString());
+            Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("level", 1));
+
+            Run("click 512 384", "key Return");
+            Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("level", 1));
         }
     }
 }
