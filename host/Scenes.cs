@@ -111,10 +111,12 @@ namespace Host
             go.transform.rotation = Quaternion.Euler(90, 0, 0);
             Camera camera = go.AddComponent<Camera>();
             go.AddComponent<CameraSmoothFollow>();
-            // Every menu is seen from where the camera stands, so its magnets are that one place.
+            // The menus are seen from where the camera stands, but for the audio menu's upright sliders the
+            // camera turns to look straight at them (its magnet 3).
             Transform magnet = Obj("CameraMagnet", null, go.transform.position).transform;
             magnet.rotation = go.transform.rotation;
-            go.AddComponent<MainMenuCamAnim>().magnetTransforms = new[] { magnet, magnet, magnet, magnet };
+            Transform audioMagnet = Obj("AudioCameraMagnet", null, AudioView).transform;
+            go.AddComponent<MainMenuCamAnim>().magnetTransforms = new[] { magnet, magnet, magnet, audioMagnet };
             return camera;
         }
 
@@ -237,34 +239,43 @@ namespace Host
             return parent;
         }
 
+        /// <summary>Where the camera looks from, along +z, at the audio menu, which stands upright 10 units ahead.</summary>
+        static readonly Vector3 AudioView = new Vector3(0, 50, 0);
+
+        /// <summary>Audio menu rows from the top of the screen down, on its upright plane.</summary>
+        static Vector3 AudioRow(int row) { return AudioView + new Vector3(0, 3.5f - row * 1.2f, 10); }
+
         static GameObject AudioMenu(Transform menu, MenuManager manager, Camera camera)
         {
             GameObject parent = Hidden("Audio", menu);
             parent.AddComponent<DVDMenu>();
-            Text("MusicLabel", parent.transform, new Vector3(-3, MenuY, 5.6f), "MUSIC");
-            Text("FXLabel", parent.transform, new Vector3(3, MenuY, 5.6f), "EFFECTS");
-            VerticalSlider music = Slider("MusicSlider", parent.transform, new Vector3(-3, MenuY, 2.8f), camera);
-            VerticalSlider fx = Slider("FXSlider", parent.transform, new Vector3(3, MenuY, 2.8f), camera);
+            Text("MusicLabel", parent.transform, AudioRow(0) + new Vector3(-3, 0, 0), "MUSIC");
+            Text("FXLabel", parent.transform, AudioRow(0) + new Vector3(3, 0, 0), "EFFECTS");
+            VerticalSlider music = Slider("MusicSlider", parent.transform, AudioRow(3) + new Vector3(-3, 0, 0), camera);
+            VerticalSlider fx = Slider("FXSlider", parent.transform, AudioRow(3) + new Vector3(3, 0, 0), camera);
             AudioOptions options = Obj("AudioOptions", parent.transform, Vector3.zero).AddComponent<AudioOptions>();
             options.musicSlider = music;
             options.fxSlider = fx;
-            options.musicTxt = Text("MusicVolume", parent.transform, new Vector3(-3, MenuY, 0), "");
-            options.fxTxt = Text("FXVolume", parent.transform, new Vector3(3, MenuY, 0), "");
+            options.musicTxt = Text("MusicVolume", parent.transform, AudioRow(1) + new Vector3(-3, 0, 0), "");
+            options.fxTxt = Text("FXVolume", parent.transform, AudioRow(1) + new Vector3(3, 0, 0), "");
             options.musicAudioSource = options.musicTxt.gameObject.AddComponent<AudioSource>();
             options.fxAudioSource = options.fxTxt.gameObject.AddComponent<AudioSource>();
-            Transition(parent.transform, Row(6), "CLEAR DATA", manager, MenuManager.Menus.ClearData);
-            Back(parent.transform);
+            Transition(parent.transform, AudioRow(5), "CLEAR DATA", manager, MenuManager.Menus.ClearData);
+            Back(parent.transform).transform.position = AudioRow(6);
             return parent;
         }
 
+        /// <summary>An upright slider: a track 2 units tall and a handle that the mouse drags along it.</summary>
         static VerticalSlider Slider(string name, Transform parent, Vector3 position, Camera camera)
         {
             VerticalSlider slider = Obj(name, parent, position).AddComponent<VerticalSlider>();
             slider.cam = camera;
             slider.trackLine = Obj("trackLine", slider.transform, position);
             slider.trackLine.AddComponent<MeshRenderer>();
+            slider.trackLine.transform.localScale = new Vector3(0.2f, 2, 0.2f);
             slider.handle = Obj("handle", slider.transform, position);
             slider.handle.AddComponent<MeshRenderer>();
+            slider.handle.AddComponent<BoxCollider>().size = new Vector3(1, 0.4f, 0.4f);
             return slider;
         }
 

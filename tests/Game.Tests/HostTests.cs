@@ -86,5 +86,26 @@ namespace Game.Tests
             Run("click 512 384", "key Return");
             Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("level", 1));
         }
+
+        [Fact]
+        public void DraggingTheMusicSliderDownLowersTheSavedMusicVolume()
+        {
+            Run("click 512 229", "seconds 2");
+            Assert.Contains("menu: Audio", Run("show"));
+            Vector3 handle = Camera.main.WorldToViewportPoint(GameObject.Find("MusicSlider").GetComponent<VerticalSlider>().handle.transform.position);
+            float x = handle.x * Screen.width, y = (1 - handle.y) * Screen.height;
+
+            Engine.MouseMove(x, y);
+            Engine.MouseDown(0);
+            Run("frames 1");
+            Engine.MouseMove(x, y + 60);
+            Run("frames 1");
+            Engine.MouseUp(0);
+            Run("frames 1");
+
+            float volume = PreviewLabs.PlayerPrefs.GetFloat("MusicVolume", 1);
+            Assert.InRange(volume, 0.1f, 0.9f);
+            Assert.Contains("  " + (int)(volume * 100), Run("show"));
+        }
     }
 }
