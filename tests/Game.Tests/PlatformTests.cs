@@ -217,5 +217,51 @@ namespace Game.Tests
             Assert.Equal("BOOT", SignInOnScreen("wrong"));
             Assert.Contains("Error: Your login name and password do not match.", Engine.VisibleTexts());
         }
+
+        /// <summary>Runs host frames until the condition holds, for at most 20 seconds.</summary>
+        static void HostFramesUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Host.Program.Run("frames 5");
+            }
+        }
+
+        static void SignInFromTheTitleMenu()
+        {
+            foreach (string line in new[] { "click 512 617", "type student", "key DownArrow", "key Return", "type student123", "key DownArrow", "key Return" })
+                Host.Program.Run(line);
+            HostFramesUntil(() => Host.Program.Show().Contains("logged in as"));
+        }
+
+        [Fact]
+        public void ASignedInPlayersProgressIsStoredOnThePlatformAndLoadedAtTheNextSignIn()
+        {
+            WriteServerConf(cmConfiguration.ServerType.SABLEv2);
+            Host.Program.Start("");
+            try
+            {
+                SignInFromTheTitleMenu();
+                HostFramesUntil(() => PreviewLabs.PlayerPrefs.GetString("student", "") == "1");
+
+                foreach (string line in new[] { "key Escape", "key Return", "seconds 1", "hold RightArrow 35", "hold UpArrow 35", "hold LeftArrow 25", "seconds 1" })
+                    Host.Program.Run(line);
+                Assert.Equal("LVL_02", Application.loadedLevelName);
+                HostFramesUntil(() => ServerFile("state.json").Contains("2 0 1 1"));
+                HostFramesUntil(() => ServerFile("metrics.log").Contains("OsyLevel"));
+
+                foreach (string line in new[] { "key Escape", "key DownArrow", "key Return", "seconds 1" })
+                    Host.Program.Run(line);
+                PreviewLabs.PlayerPrefs.SetInt("level", 1);
+                SignInFromTheTitleMenu();
+                HostFramesUntil(() => PreviewLabs.PlayerPrefs.GetInt("level", 1) == 2);
+            }
+            finally
+            {
+                Host.Program.Run("quit");
+            }
+        }
     }
 }
