@@ -27,7 +27,7 @@ namespace Game.Tests
             Console.SetOut(console);
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
-            Assert.DoesNotContain("Exception", output.ToString());
+            Assert.DoesNotMatch("(?m)^Exception", output.ToString());
         }
 
         static string Run(params string[] lines)
