@@ -63,18 +63,15 @@ namespace Game.Tests
             int clicks = 0;
             button.onClickDelegate += sender => clicks++;
 
-            Engine.MouseMove(150, 120);
-            Engine.MouseDown(0);
-            Engine.Frame();
-            Engine.MouseUp(0);
-            Engine.Frame();
-            Assert.Equal(1, clicks);
-            Engine.MouseMove(150, 200);
-            Engine.MouseDown(0);
-            Engine.Frame();
-            Engine.MouseUp(0);
-            Engine.Frame();
-            Assert.Equal(1, clicks);
+            foreach (int y in new[] { 120, 200 })
+            {
+                Engine.MouseMove(150, y);
+                Engine.MouseDown(0);
+                Engine.Frame();
+                Engine.MouseUp(0);
+                Engine.Frame();
+                Assert.Equal(1, clicks);
+            }
 
             manager.setWindowFocus(field);
             foreach (char c in "osy")
