@@ -48,11 +48,12 @@ namespace UnityEngine
         public static string dataPath { get { return Folder("GAME_DATA_PATH", Path.Combine(AppContext.BaseDirectory, "Data")); } }
         /// <summary>The per-user data folder: $GAME_PERSISTENT_DATA_PATH, else "Persistent" beside the program.</summary>
         public static string persistentDataPath { get { return Folder("GAME_PERSISTENT_DATA_PATH", Path.Combine(AppContext.BaseDirectory, "Persistent")); } }
+        static readonly HashSet<string> made = new HashSet<string>();
         static string Folder(string variable, string fallback)
         {
             string path = Environment.GetEnvironmentVariable(variable);
             path = string.IsNullOrEmpty(path) ? fallback : Path.GetFullPath(path);
-            Directory.CreateDirectory(path);
+            lock (made) if (made.Add(path)) Directory.CreateDirectory(path);
             return path;
         }
 
