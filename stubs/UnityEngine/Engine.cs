@@ -133,7 +133,7 @@ namespace UnityEngine
                 if (active && c is Behaviour && ((Behaviour)c).enabled) Send(c, "OnDisable");
                 Send(c, "OnDestroy");
             }
-            if (c is MonoBehaviour) ((MonoBehaviour)c).coroutines.ForEach(co => co.done = true);
+            if (c is MonoBehaviour) { ((MonoBehaviour)c).coroutines.ForEach(co => co.done = true); started.Remove((MonoBehaviour)c); }
             c.destroyed = true;
         }
 
