@@ -1,7 +1,7 @@
 // The host stands in for the engine's player program. This file builds its scenes in code, as the
 // engine loads them from scene files: only the objects, names, tags, components and inspector links
 // that the game's scripts look up. Art is left out; the stand-in draws nothing.
-// Scene 0 boots, 1 is the title, then two short levels and the credits.
+// Scene 0 boots, 1 is the title, then the demo's two short levels: its build ends there.
 using System.Collections.Generic;
 using Castle;
 using UnityEngine;
@@ -13,16 +13,21 @@ namespace Host
         // The title's menus lie on this plane, below the Main Camera at y = 17 looking down; Osy is at y = 0.
         const float MenuY = 5;
 
-        /// <summary>Registers the scenes in build order. boot: "" (LoadScene1), "resolution" or "sign-in".</summary>
+        /// <summary>Registers the demo build's scenes in build order: boot, title, then its levels up to
+        /// GlobalUtils.demoModeLevelLimit. boot: "" (LoadScene1), "resolution" or "sign-in".</summary>
         public static void Register(string boot)
         {
             Engine.RegisterScene("Boot", () => Boot(boot));
             Engine.RegisterScene("LVL_TITLE", Title);
-            Engine.RegisterScene("LVL_01", () => Level(new[] { new Vector3(4, 0, 0), new Vector3(4, 0, 4), new Vector3(0, 0, 4) },
-                new Vector3(-5, 0, 0), new Vector3(0, 0, -4), new Vector3(-5, 0, -5)));
-            Engine.RegisterScene("LVL_02", () => Level(new[] { new Vector3(-4, 0, 0), new Vector3(-4, 0, -4) },
-                new Vector3(5, 0, 0), new Vector3(0, 0, 4), new Vector3(0, 0, -5)));
-            Engine.RegisterScene("LVL_CREDITS", Credits);
+            Engine.RegisterScene("LVL_01", () => TutorialZone(Level(new[] { new Vector3(4, 0, 0), new Vector3(4, 0, 4), new Vector3(0, 0, 4) },
+                new Vector3(-5, 0, 0), new Vector3(0, 0, -4), new Vector3(-5, 0, -5)), Vector3.zero));
+            Engine.RegisterScene("LVL_02", () =>
+            {
+                LevelManager level = Level(new[] { new Vector3(-4, 0, 0), new Vector3(-4, 0, -4) },
+                    new Vector3(5, 0, 0), new Vector3(0, 0, 4), new Vector3(0, 0, -5));
+                MovableCrystal(level, new Vector3(-2, 0, 0));
+                ParticleVent(new Vector3(-4, 0, 4));
+            });
         }
 
         static void Boot(string boot)
@@ -59,22 +64,25 @@ namespace Host
         /// <summary>The scene's managers, made first so that Global wakes before the scripts that read it. Only the
         /// title has a CastleSetup: CastleSetup.inst and its connection live on from there, and a second one
         /// would replace a signed-in connection.</summary>
-        static void Managers(bool withCastleSetup)
+        static Global Managers(bool withCastleSetup)
         {
             GameObject managers = new GameObject("Managers");
-            managers.AddComponent<AudioSource>();
-            managers.AddComponent<Global>();
+            managers.AddComponent<AudioSource>().loop = true;
+            Global global = managers.AddComponent<Global>();
+            global.music = new[] { (AudioClip)Resources.Load("Sounds/Music1"), (AudioClip)Resources.Load("Sounds/Music2") };
             managers.AddComponent<SableHelper>();
             if (withCastleSetup) AddCastleSetup(managers);
             managers.AddComponent<metricManager>();
             managers.AddComponent<cuiWindowManager_Unity>();
+            return global;
         }
 
         // ---- the title ----
 
         static void Title()
         {
-            Managers(true);
+            Global global = Managers(true);
+            global.gameObject.AddComponent<AchievementManager>();
             Camera mainCamera = MainCamera();
             Controls osy = Osy();
             mainCamera.GetComponent<CameraSmoothFollow>().osyTransform = osy.transform;
@@ -93,7 +101,7 @@ namespace Host
             manager.uiCam = uiCamera;
             manager.mainMenuParent = StartMenu(menu.transform, manager);
             manager.levelSelectParent = LevelSelect(menu.transform, manager);
-            manager.audioSettingsParent = AudioMenu(menu.transform, manager, mainCamera);
+            manager.audioSettingsParent = AudioMenu(menu.transform, manager, mainCamera, global.audio);
             manager.extrasParent = ControlsMenu(menu.transform, osy);
             manager.deleteDataParent = YesNo(menu.transform, manager);
             manager.BuyGameParent = BuyMenu(menu.transform);
@@ -184,9 +192,14 @@ namespace Host
             Text("Counter", star.transform, star.transform.position, "");
             GameObject buttons = Obj("Buttons", hud, front);
             buttons.AddComponent<DVDMenu>().menuCamera = uiCamera;
-            Item("plus", buttons.transform, front + new Vector3(6, 4, 0), "").gameObject.AddComponent<AddSubParticleDMISelect>().addBit = true;
-            Item("minus", buttons.transform, front + new Vector3(6, 3, 0), "").gameObject.AddComponent<AddSubParticleDMISelect>();
-            Item("pause", buttons.transform, front + new Vector3(6, -4, 0), "").gameObject.AddComponent<PauseButtonDMISelect>();
+            // For the mouse and touch only: out of the keyboard's navigation.
+            DVDMenuItem plus = Item("plus", buttons.transform, front + new Vector3(6, 4, 0), "");
+            plus.gameObject.AddComponent<AddSubParticleDMISelect>().addBit = true;
+            DVDMenuItem minus = Item("minus", buttons.transform, front + new Vector3(6, 3, 0), "");
+            minus.gameObject.AddComponent<AddSubParticleDMISelect>();
+            DVDMenuItem pause = Item("pause", buttons.transform, front + new Vector3(6, -4, 0), "");
+            pause.gameObject.AddComponent<PauseButtonDMISelect>();
+            plus.addToMenuNavTable = minus.addToMenuNavTable = pause.addToMenuNavTable = false;
             GameObject pauseMenu = Obj("PauseMenu", hud, front);
             pauseMenu.AddComponent<DVDMenu>().menuCamera = uiCamera;
             Obj("ControlLayout", pauseMenu.transform, front);
@@ -203,7 +216,7 @@ namespace Host
             Transition(parent.transform, Row(1), "LEVEL SELECT", manager, MenuManager.Menus.LevelSelect);
             Transition(parent.transform, Row(2), "AUDIO", manager, MenuManager.Menus.Audio);
             Transition(parent.transform, Row(3), "CONTROLS", manager, MenuManager.Menus.Extras);
-            Transition(parent.transform, Row(4), "CLEAR DATA", manager, MenuManager.Menus.ClearData);
+            Transition(parent.transform, Row(4), "CLEAR DATA", manager, MenuManager.Menus.ClearData).gameObject.AddComponent<CheckForSave>();
             Link(parent.transform, Row(5), "WEB SITE", "https://example.com/", "Open Link", "Open the web site in your browser?");
             Transition(parent.transform, Row(6), "BUY", manager, MenuManager.Menus.Buy);
             Transition(parent.transform, Row(7), "", manager, MenuManager.Menus.SABLELogin).gameObject.AddComponent<SableLoginStateTextMesh>();
@@ -232,7 +245,7 @@ namespace Host
             levels.scrollBox = scrollBox;
             levels.dvdMenu = dvdMenu;
             LevelListData list = parent.AddComponent<LevelListData>();
-            list.lvlNames = new[] { "First Drop", "Second Drop" };
+            list.lvlNames = new[] { "First Drop", "Second Drop", "Third Drop" };
             list.dynLvlMenu = levels;
             manager.lvlListData = list;
             Back(parent.transform);
@@ -245,7 +258,7 @@ namespace Host
         /// <summary>Audio menu rows from the top of the screen down, on its upright plane.</summary>
         static Vector3 AudioRow(int row) { return AudioView + new Vector3(0, 3.5f - row * 1.2f, 10); }
 
-        static GameObject AudioMenu(Transform menu, MenuManager manager, Camera camera)
+        static GameObject AudioMenu(Transform menu, MenuManager manager, Camera camera, AudioSource musicSource)
         {
             GameObject parent = Hidden("Audio", menu);
             parent.AddComponent<DVDMenu>();
@@ -258,7 +271,7 @@ namespace Host
             options.fxSlider = fx;
             options.musicTxt = Text("MusicVolume", parent.transform, AudioRow(1) + new Vector3(-3, 0, 0), "");
             options.fxTxt = Text("FXVolume", parent.transform, AudioRow(1) + new Vector3(3, 0, 0), "");
-            options.musicAudioSource = options.musicTxt.gameObject.AddComponent<AudioSource>();
+            options.musicAudioSource = musicSource;
             options.fxAudioSource = options.fxTxt.gameObject.AddComponent<AudioSource>();
             Transition(parent.transform, AudioRow(5), "CLEAR DATA", manager, MenuManager.Menus.ClearData);
             Back(parent.transform).transform.position = AudioRow(6);
@@ -389,7 +402,7 @@ namespace Host
 
         /// <summary>A level around the respawn point at the origin: its stars, a death crystal, an oxygen vent
         /// and a pure-water zone, each a few units away on Osy's plane.</summary>
-        static void Level(Vector3[] stars, Vector3 crystal, Vector3 vent, Vector3 pureWater)
+        static LevelManager Level(Vector3[] stars, Vector3 crystal, Vector3 vent, Vector3 pureWater)
         {
             LevelManager level = LevelBase();
             List<Transform> coins = new List<Transform>();
@@ -407,15 +420,52 @@ namespace Host
             GameObject water = Trigger("PureWater", pureWater);
             water.tag = "pureWater";
             water.AddComponent<ParticleTargetTrigger>().pureWater = true;
+            return level;
         }
 
-        static void Credits()
+        /// <summary>A zone that shows a tutorial text while Osy is inside it, armed again at each respawn.</summary>
+        static void TutorialZone(LevelManager level, Vector3 position)
         {
-            LevelBase().nonStaticCoinList = new Transform[0];
-            Text("Credits", null, new Vector3(0, MenuY, 0), "CREDITS");
+            GameObject zone = Obj("TutorialZone", null, position);
+            BoxCollider box = zone.AddComponent<BoxCollider>();
+            box.size = new Vector3(4, 2, 4);
+            box.isTrigger = true;
+            TutorialTrigger trigger = zone.AddComponent<TutorialTrigger>();
+            trigger.tutorialText = "Move Osy with the arrow keys and take every star.";
+            MobileControlTutorialText mobile = zone.AddComponent<MobileControlTutorialText>();
+            mobile.touchTut = "Touch where Osy should go and take every star.";
+            mobile.tiltTut = "Tilt to move Osy and take every star.";
+            mobile.joystickTut = "Drag the joystick to move Osy and take every star.";
+            level.tutorialTriggers = new[] { trigger };
         }
 
-        /// <summary>What every scene after the title holds: its managers, HUD and water tiler, the respawn point
+        /// <summary>A crystal that Osy can push.</summary>
+        static void MovableCrystal(LevelManager level, Vector3 position)
+        {
+            GameObject crystal = Obj("MovableCrystal", null, position);
+            crystal.AddComponent<MeshRenderer>();
+            crystal.AddComponent<BoxCollider>();
+            crystal.AddComponent<Rigidbody>().drag = 5;
+            crystal.AddComponent<MovableCrystal>();
+            level.LevelHasMovableCrystals = true;
+        }
+
+        /// <summary>A particle vent: over it, Osy's surroundings hold more bits, and the first time she comes
+        /// it releases bits from its mouth (its first child, seen by its renderer).</summary>
+        static void ParticleVent(Vector3 position)
+        {
+            GameObject vent = Obj("ParticleVent", null, position);
+            vent.AddComponent<SphereCollider>().isTrigger = true;
+            vent.GetComponent<SphereCollider>().radius = 2;
+            vent.AddComponent<AudioSource>();
+            vent.AddComponent<ParticleTargetTrigger>().newParticleTarget = 3;
+            ParticleVentParticleSpawner spawner = vent.AddComponent<ParticleVentParticleSpawner>();
+            spawner.numParticles = 3;
+            spawner.spawnTransform = Obj("VentMouth", vent.transform, position).transform;
+            spawner.spawnTransform.gameObject.AddComponent<MeshRenderer>();
+        }
+
+        /// <summary>What every level holds: its managers, HUD and water tiler, the respawn point
         /// and the LevelManager (Osy and the cameras are kept from the title).</summary>
         static LevelManager LevelBase()
         {
@@ -424,10 +474,22 @@ namespace Host
             WaterTiler(Camera.main);
             Respawn();
             LevelManager level = new GameObject("LevelManager").AddComponent<LevelManager>();
-            level.bitPrefab = Prefab("Bit", typeof(MeshRenderer));
+            level.bitPrefab = BitPrefab();
             level.pauseCamTrans = Obj("PauseCamera", null, new Vector3(0, 30, 0)).transform;
             level.tutorialTriggers = new TutorialTrigger[0];
             return level;
+        }
+
+        /// <summary>A bit of the level's pool, as the vents release them: a body, the water shell it shows once
+        /// solvated, and its sound; pure water takes it.</summary>
+        static GameObject BitPrefab()
+        {
+            GameObject bit = new GameObject("Bit", typeof(MeshRenderer), typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(ParticleCheckIfInPureWater));
+            bit.GetComponent<SphereCollider>().radius = 0.2f;
+            UnsolvatedEnviroParticle particle = bit.AddComponent<UnsolvatedEnviroParticle>();
+            particle.solvatedWater = Obj("solvatedWater", bit.transform, Vector3.zero);
+            particle.solvatedWater.AddComponent<MeshRenderer>();
+            return Engine.MakeAsset(bit);
         }
 
         static GameObject Trigger(string name, Vector3 position)

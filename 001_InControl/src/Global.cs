@@ -122,6 +122,7 @@ public class Global : MonoBehaviorSingleton<Global>
 	void Awake()
 	{
 		currentMusic = 0;
+		audio.volume = PlayerPrefs.GetFloat("MusicVolume", 1.0f);
 		CheckProgress();
 		osySphere = GameObject.FindWithTag("Player");
 
@@ -576,6 +577,8 @@ public class Global : MonoBehaviorSingleton<Global>
 	
 	public static void ShowControls()
 	{
+		plusButton.SetActive(true);
+		minusButton.SetActive(true);
 	}
 	
 	public static void HideControls()
@@ -624,13 +627,10 @@ public class Global : MonoBehaviorSingleton<Global>
 		starIcon.SetActive(enable);
 	}
 
-	/// <summary>
-	/// Enabling only sets playerCanPause; the button object is deactivated only when disabling.
-	/// </summary>
 	public static void EnablePauseButton(bool enable)
 	{
 		playerCanPause = enable;
-		if(!enable) pauseButton.SetActive(enable);
+		pauseButton.SetActive(enable);
 	}
 
 	public static void EnablePauseMenu(bool enable)

@@ -93,6 +93,7 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
             {
                 ClearGameData();
             }
+            PreviewLabs.PlayerPrefs.Flush();
         }else
         {
             Debug.Log("NOT LOGGED INTO SABLE");

@@ -591,7 +591,7 @@ public class WaterParticleSystemTiler : MonoBehaviour {
 		}
 		GetComponent<Renderer>().material = quadMat;
 
-		closestTileToOsy.solvation.ActivateTile(true);
 		previousClosestTile.solvation.ActivateTile(false);
+		closestTileToOsy.solvation.ActivateTile(true);
 	}
 }

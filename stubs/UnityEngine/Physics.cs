@@ -1,6 +1,7 @@
 // Stand-in for the game engine (UnityEngine): colliders, rigidbodies, triggers and ray casts.
 // Plain: bodies move by their velocity and forces in the fixed step; overlapping colliders raise
-// OnTriggerEnter/Stay/Exit (when one is a trigger) or OnCollisionEnter, with no contact response.
+// OnTriggerEnter/Stay/Exit (when one is a trigger) or OnCollisionEnter; two bodies that meet share the
+// step that brought them together by their masses, with no bounce.
 // Boxes are tested as boxes aligned to the world axes, capsules as a segment with a radius.
 using System;
 using System.Collections.Generic;
@@ -62,6 +63,8 @@ namespace UnityEngine
         Vector3 force;
         Vector3? moveTo;
         internal bool sleeping;
+        /// <summary>How far the last fixed step moved it.</summary>
+        internal Vector3 moved;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         /// <summary>Moves there in the next fixed step.</summary>
@@ -81,12 +84,16 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
+            Vector3 start = position;
             if (moveTo.HasValue) { position = moveTo.Value; moveTo = null; }
-            if (isKinematic || sleeping) { force = Vector3.zero; return; }
-            velocity += (force / mass + (useGravity ? new Vector3(0, -9.81f, 0) : Vector3.zero)) * dt;
-            velocity *= Math.Max(0, 1 - drag * dt);
+            if (!isKinematic && !sleeping)
+            {
+                velocity += (force / mass + (useGravity ? new Vector3(0, -9.81f, 0) : Vector3.zero)) * dt;
+                velocity *= Math.Max(0, 1 - drag * dt);
+                position += velocity * dt;
+            }
             force = Vector3.zero;
-            position += velocity * dt;
+            moved = position - start;
         }
     }
 
@@ -143,11 +150,23 @@ namespace UnityEngine
                         }
                     }
                     else if (trigger) { Tell(a, "OnTriggerStay", b); Tell(b, "OnTriggerStay", a); }
+                    if (!trigger && ra != null && rb != null && !ra.isKinematic && !rb.isKinematic) Push(ra, rb);
                 }
             foreach ((Collider a, Collider b) in touching)
                 if (!now.Contains((a, b)) && (a.isTrigger || b.isTrigger) && !a.destroyed && !b.destroyed)
                 { Tell(a, "OnTriggerExit", b); Tell(b, "OnTriggerExit", a); }
             touching = now;
+        }
+
+        /// <summary>Two bodies that overlap share the approach of the last step by their masses: the pusher is held
+        /// back and the pushed moves on.</summary>
+        static void Push(Rigidbody a, Rigidbody b)
+        {
+            Vector3 n = (b.position - a.position).normalized;
+            float approach = Vector3.Dot(a.moved - b.moved, n), total = a.mass + b.mass;
+            if (approach <= 0) return;
+            a.position -= n * (approach * b.mass / total);
+            b.position += n * (approach * a.mass / total);
         }
 
         static void Tell(Collider to, string message, object arg)

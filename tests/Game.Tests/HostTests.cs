@@ -63,19 +63,66 @@ namespace Game.Tests
             Assert.Contains("  CONTINUE", Run("show"));
         }
 
+        /// <summary>Starts again with the second level saved, and continues there.</summary>
+        static void ContinueAtLevelTwo()
+        {
+            PreviewLabs.PlayerPrefs.SetInt("level", 2);
+            Host.Program.Start("");
+            Run("key Return", "seconds 1");
+            Assert.Equal("LVL_02", Application.loadedLevelName);
+        }
+
         [Fact]
-        public void TheDemoLeadsLevelTwoOfTheLevelSelectToTheBuyMenu()
+        public void TheDemoLeadsTheLevelPastItsLimitInTheLevelSelectToTheBuyMenu()
         {
             Run("click 512 151");
             Assert.Contains("menu: LevelSelect", Run("show"));
-            Run("click 512 151");
+            Run("click 512 229");
             Assert.Contains("menu: Buy", Run("show"));
+        }
+
+        [Fact]
+        public void FinishingTheDemosLastLevelLeadsToTheBuyMenu()
+        {
+            ContinueAtLevelTwo();
+            Run("hold LeftArrow 50", "hold DownArrow 40", "seconds 1");
+            Assert.Equal("LVL_TITLE", Application.loadedLevelName);
+            Assert.Contains("menu: Buy", Run("show"));
+        }
+
+        [Fact]
+        public void ATutorialTextShowsWhileOsyIsInItsZone()
+        {
+            Run("key Return", "seconds 1");
+            Assert.Contains("Move Osy with the arrow keys and take every star.", Run("show"));
+            Run("hold DownArrow 30");
+            Assert.DoesNotContain("Move Osy", Run("show"));
+        }
+
+        [Fact]
+        public void OsyPushesTheMovableCrystal()
+        {
+            ContinueAtLevelTwo();
+            Transform crystal = GameObject.Find("MovableCrystal").transform;
+            Run("hold LeftArrow 35");
+            Assert.True(crystal.position.x < -3, "crystal at " + crystal.position);
+        }
+
+        [Fact]
+        public void AParticleVentReleasesBitsThatTheWaterSolvates()
+        {
+            ContinueAtLevelTwo();
+            Run("hold LeftArrow 35", "hold UpArrow 35", "seconds 1");
+            UnsolvatedEnviroParticle[] bits = GameObject.Find("ParticleVent").GetComponentsInChildren<UnsolvatedEnviroParticle>();
+            Assert.Equal(3, bits.Length);
+            Assert.All(bits, bit => Assert.True(bit.solvatedWater.activeSelf));
         }
 
         [Fact]
         public void AnAbandonedClearDataPromptDoesNotClearTheProgressWhenALinkIsOpened()
         {
             PreviewLabs.PlayerPrefs.SetInt("level", 2);
+            Host.Program.Start("");
             Run("click 512 384");
             Assert.Contains("Are you sure you want to delete saved progress?", Run("show"));
             Run("key Escape", "click 512 462", "key Return");
@@ -88,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DraggingTheMusicSliderDownLowersTheSavedMusicVolume()
+        public void DraggingTheMusicSliderSetsTheVolumeOfTheMusicOnTheTitleAndInTheLevels()
         {
             Run("click 512 229", "seconds 2");
             Assert.Contains("menu: Audio", Run("show"));
@@ -106,6 +153,12 @@ namespace Game.Tests
             float volume = PreviewLabs.PlayerPrefs.GetFloat("MusicVolume", 1);
             Assert.InRange(volume, 0.1f, 0.9f);
             Assert.Contains("  " + (int)(volume * 100), Run("show"));
+            Assert.Equal(volume, Global.singleton.audio.volume);
+
+            Run("key Escape", "key Return", "seconds 1");
+            Assert.Equal("LVL_01", Application.loadedLevelName);
+            Assert.Equal(volume, Global.singleton.audio.volume);
+            Assert.True(Global.singleton.audio.isPlaying);
         }
     }
 }
