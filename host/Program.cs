@@ -73,8 +73,13 @@ namespace Host
                     if (rest.Length == 0) break;
                     foreach (char c in rest)
                     {
+                        // As a keyboard types, each character's key is pressed too (where it has one).
+                        key = (KeyCode)char.ToLowerInvariant(c);
+                        bool pressed = Enum.IsDefined(typeof(KeyCode), key);
+                        if (pressed) Engine.KeyDown(key);
                         Engine.Type(c.ToString());
                         Frames(1);
+                        if (pressed) Engine.KeyUp(key);
                     }
                     return string.Empty;
                 case "click":

@@ -30,18 +30,22 @@ namespace Host
             });
         }
 
+        /// <summary>Every boot sets up CastleSetup, once per run: CastleSetup.get() and its connection serve the
+        /// title and the levels.</summary>
         static void Boot(string boot)
         {
+            CastleSetup setup = AddCastleSetup(new GameObject("Managers"));
             if (boot == "resolution")
             {
                 new GameObject("AutoResolution").AddComponent<AutoResolutionStartup>();
             }
             else if (boot == "sign-in")
             {
-                // The window manager starts first: the sign-in screen needs its viewport.
-                GameObject managers = new GameObject("Managers");
-                CastleSetup setup = AddCastleSetup(managers);
+                // The window manager starts first: the sign-in screen needs its viewport. SableHelper takes the
+                // steps that follow a good sign-in.
+                GameObject managers = setup.gameObject;
                 cuiWindowManager_Unity windows = managers.AddComponent<cuiWindowManager_Unity>();
+                managers.AddComponent<SableHelper>();
                 SableAuthStartup auth = managers.AddComponent<SableAuthStartup>();
                 auth.setup = setup;
                 auth.windowMgr = windows;
@@ -61,17 +65,14 @@ namespace Host
             return setup;
         }
 
-        /// <summary>The scene's managers, made first so that Global wakes before the scripts that read it. Only the
-        /// title has a CastleSetup: CastleSetup.inst and its connection live on from there, and a second one
-        /// would replace a signed-in connection.</summary>
-        static Global Managers(bool withCastleSetup)
+        /// <summary>The scene's managers, made first so that Global wakes before the scripts that read it.</summary>
+        static Global Managers()
         {
             GameObject managers = new GameObject("Managers");
             managers.AddComponent<AudioSource>().loop = true;
             Global global = managers.AddComponent<Global>();
             global.music = new[] { (AudioClip)Resources.Load("Sounds/Music1"), (AudioClip)Resources.Load("Sounds/Music2") };
             managers.AddComponent<SableHelper>();
-            if (withCastleSetup) AddCastleSetup(managers);
             managers.AddComponent<metricManager>();
             managers.AddComponent<cuiWindowManager_Unity>();
             return global;
@@ -81,7 +82,7 @@ namespace Host
 
         static void Title()
         {
-            Global global = Managers(true);
+            Global global = Managers();
             global.gameObject.AddComponent<AchievementManager>();
             Camera mainCamera = MainCamera();
             Controls osy = Osy();
@@ -469,7 +470,7 @@ namespace Host
         /// and the LevelManager (Osy and the cameras are kept from the title).</summary>
         static LevelManager LevelBase()
         {
-            Managers(false);
+            Managers();
             Hud(GameObject.FindWithTag("UI Camera").GetComponent<Camera>());
             WaterTiler(Camera.main);
             Respawn();

@@ -383,9 +383,11 @@ public class Controls : MonoBehaviour {
                 menuManager.MenuTransition( MenuManager.Menus.Start );
             }
         }
+        // In the sign-in menu the letter keys type into its text boxes, and act as no game keys.
+        bool typing = Application.loadedLevelName == "LVL_TITLE" && MenuManager.currentMenu == MenuManager.Menus.SABLELogin;
         // backout of menu
         if (Application.loadedLevelName == "LVL_TITLE") {
-            if (InputManager.ActiveDevice.Action2.WasPressed) {
+            if (InputManager.ActiveDevice.Action2.WasPressed && !typing) {
                 menuManager.MenuTransition( MenuManager.Menus.Start );
             }
         }
@@ -398,7 +400,7 @@ public class Controls : MonoBehaviour {
         }
 
         // Debug code related to changing how big OSY is.
-        if (displayParticleAdderGUI) {
+        if (displayParticleAdderGUI && !typing) {
             if (InputManager.ActiveDevice.Action1.WasPressed) {
                 ParticleAdd();
             }

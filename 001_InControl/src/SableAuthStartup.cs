@@ -1,6 +1,7 @@
 /*
- * Opens the login window at start with CastleSetup's connection and loads the next scene in build
- * order once sign-in succeeds.
+ * Opens the login window at start with CastleSetup's connection and, once sign-in succeeds, takes
+ * the same steps as the game's own sign-in menu (SableHelper.SignedIn) and loads the next scene in
+ * build order.
  */
 using UnityEngine;
 
@@ -22,6 +23,7 @@ public class SableAuthStartup : MonoBehaviour {
 
 	private void onAuth(bool success){
 		if(success){
+			SableHelper.singleton.SignedIn(loginGUI.LoginName.Trim());
 			Application.LoadLevel(Application.loadedLevel + 1);
 		}
 	}

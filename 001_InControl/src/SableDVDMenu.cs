@@ -174,26 +174,14 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
                 if (castleConnection.AuthenticationStatus == cmWebConnectionState.AUTH_SUCCESS)
                 {
                     statusText.text = "logged in as\n"+email.GetText();
-                    SableHelper.singleton.sessionEmail = email.GetText().Trim();
-                    // The saved assignment ID is read from PreviewLabs.PlayerPrefs under the
-                    // trimmed email; empty and "None" both mean there is no ID to reuse.
-                    string id = PreviewLabs.PlayerPrefs.GetString(SableHelper.singleton.sessionEmail, string.Empty);
-                    if (id != string.Empty && id != "None")
-                    {
-                        castleConnection.assignAssignmentID(id);
-                        Debug.Log("re-use AssignmentID: " + castleConnection.AssignmentID);
-                        retryStatusText.text = "loading data";
-                        // Set before the load request so the loading ticker runs until
-                        // HandleDataStoreData schedules DataStoreLoaded.
-                        waitingForDataStoreCallback = true;
-
-                        ((cmWebConnection_SableAPI_v2)CastleSetup.get().castleConnection).loadFromDataStore(id, SableHelper.singleton.HandleDataStoreData);
-                    }
-                    else
+                    retryStatusText.text = "loading data";
+                    // Set before the load request so the loading ticker runs until
+                    // HandleDataStoreData schedules DataStoreLoaded.
+                    waitingForDataStoreCallback = true;
+                    if (!SableHelper.singleton.SignedIn(email.GetText().Trim()))
                     {
                         // The new ID arrives asynchronously, and with no saved data to wait for,
                         // the loading state ends right away.
-                        SableHelper.singleton.RequestNewAssignmentID();
                         DataStoreLoaded();
                     }
 

@@ -1,8 +1,8 @@
 /*
  * Holds the session email and the loaded data string, and links the connection's replies to game
  * callbacks. Data replies defer their work through OnUpdateOnce, which ends the menu's loading
- * state and passes stored data to LoadFromDataStoreString. ClearGameData runs on logout and on
- * quit while logged in.
+ * state and passes stored data to LoadFromDataStoreString of the helper in the scene by then.
+ * ClearGameData runs on logout and on quit while logged in.
  */
 using UnityEngine;
 using Castle;
@@ -16,7 +16,9 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
     public SableHelper.delegateWithNoParams LoadFromDataStoreString;
 
 
-    public string sessionEmail { get; set; } = string.Empty;
+    // Kept for the whole sign-in, across the scenes' helpers.
+    static string signedInEmail = string.Empty;
+    public string sessionEmail { get { return signedInEmail; } set { signedInEmail = value; } }
     public string dataStoreString { get; set; }
 	
     /// <summary>
@@ -40,6 +42,27 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
         castleConnection.onAssignmentRequestReply -= AssignmentRequestCallback;
         castleConnection.onAssignmentRequestReply += AssignmentRequestCallback;
         castleConnection.requestAssignmentID();
+    }
+    /// <summary>
+    /// After a good sign-in: keeps the email, then reuses the assignment ID saved under it and loads
+    /// its stored data, or requests a new ID. True when stored data is being loaded.
+    /// </summary>
+    public bool SignedIn(string email)
+    {
+        cmWebConnectionInterface castleConnection = CastleSetup.get().castleConnection;
+        sessionEmail = email;
+        // The saved assignment ID is read from PreviewLabs.PlayerPrefs under the
+        // trimmed email; empty and "None" both mean there is no ID to reuse.
+        string id = PreviewLabs.PlayerPrefs.GetString(sessionEmail, string.Empty);
+        if (id != string.Empty && id != "None")
+        {
+            castleConnection.assignAssignmentID(id);
+            Debug.Log("re-use AssignmentID: " + castleConnection.AssignmentID);
+            ((cmWebConnection_SableAPI_v2)castleConnection).loadFromDataStore(id, HandleDataStoreData);
+            return true;
+        }
+        RequestNewAssignmentID();
+        return false;
     }
     public void AssignmentRequestCallback(cmWebConnectionInterface sender, bool success, string assignmentID)
     {
@@ -65,23 +88,33 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
         {
             cuiWindowManager_Unity.get().OnUpdateOnce += delegate()
             {
-                SableDVDMenu.singleton.DataStoreLoaded();
-                if (!SableHelper.singleton.LoggedInToSable())
+                EndMenuLoading();
+                SableHelper helper = SableHelper.singleton;
+                if (!helper.LoggedInToSable())
                 {
                     return;
                 }
-                dataStoreString = reply.data;
-                if (LoadFromDataStoreString != null)
+                helper.dataStoreString = reply.data;
+                if (helper.LoadFromDataStoreString != null)
                 {
-                    LoadFromDataStoreString();
+                    helper.LoadFromDataStoreString();
                 }
             };
         }else
         {
             cuiWindowManager_Unity.get().OnUpdateOnce += delegate()
             {
-                SableDVDMenu.singleton.DataStoreLoaded();
+                EndMenuLoading();
             };
+        }
+    }
+    // Ends the loading state of the sign-in menu showing, if one is (none after a boot sign-in).
+    static void EndMenuLoading()
+    {
+        SableDVDMenu menu = FindObjectOfType<SableDVDMenu>();
+        if (menu)
+        {
+            menu.DataStoreLoaded();
         }
     }
     void OnApplicationQuit()

@@ -173,35 +173,17 @@ namespace Game.Tests
             FramesUntil(() => ServerFile("research_metrics.log").Contains("Test.researchmetric"));
         }
 
-        /// <summary>Boots the sign-in screen as the host does, types the name and password, and presses Return.</summary>
+        /// <summary>Boots the host's sign-in screen, types the name and password, and presses Return.</summary>
         string SignInOnScreen(string password)
         {
             WriteServerConf(cmConfiguration.ServerType.SABLEv2);
-            Engine.Reset();
-            Engine.RegisterScene("BOOT", () =>
-            {
-                GameObject managers = new GameObject("Managers");
-                CastleSetup setup = managers.AddComponent<CastleSetup>();
-                cuiWindowManager_Unity windows = managers.AddComponent<cuiWindowManager_Unity>();
-                SableAuthStartup startup = new GameObject("SignIn").AddComponent<SableAuthStartup>();
-                startup.windowMgr = windows;
-                startup.setup = setup;
-            });
-            Engine.RegisterScene("LVL_TITLE", () => new GameObject("Title"));
-            Engine.LoadScene(0);
-            Engine.Frame();
-            foreach (char c in "student\t" + password)
-            {
-                if (c == '\t') { Engine.KeyDown(KeyCode.Tab); Engine.Frame(); Engine.KeyUp(KeyCode.Tab); }
-                else Engine.Type(c.ToString());
-                Engine.Frame();
-            }
+            Host.Program.Start("sign-in");
+            foreach (string line in new[] { "type student", "key Tab", "type " + password })
+                Host.Program.Run(line);
             Assert.Contains(new string('*', password.Length) + "|", Engine.VisibleTexts());
-            Engine.KeyDown(KeyCode.Return);
-            Engine.Frame();
-            Engine.KeyUp(KeyCode.Return);
+            Host.Program.Run("key Return");
             Assert.Contains("Connecting", Engine.VisibleTexts());
-            FramesUntil(() => Application.loadedLevelName == "LVL_TITLE" || Engine.VisibleTexts().Exists(t => t.StartsWith("Error")));
+            HostFramesUntil(() => Application.loadedLevelName == "LVL_TITLE" || Engine.VisibleTexts().Exists(t => t.StartsWith("Error")));
             return Application.loadedLevelName;
         }
 
@@ -214,7 +196,7 @@ namespace Game.Tests
         [Fact]
         public void TheSignInScreenShowsTheErrorForAWrongPassword()
         {
-            Assert.Equal("BOOT", SignInOnScreen("wrong"));
+            Assert.Equal("Boot", SignInOnScreen("wrong"));
             Assert.Contains("Error: Your login name and password do not match.", Engine.VisibleTexts());
         }
 
@@ -237,7 +219,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASignedInPlayersProgressIsStoredOnThePlatformAndLoadedAtTheNextSignIn()
+        public void ABootSignInIsTheGamesSignInAndLoadsTheStoredProgress()
+        {
+            cmWebConnection_SableAPI_v2 connection = (cmWebConnection_SableAPI_v2)SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
+            cmSableAPI.StoreDatePacketReply? stored = null;
+            connection.saveToDataStore("4", "2 0 1 1", (p, reply) => stored = reply);
+            FramesUntil(() => stored != null);
+            PreviewLabs.PlayerPrefs.SetString("student", "4");
+            try
+            {
+                Assert.Equal("LVL_TITLE", SignInOnScreen("student123"));
+                HostFramesUntil(() => PreviewLabs.PlayerPrefs.GetInt("level", 1) == 2);
+                Assert.Contains("logged in as\\nstudent", Host.Program.Show());
+            }
+            finally
+            {
+                Host.Program.Run("quit");
+            }
+        }
+
+        [Fact]
+        public void ASignedInPlayerStaysSignedInAcrossLevelsAndTheProgressStoredIsLoadedAtTheNextSignIn()
         {
             WriteServerConf(cmConfiguration.ServerType.SABLEv2);
             Host.Program.Start("");
@@ -254,7 +256,11 @@ namespace Game.Tests
 
                 foreach (string line in new[] { "key Escape", "key DownArrow", "key Return", "seconds 1" })
                     Host.Program.Run(line);
-                PreviewLabs.PlayerPrefs.SetInt("level", 1);
+                Assert.Contains("logged in as\\nstudent", Host.Program.Show());
+
+                foreach (string line in new[] { "click 512 617", "click 512 229" })
+                    Host.Program.Run(line);
+                Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("level", 1));
                 SignInFromTheTitleMenu();
                 HostFramesUntil(() => PreviewLabs.PlayerPrefs.GetInt("level", 1) == 2);
             }
