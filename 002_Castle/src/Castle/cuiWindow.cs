@@ -520,7 +520,7 @@ namespace Castle
                 } else {
                     cuiWindow tmp = node.getSubWindowByName(path);
                     if (tmp==null){
-                        break;
+                        return null;
                     } else {
                         node=tmp;
                     }
@@ -551,7 +551,7 @@ namespace Castle
                 } else {
                     cuiWindow tmp = node.getSubWindowByName(path);
                     if (tmp==null){
-                        break;
+                        return null;
                     } else {
                         node=tmp;
                     }
