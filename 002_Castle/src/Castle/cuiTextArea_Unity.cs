@@ -194,7 +194,7 @@ namespace Castle
 
         protected override int returnStringIndex(Units.Vector2i pt)
         {
-            return getRenderStyle().GetCursorStringIndex(getDrawRect(), new GUIContent(getDrawValue()), new Vector2(pt.x, pt.y));
+            return getRenderStyle().GetCursorStringIndex(getDrawRect(), new GUIContent(DrawValue), new Vector2(pt.x, pt.y));
         }
 
         protected override void receiveKeyInput(cuiKeyEvent keyEvent)
@@ -248,13 +248,13 @@ namespace Castle
             UnityEngine.GUIStyle gs = getRenderStyle();
 
             float lineHeight = (float)gs.CalcHeight(new GUIContent(" "), 50);
-            UnityEngine.Vector2 pos = (gs.GetCursorPixelPosition(new UnityEngine.Rect(0,0,Size.x,Size.y*10), new GUIContent(getDrawValue()), CursorPosition));
+            UnityEngine.Vector2 pos = (gs.GetCursorPixelPosition(new UnityEngine.Rect(0,0,Size.x,Size.y*10), new GUIContent(DrawValue), CursorPosition));
             pos.y += direction * lineHeight;
             if (pos.y < 0)
             {
                 pos.y = lineHeight / 2.0f;
             }
-            CursorPosition = gs.GetCursorStringIndex(new UnityEngine.Rect(0,0,Size.x,Size.y*10), new UnityEngine.GUIContent(getDrawValue()), pos);
+            CursorPosition = gs.GetCursorStringIndex(new UnityEngine.Rect(0,0,Size.x,Size.y*10), new UnityEngine.GUIContent(DrawValue), pos);
         }
 
         private void calcScrollPosition(GUIStyle style)

@@ -101,7 +101,7 @@ namespace Castle
         }
         protected override int returnStringIndex(Units.Vector2i pt)
         {
-            return getRenderStyle().GetCursorStringIndex(getDrawRect(), new UnityEngine.GUIContent(getDrawValue()), new Vector2(pt.x, pt.y));
+            return getRenderStyle().GetCursorStringIndex(getDrawRect(), new UnityEngine.GUIContent(DrawValue), new Vector2(pt.x, pt.y));
         }
 
         protected override UnityEngine.GUIStyle getRenderStyle()
