@@ -90,8 +90,15 @@ namespace Castle
 				{
 					if(value.State != cuiButton.ButtonState.Depressed)
 					{
-						// this will also handle the group level requirements, like mutual exclusivity
 						value.click();
+						// in the mutually exclusive modes, release the other buttons
+						foreach(cuiRadioButton offButton in radioButtonWindows)
+						{
+							if(offButton != value && SelectionOption != SelectionOptions.Checkbox)
+							{
+								offButton.release();
+							}
+						}
 					}
 					currentSelection = value; 
 					if(CurrentSelectionMessage != null && currentSelection != null)
@@ -209,7 +216,7 @@ namespace Castle
 
         public cuiRadioButton getButton(int button)
         {
-            return null;
+            return radioButtonWindows[button];
         }
         // end button handling
 
