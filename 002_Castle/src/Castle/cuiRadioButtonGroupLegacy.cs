@@ -294,7 +294,7 @@ namespace Castle
 			for(int row = 0; row < answerList.Length; row++) 
 			{
 				dtTextInterface answer = answerList[row];
-				if(answer != null)
+				if(answer != null && answer.Value != String.Empty)
 				{
 					foreach(cuiRadioButton target in array[row])
 					{
@@ -351,6 +351,10 @@ namespace Castle
 							if(array[r][col].State == cuiButton.ButtonState.Depressed)
 							{
 								array[r][col].release();
+								if(answerList[r] != null)
+								{
+									answerList[r].RawValue = String.Empty;
+								}
 							}
 						}
 					}
