@@ -16,11 +16,6 @@ namespace Castle
 		{
 			this.texture = texture;
 			if (texture != null) {
-				if (path == string.Empty) {
-					applyResourcePath (texture.name);
-				} else {
-					applyResourcePath (path);
-				}
 				Size = new Vector2i (texture.width, texture.height);
 			}
 		}
@@ -66,7 +61,6 @@ namespace Castle
 		{ 
 			this.texture = texture; 
 			if(texture != null) {
-				applyResourcePath(texture.name);
 				Size = new Vector2i(texture.width, texture.height);
 			}
 			distributeOnChangeTexture();
