@@ -150,8 +150,8 @@ namespace Castle
 
         if ( tempCurr >= TimeLength && !loop )
         {
-          CurrentFrame = FrameCount - 1;
           stop();
+          CurrentFrame = FrameCount - 1;
         }
         else
         {
