@@ -105,9 +105,9 @@ namespace Castle {
             else if (posOptions == RelativeOptions.WIDTHHEIGHT)
                 targetPos = new Vector2i(pos.x * wRes.x, pos.y * wRes.y) - parentScreenPos;
             else if (posOptions == RelativeOptions.WIDTHONLY)
-                targetPos = new Vector2i(Target.Pos.x, pos.y * wRes.y - parentScreenPos.y);
-            else if (posOptions == RelativeOptions.HEIGHTONLY)
                 targetPos = new Vector2i(pos.x * wRes.x - parentScreenPos.x, Target.Pos.y);
+            else if (posOptions == RelativeOptions.HEIGHTONLY)
+                targetPos = new Vector2i(Target.Pos.x, pos.y * wRes.y - parentScreenPos.y);
 
             if (Target.Pos != targetPos)
                 Target.Pos = targetPos;
@@ -121,6 +121,7 @@ namespace Castle {
         protected override void removeTargetEvents(cuiWindow target) {
             target.OnSizeEvent -= targetEventSize;
             target.OnScreenPosEvent -= targetEventScreenPos;
+            target.OnWindowManagerChange -= targetEventWindowManager;
             if (target.WindowManager != null)
                 target.WindowManager.getViewport().OnResolutionChange -= targetEvent;
             base.removeTargetEvents(target);
@@ -130,6 +131,7 @@ namespace Castle {
         protected override void addTargetEvents(cuiWindow target) {
             target.OnSizeEvent += targetEventSize;
             target.OnScreenPosEvent += targetEventScreenPos;
+            target.OnWindowManagerChange += targetEventWindowManager;
             if (target.WindowManager != null)
                 target.WindowManager.getViewport().OnResolutionChange += targetEvent;
             base.addTargetEvents(target);
@@ -137,6 +139,11 @@ namespace Castle {
 
         protected void targetEvent(Vector2i resolution) {
             this.apply();
+        }
+
+        protected void targetEventWindowManager(cuiManagedObject sender) {
+            if (sender.WindowManager.getViewport() != null)
+                sender.WindowManager.getViewport().OnResolutionChange += targetEvent;
         }
 
         protected override void targetEventSize(cuiWindow sender) {

@@ -207,6 +207,7 @@ namespace Castle{
         {
 			target.OnPosEvent -= targetEvent;
 			target.OnSizeEvent -= targetEvent;
+			target.OnWindowManagerChange -= targetEventWindowManager;
             if (target.WindowManager != null)
             {
 				target.WindowManager.getViewport().OnResolutionChange -= targetEvent;
@@ -220,6 +221,7 @@ namespace Castle{
 			
 			target.OnPosEvent += targetEvent;
 			target.OnSizeEvent += targetEvent;
+			target.OnWindowManagerChange += targetEventWindowManager;
             if (target.WindowManager != null)
             {
 				target.WindowManager.getViewport().OnResolutionChange += targetEvent;
@@ -236,6 +238,14 @@ namespace Castle{
         protected void targetEvent(Vector2i pos)
         {
            	apply();
+        }
+
+        protected void targetEventWindowManager(cuiManagedObject sender)
+        {
+            if (sender.WindowManager.getViewport() != null)
+            {
+				sender.WindowManager.getViewport().OnResolutionChange += targetEvent;
+            }
         }
 		
         private bool rangeCap(Vector2i source, Vector2i min, Vector2i max, out Vector2i result)
