@@ -79,7 +79,7 @@ namespace Castle
             {
                 currentTime = 0;
             }
-            else if (speed < 0)
+            else if (speed < 0 && seq.Count > 0)
             {
                 currentTime = seq[seq.Count - 1].timePoint;
             }
