@@ -141,8 +141,8 @@ public class cuiWindowManager_Unity3DOrtho : cuiWindowManager_Unity
 	}
     public override void OnDestroy()
     {
-        cuiWindowManager_Unity.instances.Remove(this);
         this.destroyAllWindows();
+        cuiWindowManager_Unity.instances.Remove(this);
         cauGameObjectPool.DestroyThis(this.guiCamera);
         cauGameObjectPool.DestroyThis(this.guiTop);
         cauGameObjectPool.DestroyThis(this.guiHome);                
