@@ -92,8 +92,8 @@ namespace Castle
         {
             foreach (cuiWindow w in this.topWindows)
             {
-                if (w is cuiWindowAnchor)
-                    cuiWindowManager_Unity3DOrtho.destroyWindowAnchor((cuiWindowAnchor)w);
+                if (w is cuiAnchoredWindow)
+                    cuiWindowManager_Unity3DOrtho.destroyWindowAnchor(((cuiAnchoredWindow)w).Anchor);
             }
         }
     }
