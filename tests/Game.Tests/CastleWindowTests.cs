@@ -1,0 +1,99 @@
+using Castle;
+using Castle.Units;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CastleWindowTests
+    {
+        static cuiWindow ManagedTopWindow()
+        {
+            Engine.Reset();
+            cuiWindowManager_Unity manager = null;
+            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
+            Engine.Frame();
+            cuiWindow top = cuiWindow.makeWindow(null, "Top");
+            top.Size = new Vector2i(Screen.width, Screen.height);
+            manager.setTopWindow(top);
+            return top;
+        }
+
+        static void Press(KeyCode key)
+        {
+            Engine.KeyDown(key);
+            Engine.Frame();
+            Engine.KeyUp(key);
+            Engine.Frame();
+        }
+
+        static void Click(float x, float y)
+        {
+            Engine.MouseMove(x, y);
+            Engine.MouseDown(0);
+            Engine.Frame();
+            Engine.MouseUp(0);
+            Engine.Frame();
+        }
+
+        [Fact]
+        public void APathWithAMissingSegmentFindsNoWindow()
+        {
+            cuiWindow top = cuiWindow.makeWindow(null, "Top");
+            cuiWindow item = cuiWindow.makeWindow(cuiWindow.makeWindow(top, "Menu"), "Item");
+
+            Assert.Same(item, top.getWindowByPath("Menu:Item"));
+            Assert.Null(top.getWindowByPath("Menu:Missing"));
+            Assert.Null(top.getWindowByPath<cuiWindow>("Menu:Missing"));
+        }
+
+        [Fact]
+        public void AClickOrTheDownArrowPutsTheCursorAtTheTextUnderIt()
+        {
+            cuiWindow top = ManagedTopWindow();
+            cuiTextField field = cuiTextField.makeTextField(top, "abcdef", "Field");
+            field.Pos = new Vector2i(100, 300);
+            field.Size = new Vector2i(200, 30);
+            cuiTextArea area = cuiTextArea.makeTextArea(top, "abc\ndef\nghi", "Area");
+            area.Pos = new Vector2i(100, 100);
+            area.Size = new Vector2i(200, 100);
+
+            top.WindowManager.setWindowFocus(field);
+            Click(290, 310);
+            Assert.Equal(6, field.CursorPosition);
+
+            top.WindowManager.setWindowFocus(area);
+            Click(112, 126);
+            Assert.Equal(5, area.CursorPosition);
+            Press(KeyCode.DownArrow);
+            Assert.Equal(9, area.CursorPosition);
+        }
+
+        [Fact]
+        public void SelectingARadioButtonFromCodeReleasesTheOtherInAnExclusiveGroup()
+        {
+            cuiRadioButtonGroup group = cuiRadioButtonGroup.makeRadioButtonGroup(ManagedTopWindow(), "", "Group");
+            cuiRadioButton.makeRadioButton(group, "A", "a");
+            cuiRadioButton.makeRadioButton(group, "B", "b");
+
+            group.CurrentSelection = group.getButton(0);
+            group.CurrentSelection = group.getButton(1);
+
+            Assert.Equal(cuiButton.ButtonState.Normal, group.getButton(0).State);
+            Assert.Equal(cuiButton.ButtonState.Depressed, group.getButton(1).State);
+        }
+
+        [Fact]
+        public void AScreenRelativeWidthOnlyPositionSetsXAndKeepsY()
+        {
+            cuiWindow panel = cuiWindow.makeWindow(ManagedTopWindow(), "Panel");
+            panel.Pos = new Vector2i(100, 50);
+            cuiWindow window = cuiWindow.makeWindow(panel, "Window");
+            window.Pos = new Vector2i(7, 9);
+
+            new cuiStylerScreenRelative { Target = window }.setPos(cuiStylerScreenRelative.RelativeOptions.WIDTHONLY, new Vector2f(0.5f, 0.25f));
+
+            Assert.Equal(new Vector2i(Screen.width / 2 - 100, 9), window.Pos);
+        }
+    }
+}
