@@ -89,11 +89,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f, pan, panLevel = 1f, spread;
-        public bool mute, loop, playOnAwake = true;
+        public bool mute, loop;
         internal bool playing;
         internal float startedAt, pausedAt = -1;
 
-        public bool isPlaying { get { return playing && (loop || clip == null || time < clip.length); } }
+        public bool isPlaying { get { return playing && pausedAt < 0 && (loop || clip == null || time < clip.length); } }
         public float time
         {
             get { return !playing ? 0 : (pausedAt >= 0 ? pausedAt : Time.time - startedAt); }

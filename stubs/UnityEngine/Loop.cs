@@ -34,13 +34,13 @@ namespace UnityEngine
             PendingScene = index;
         }
 
-        /// <summary>Replaces the scene now: what is not kept by DontDestroyOnLoad goes, the scene is built,
+        /// <summary>Replaces the scene now: what is not kept by DontDestroyOnLoad or HideFlags.DontSave goes, the scene is built,
         /// and every script is sent OnLevelWasLoaded.</summary>
         public static void LoadScene(int index)
         {
             PendingScene = -1;
             foreach (GameObject go in AllGameObjects())
-                if (go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
+                if (go.transform.parent == null && !go.keepOnLoad && (go.hideFlags & HideFlags.DontSave) == 0) DestroyNow(go);
             destroyQueue.RemoveAll(d => d.obj.destroyed);
             LoadedScene = index;
             Time.levelLoadTime = Time.scaledTime;
