@@ -16,7 +16,7 @@ public class OsyWakeSFX : MonoBehaviour {
         if (myAudioSource != null && SetSFXVolume.osyAudioSource != null) {
             myAudioSource.volume = SetSFXVolume.osyAudioSource.volume;
         }
-        if (controlsComponent.moveDirection.x > 0.1f || controlsComponent.moveDirection.z > 0.1f) {
+        if (Mathf.Abs(controlsComponent.moveDirection.x) > 0.1f || Mathf.Abs(controlsComponent.moveDirection.z) > 0.1f) {
             if (Controls.boosting && myAudioSource.clip != wakeBoost) {
                 myAudioSource.clip = wakeBoost;
             } else if (!Controls.boosting && myAudioSource.clip != wake) {
