@@ -171,9 +171,6 @@ namespace SableServer
                 case "/api/v1/assignments/save_progress":
                 case "/api/v1/assignments/get_progress":
                     return Post(method) ?? DataStore(ReadJson(request));
-                case "/users/sign_in":
-                    if (method != "GET" && method != "HEAD") return NotAllowed();
-                    return SignInPage();
             }
             Reply missing = Json(new JsonObject { ["message"] = "Not found" });
             missing.Status = 404;
@@ -386,19 +383,6 @@ namespace SableServer
             if (aNumber && bNumber) return x.CompareTo(y);
             if (aNumber != bNumber) return aNumber ? -1 : 1;
             return string.CompareOrdinal(a, b);
-        }
-
-        static Reply SignInPage()
-        {
-            return new Reply
-            {
-                ContentType = "text/html; charset=utf-8",
-                Body = "<!DOCTYPE html>\n<html><head><title>Forgot password</title></head><body>\n"
-                    + "<h1>Forgot your password?</h1>\n"
-                    + "<p>This is a local stand-in for the learning platform. Passwords are kept in its accounts file "
-                    + "as SHA-256 hashes; ask whoever runs it to set a new one.</p>\n</body></html>\n",
-                Note = "sign-in page",
-            };
         }
 
         // ---- research API (form bodies, plain text replies) ----

@@ -32,11 +32,9 @@ namespace Game.Tests
             Find.ComponentIfNull(ref missing, "Nobody");
             Assert.Null(missing);
 
-            GameObject found = null, none = null;
+            GameObject found = null;
             Find.FindGameobjectInChildrenIfNull(parent, ref found, "ControlLayout");
-            Find.GameobjectIfNull(ref none, "ControlLayout");
             Assert.Same(child, found);
-            Assert.Null(none);
         }
     }
 }

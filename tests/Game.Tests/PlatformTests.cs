@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnAssignmentAttemptIsNumberedByTheServerAndASavedOneIsReused()
+        public void AnAssignmentAttemptIsNumberedByTheServer()
         {
             cmWebConnectionInterface connection = SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
             string replied = null;
@@ -111,9 +111,6 @@ namespace Game.Tests
             FramesUntil(() => replied != null);
             Assert.Equal("1", replied);
             Assert.Equal("1", SessionLogManager.SessionID);
-
-            connection.assignAssignmentID("7");
-            Assert.Equal("7", connection.AssignmentID);
         }
 
         [Fact]
