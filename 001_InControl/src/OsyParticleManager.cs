@@ -72,7 +72,9 @@ public class OsyParticleManager : MonoBehaviour {
     private void Awake() {
         myTransform = transform;
         osyWaterQuads = new List<WaterQuad>();
-        waterParticlePool = new PoolManager(waterParticlePrefab);
+        if (waterParticlePool == null) {
+            waterParticlePool = new PoolManager(waterParticlePrefab);
+        }
 		unSolvatedBits = new List<Bit>();
 
         //No water quad should be bigger than 90, if there are we need to make this bigger

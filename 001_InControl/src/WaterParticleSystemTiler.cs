@@ -168,7 +168,8 @@ public class WaterParticleSystemTiler : MonoBehaviour {
 		cam = Camera.main;
 		camTransform = cam.GetComponent<Transform>();
 		currentTiles = new Dictionary<V3TileKey,Tile>();	
-		particleSystemPool = new PoolManager(waterParticleSystemPrefab);
+		if (particleSystemPool == null)
+			particleSystemPool = new PoolManager(waterParticleSystemPrefab);
 		toBeRemoved = new List<V3TileKey>();
 		newTiles = new List<Tile>();
 		meshesToCombine = new List<MeshToCombine>();

@@ -68,6 +68,7 @@ public class metricManager : MonoBehaviour {
     /// <param name="position">The position of where Osy died</param>
     public static void OsyDied(string causeOfdeath, Vector3 position)
     {
+        Utils.GlobalUtils.DebugLog("metric Osy Died:" + causeOfdeath + " / Death Position: ( " + position.x + " , " + position.z + " )");
     }
 
     /// <summary>

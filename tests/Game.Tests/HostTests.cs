@@ -107,5 +107,22 @@ namespace Game.Tests
             Assert.InRange(volume, 0.1f, 0.9f);
             Assert.Contains("  " + (int)(volume * 100), Run("show"));
         }
+
+        [Fact]
+        public void DyingOnADeathCrystalReportsTheDeathMetric()
+        {
+            Run("key Return", "seconds 1", "hold LeftArrow 35");
+            Assert.Contains("metric Osy Died:deathCrystal / Death Position: ( -", output.ToString());
+        }
+
+        [Fact]
+        public void TheNextLevelReusesTheWaterTilesOfThePoolInsteadOfMakingMore()
+        {
+            Run("key Return", "seconds 1");
+            int tiles = Resources.FindObjectsOfTypeAll<Solvation>().Length;
+            Run("key Escape", "key DownArrow", "key Return", "seconds 1", "key Return", "seconds 1");
+            Assert.Equal("LVL_01", Application.loadedLevelName);
+            Assert.Equal(tiles, Resources.FindObjectsOfTypeAll<Solvation>().Length);
+        }
     }
 }
