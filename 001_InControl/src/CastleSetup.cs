@@ -104,6 +104,7 @@ public class CastleSetup : MonoBehaviour
 				cfg.DataSaveURL = sable_loadFromDataStoreURL;
 				cfg.SaveDataURL = sable_saveToDataStoreURL;
 			}
+			eventManager.removeWriter(castleConnection as cmWriter);
 			castleConnection = cmFactory.make(applicationStub, cfg);
 		}
 	}

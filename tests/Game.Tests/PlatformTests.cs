@@ -260,5 +260,26 @@ namespace Game.Tests
                 Host.Program.Run("quit");
             }
         }
+
+        [Fact]
+        public void AfterLogOutAndANewSignInAnEventReachesTheServerOnce()
+        {
+            WriteServerConf(cmConfiguration.ServerType.SABLEv2);
+            Host.Program.Start("");
+            try
+            {
+                SignInFromTheTitleMenu();
+                Host.Program.Run("click 512 229");
+                SignInFromTheTitleMenu();
+                cmManager.AddEvent("Test.afterLogOut", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
+                HostFramesUntil(() => ServerFile("metrics.log").Contains("Test.afterLogOut"));
+                Host.Program.Run("seconds 3.5");
+                Assert.Single(ServerFile("metrics.log").Split('\n'), line => line.Contains("Test.afterLogOut"));
+            }
+            finally
+            {
+                Host.Program.Run("quit");
+            }
+        }
     }
 }

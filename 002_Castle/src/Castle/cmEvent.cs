@@ -309,6 +309,10 @@ namespace Castle
 		{
 			writerList.Add(writer);
 		}
+		public void removeWriter(cmWriter writer)
+		{
+			writerList.Remove(writer);
+		}
 		public static void AddWriter(cmWriter writer)
 		{
 			cmManager.get().addWriter(writer);
