@@ -111,6 +111,10 @@ namespace Host
             go.transform.rotation = Quaternion.Euler(90, 0, 0);
             Camera camera = go.AddComponent<Camera>();
             go.AddComponent<CameraSmoothFollow>();
+            // The background far below, carried by the camera; its texture scrolls as the camera moves.
+            uvCameraScrolling background = Obj("Background", go.transform, new Vector3(0, -80, 0)).AddComponent<uvCameraScrolling>();
+            background.gameObject.AddComponent<MeshRenderer>();
+            background.scrollCam = camera;
             // The menus are seen from where the camera stands, but for the audio menu's upright sliders the
             // camera turns to look straight at them (its magnet 3).
             Transform magnet = Obj("CameraMagnet", null, go.transform.position).transform;
@@ -138,6 +142,7 @@ namespace Host
             Controls controls = go.AddComponent<Controls>();
             controls.osyMaterial = new Material((Shader)null);
             controls.popEmitter = pop;
+            go.AddComponent<OsyWakeSFX>().myAudioSource = go.AddComponent<AudioSource>();
             Obj("solidOsy", go.transform, Vector3.zero).AddComponent<MeshRenderer>();
             Obj("OsyNucleus", go.transform, Vector3.zero).AddComponent<MeshRenderer>();
             controls.trail = Obj("trailAnim", go.transform, Vector3.zero);
@@ -207,7 +212,21 @@ namespace Host
             Link(parent.transform, Row(5), "WEB SITE", "https://example.com/", "Open Link", "Open the web site in your browser?");
             Transition(parent.transform, Row(6), "BUY", manager, MenuManager.Menus.Buy);
             Transition(parent.transform, Row(7), "", manager, MenuManager.Menus.SABLELogin).gameObject.AddComponent<SableLoginStateTextMesh>();
+            VersionLabel(parent.transform);
             return parent;
+        }
+
+        /// <summary>The version label, pinned to the screen's bottom right corner on the menu plane.</summary>
+        static void VersionLabel(Transform menu)
+        {
+            GameObject label = Text("Version", menu, new Vector3(0, MenuY, 0), "").gameObject;
+            label.AddComponent<AutoVersionTextMesh>();
+            AnchorToScreen anchor = label.AddComponent<AnchorToScreen>();
+            anchor.horizontalAnchor = AnchorToScreen.HorizontalPositions.Right;
+            anchor.verticalAnchor = AnchorToScreen.VerticalPositions.Bottom;
+            anchor.screenPlane = AnchorToScreen.ScreenPlane.XZ;
+            anchor.worldOffsetX = -2;
+            anchor.worldOffsetY = -0.5f;
         }
 
         static GameObject LevelSelect(Transform menu, MenuManager manager)
@@ -402,11 +421,34 @@ namespace Host
                 coins.Add(star.transform);
             }
             level.nonStaticCoinList = coins.ToArray();
-            Trigger("DeathCrystal", crystal).AddComponent<DeathCrystalTrigger>();
-            Trigger("OxyVent", vent).AddComponent<OxyventTrigger>();
+            CrystalColours(level, Trigger("DeathCrystal", crystal).AddComponent<DeathCrystalTrigger>());
+            Bubbles(Trigger("OxyVent", vent).AddComponent<OxyventTrigger>());
             GameObject water = Trigger("PureWater", pureWater);
             water.tag = "pureWater";
             water.AddComponent<ParticleTargetTrigger>().pureWater = true;
+        }
+
+        /// <summary>The level's Palette, on its LevelManager, colours its death crystal material; the crystal copies that
+        /// colour to its own material and light, and turns the light off while it is out of sight.</summary>
+        static void CrystalColours(LevelManager level, DeathCrystalTrigger crystal)
+        {
+            Palette palette = level.gameObject.AddComponent<Palette>();
+            palette.deathCrystalMaterial = new Material((Shader)null);
+            palette.deathCrystalColor = new Color(0.9f, 0.2f, 0.4f);
+            palette.ambientLightColor = new Color(0.3f, 0.3f, 0.4f);
+            Light light = crystal.gameObject.AddComponent<Light>();
+            GrabPalletteColor grab = crystal.gameObject.AddComponent<GrabPalletteColor>();
+            grab.matToCopy = palette.deathCrystalMaterial;
+            grab.myLight = true;
+            grab.myMaterial = true;
+            crystal.gameObject.AddComponent<DisableIfInvisible>().componentsToDisable = new Behaviour[] { light };
+        }
+
+        /// <summary>The oxygen vent's bubbles: a particle system that plays while the vent is in sight.</summary>
+        static void Bubbles(OxyventTrigger vent)
+        {
+            vent.gameObject.AddComponent<ParticleSystem>();
+            vent.gameObject.AddComponent<ParticleSystemPlayOnVisible>();
         }
 
         static void Credits()

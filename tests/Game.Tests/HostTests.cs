@@ -109,6 +109,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStartMenuShowsTheVersion()
+        {
+            Assert.Contains("  version 1.0" + Environment.NewLine, Run("show"));
+        }
+
+        [Fact]
         public void DyingOnADeathCrystalReportsTheDeathMetric()
         {
             Run("key Return", "seconds 1", "hold LeftArrow 35");
