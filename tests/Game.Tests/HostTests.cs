@@ -160,5 +160,28 @@ namespace Game.Tests
             Assert.Equal(volume, Global.singleton.audio.volume);
             Assert.True(Global.singleton.audio.isPlaying);
         }
+
+        [Fact]
+        public void TheStartMenuShowsTheVersion()
+        {
+            Assert.Contains("  version 1.0" + Environment.NewLine, Run("show"));
+        }
+
+        [Fact]
+        public void DyingOnADeathCrystalReportsTheDeathMetric()
+        {
+            Run("key Return", "seconds 1", "hold LeftArrow 35");
+            Assert.Contains("metric Osy Died:deathCrystal / Death Position: ( -", output.ToString());
+        }
+
+        [Fact]
+        public void TheNextLevelReusesTheWaterTilesOfThePoolInsteadOfMakingMore()
+        {
+            Run("key Return", "seconds 1");
+            int tiles = Resources.FindObjectsOfTypeAll<Solvation>().Length;
+            Run("key Escape", "key DownArrow", "key Return", "seconds 1", "key Return", "seconds 1");
+            Assert.Equal("LVL_01", Application.loadedLevelName);
+            Assert.Equal(tiles, Resources.FindObjectsOfTypeAll<Solvation>().Length);
+        }
     }
 }

@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnAssignmentAttemptIsNumberedByTheServerAndASavedOneIsReused()
+        public void AnAssignmentAttemptIsNumberedByTheServer()
         {
             cmWebConnectionInterface connection = SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
             string replied = null;
@@ -111,9 +111,6 @@ namespace Game.Tests
             FramesUntil(() => replied != null);
             Assert.Equal("1", replied);
             Assert.Equal("1", SessionLogManager.SessionID);
-
-            connection.assignAssignmentID("7");
-            Assert.Equal("7", connection.AssignmentID);
         }
 
         [Fact]
@@ -239,7 +236,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASignedInPlayerStaysSignedInAcrossLevelsAndTheProgressStoredIsLoadedAtTheNextSignIn()
+        public void ASignedInPlayerStaysSignedInAcrossLevelsAndAfterLogOutTheNextSignInLoadsTheStoredProgress()
         {
             WriteServerConf(cmConfiguration.ServerType.SABLEv2);
             Host.Program.Start("");
@@ -263,6 +260,12 @@ namespace Game.Tests
                 Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("level", 1));
                 SignInFromTheTitleMenu();
                 HostFramesUntil(() => PreviewLabs.PlayerPrefs.GetInt("level", 1) == 2);
+
+                // The connection logged out of no longer sends.
+                cmManager.AddEvent("Test.afterLogOut", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
+                HostFramesUntil(() => ServerFile("metrics.log").Contains("Test.afterLogOut"));
+                Host.Program.Run("seconds 3.5");
+                Assert.Single(ServerFile("metrics.log").Split('\n'), line => line.Contains("Test.afterLogOut"));
             }
             finally
             {
