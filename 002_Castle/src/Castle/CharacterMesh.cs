@@ -415,6 +415,7 @@ namespace Castle
 
 					if (currentX + characterInfo.width > maxWidth || ch == '\n' || ch == '\r')
 					{
+						if (!multiline) { lineList.Add(currentLine); return; }
 						currentY -= style.lineHeight;
 						var nextLine = new List<LetterMesh>();
 						if (currentX + characterInfo.width > maxWidth && wordLength != currentLine.Count && currentLine.Count >= wordLength)
@@ -430,9 +431,6 @@ namespace Castle
 						lineCount += 1;
 
 						firstUnderlineOnLine = false;
-
-						if (!multiline)
-							break;
 					}
                     if (ch == ' ' || ch == '-')
                         wordLength = 0;
@@ -557,6 +555,7 @@ namespace Castle
 				letter.vert[3] = new Vector3(endPoint.x, endPoint.y, 0);
 
 				offsetX += letter.width;
+				letter.line += 1;
 				nextLine.Add(letter);
 
 				if (letter.isUnderlined)

@@ -23,7 +23,7 @@ namespace Castle
 			public string horz = string.Empty;
 			public string vert = string.Empty;
 			
-			public string text;
+			public string text = string.Empty;
 			public string anchor = string.Empty;
 			public string color = string.Empty;
 			public TextNode parent = null;
@@ -154,6 +154,7 @@ namespace Castle
 			XmlDocument doc = new XmlDocument ();
 			// With no resolver, the parser fetches no external DTDs or entities.
 			doc.XmlResolver = null;
+			doc.PreserveWhitespace = true;
 			try
 			{
 				// The wrapper makes mixed input one document; for example, "a<b>c</b>" becomes a

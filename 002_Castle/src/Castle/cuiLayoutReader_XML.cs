@@ -146,7 +146,7 @@ namespace Castle {
                         reader.loadValue( res.text, null );
                     }
                     else {
-                        reader.loadFromPath( path.Value, parent );
+                        reader.loadFromPath( path.Value, null );
                     }
 
                     if ( reader.getTopWindowDataType() == null ) {

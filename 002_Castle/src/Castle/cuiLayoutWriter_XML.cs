@@ -75,7 +75,11 @@ namespace Castle {
             XmlAttribute attrType = ( XmlAttribute )xmlDoc.CreateNode( XmlNodeType.Attribute, "type", null );
             attrType.Value = wdt.type;
 
+            XmlAttribute attrName = ( XmlAttribute )xmlDoc.CreateNode( XmlNodeType.Attribute, "name", null );
+            attrName.Value = wdt.name;
+
             wdtNode.Attributes.Append( attrType );
+            wdtNode.Attributes.Append( attrName );
 
             foreach ( cuiAttributePair pair in wdt.attributes ) {
                 XmlNode pairNode = xmlDoc.CreateNode( XmlNodeType.Element, "wdt-attr", null );

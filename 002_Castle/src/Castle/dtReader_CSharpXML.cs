@@ -21,6 +21,7 @@ namespace Castle
         {
             xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
+            xmlDoc.PreserveWhitespace = true;
         }
 
         public string Path
@@ -108,7 +109,7 @@ namespace Castle
             }
 
             //store data obj.. for writing later.
-            if (data._uid != string.Empty)
+            if (!string.IsNullOrEmpty(data._uid))
             {
                 textDataList.Add(data);
             }
@@ -150,7 +151,7 @@ namespace Castle
             }
 
             //store data obj.. for writing later.
-            if (data._uid != string.Empty)
+            if (!string.IsNullOrEmpty(data._uid))
             {
                 fontDataList.Add(data);
             }
@@ -176,7 +177,7 @@ namespace Castle
                 }
             }
 
-            if (data._uid != string.Empty)
+            if (!string.IsNullOrEmpty(data._uid))
             {
                 //store data obj.. for writing later.
                 fontAliasDataList.Add(data);

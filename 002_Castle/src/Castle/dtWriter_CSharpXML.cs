@@ -65,6 +65,7 @@ namespace Castle
 		private XmlDocument generateXmlDoc()
 		{
 			XmlDocument doc = new XmlDocument();
+			doc.PreserveWhitespace = true;
 			XmlNode header = doc.CreateNode(XmlNodeType.XmlDeclaration,string.Empty, null);
 			XmlNode root = doc.CreateNode(XmlNodeType.Element,"castle_dynamictext", null);
 			doc.AppendChild(header);
@@ -92,7 +93,14 @@ namespace Castle
 			XmlNode uid = xmlDoc.CreateNode(XmlNodeType.Element, "uid", null);
 			XmlNode value = xmlDoc.CreateNode(XmlNodeType.Element, "value", null);
 			uid.InnerText = data._uid;
-			value.InnerText = data._value;
+			try
+			{
+				value.InnerXml = data._value;
+			}
+			catch(XmlException)
+			{
+				value.InnerText = data._value;
+			}
 			
 			head.AppendChild(uid);
 			head.AppendChild(value);
