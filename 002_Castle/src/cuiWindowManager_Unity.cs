@@ -148,7 +148,7 @@ public class cuiWindowManager_Unity : MonoBehaviour, Castle.cuiWindowManager
 	{
 		instances.Add(this);
 
-		Castle.SessionLogManager.get();
+		Castle.SessionLogManager.get().CUIMgr = this;
 		Castle.Defines.UseCastleImpl = Castle.Defines.CastleImplementation.UNITY_GUI;
 
 		if(Viewport == null) {
