@@ -65,7 +65,7 @@ namespace Castle
 
 		public void assign(cuiWindow target)
 		{
-			if(isWidgetMember(target)) return;
+			if(isWidgetMember(target) || target==targetWindow) return;
 				
 			if(targetWindow!=null)
 			{
@@ -435,7 +435,10 @@ namespace Castle
 			if(ev.button(0)==cuiMouseEvent.MouseState.PRESS)
 			{
 				if(targetWindow.containsScreenPos(ev.Pos))
+				{
 					handleClick();
+					ev.use();
+				}
 			}
 		}
 		protected void onFocusClick(cuiMouseEvent ev)
