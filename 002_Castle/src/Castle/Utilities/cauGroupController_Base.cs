@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Castle.Utilities
 {
-	public class cauGroupController_Base : cauController_Base
+	public class cauGroupController_Base : cauController_Base, cauGroupController
 	{
 		protected List<cauController> list = new List<cauController>();
 

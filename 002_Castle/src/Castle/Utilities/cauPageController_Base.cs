@@ -1,6 +1,6 @@
 namespace Castle.Utilities
 {
-	public class cauPageController_Base : cauWindowController_Base
+	public class cauPageController_Base : cauWindowController_Base, cauPageController
 	{
 		protected bool turnableNext = true;
 		protected bool turnablePrev = true;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Castle.Utilities
 {
-	public class cauTabbedBookController_Base : cauGroupController_Base
+	public class cauTabbedBookController_Base : cauGroupController_Base, cauTabbedBookController
 	{
 		protected LinkedList<KeyValuePair<int, cauBookController>> tabs = new LinkedList<KeyValuePair<int, cauBookController>> ();
 		
@@ -85,8 +85,16 @@ namespace Castle.Utilities
 				throw new Exception (string.Format ("Exception: cauTabbledBookController.getPageCount does not have [{0}] tab.", tab));
 			}
 		}
+		public int getTotalPageCount ()
+		{
+			int total = 0;
+			foreach (KeyValuePair<int, cauBookController> tablet in this.tabs) {
+				total += tablet.Value.getPageCount ();
+			}
+			return total;
+		}
 		
-		public void addTab (int position, string tabName)
+		public void addTab (string tabName, int position)
 		{
 			LinkedListNode<KeyValuePair<int, cauBookController>> insertPointer = null;
 			bool replace = false;
@@ -117,12 +125,14 @@ namespace Castle.Utilities
 
 		public void removeTab (string tabName)
 		{
-
+			removeTab (getTabPosition (tabName));
 		}
 
 		public void removeTab (int position)
 		{
-
+			cauBookController book = getBook (position);
+			tabs.Remove (makePair (position, book));
+			remove (book);
 		}
 
 		public List<string> getTabs ()

@@ -1,6 +1,6 @@
 namespace Castle.Utilities
 {
-	public class cauWindowController_Base : cauController_Base
+	public class cauWindowController_Base : cauController_Base, cauWindowController
 	{
 		private cuiWindow topWindow = null;
 		
