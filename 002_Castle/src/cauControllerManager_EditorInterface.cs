@@ -23,6 +23,10 @@ public class cauControllerManager_EditorInterface : MonoBehaviour {
 		}
 	}
 
+	void OnGUI () {
+		drawGroup (cauControllerManager.get ());
+	}
+
 	void Update () {
 		
 	}
