@@ -111,6 +111,11 @@ namespace Castle.Utilities
 			this.mute = mute;
 		}
 
+		protected virtual void setLoop(bool loop)
+		{
+			this.loop = loop;
+		}
+
 		public string FilePath {
 			get{ return filePath; }
 		}
@@ -123,7 +128,7 @@ namespace Castle.Utilities
 		/// </value>
 		public bool Loop {
 			get{ return loop; }
-			set{ loop = value; }
+			set{ setLoop(value); }
 		}
 
 		/// <summary>

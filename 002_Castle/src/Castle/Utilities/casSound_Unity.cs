@@ -103,6 +103,12 @@ namespace Castle.Utilities
             if (hasSource()) { source.mute = mute; }
         }
 
+        protected override void setLoop(bool loop)
+        {
+            base.setLoop(loop);
+            if (hasSource()) { source.loop = loop; }
+        }
+
         bool hasSource()
         {
             if (source != null)
