@@ -21,18 +21,16 @@ public class CoroutineAgent_Unity : MonoBehaviour, CoroutineAgentInterface
     }
 
     /// <summary>
-    /// The process is invoked once during the coroutine's first step; the iterator then ends
-    /// without waiting on anything.
+    /// The process's own iterator is the coroutine that runs.
     /// </summary>
     IEnumerator runProcess (CoroutineYieldingProcess process, object param)
     {
-        process (this, param);
-        yield break;
+        return process (this, param);
     }
 
     public static CoroutineAgentInterface makeAgent()
     {
-        GameObject obj = cuiWindowManager_Unity.@get ().gameObject;
+        GameObject obj = cuiWindowManager_Unity.@get () != null ? cuiWindowManager_Unity.@get ().gameObject : null;
         if (obj == null)
         {
             obj = GameObject.Find(COROUTINE_OBJECT_NAME);
