@@ -17,7 +17,7 @@ namespace Castle
     /// </summary>
     public static cuiList makeList( cuiWindow parent = null, string name = "" )
     {
-      return null;
+      return new cuiList( parent, name );
     }
 
     public void draw( int id )

@@ -92,7 +92,7 @@ namespace Castle.Utilities
 		{
 			string url = string.Empty;
 			foreach (string addressComponent in this.url) {
-				if (url != null) {
+				if (url != string.Empty) {
 					url += DELIM;
 				}
 				url += addressComponent;
