@@ -72,6 +72,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of the fixed frame time.</summary>
         public static void Frame()
         {
+            TouchScreenKeyboard.Take(Input.typed);
             Time.scaledTime += Time.deltaTime;
             StartNew();
             fixedTime += Time.deltaTime;

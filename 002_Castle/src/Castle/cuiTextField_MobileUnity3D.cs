@@ -10,12 +10,16 @@ using Castle;
 
 
 using Castle.Units;
+
+using UnityEngine;
 #endregion Using Statements
 
 namespace Castle
 {
 	public class cuiTextField_MobileUnity3D : cuiTextField_Unity3D
 	{
+		protected TouchScreenKeyboard keyboard = null;
+
 		#region Constructors
 		
 		protected cuiTextField_MobileUnity3D(cuiWindow parent, string name)
@@ -67,7 +71,10 @@ namespace Castle
 
 		public void focusChanged(cuiWindow sender, bool focused) {
 			if (focused) {
+				this.keyboard = TouchScreenKeyboard.Open(this.Value);
 				this.OnUpdateEvent += this.updateText;
+			} else {
+				this.OnUpdateEvent -= this.updateText;
 			}
 		}
 
@@ -86,7 +93,8 @@ namespace Castle
 		}
 
 		protected void updateText() {
-
+			this.Value = this.keyboard.text;
+			cuiVirtualKeyboard.update();
 		}
 
 		protected override int returnStringIndex(Vector2i pt) {

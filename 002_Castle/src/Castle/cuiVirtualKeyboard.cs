@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Castle {
 	public class cuiVirtualKeyboard {
 		public delegate void onKeyboardCloseDelegate();
@@ -7,6 +9,10 @@ namespace Castle {
 
 
 		public static void update() {
+			if (active && !TouchScreenKeyboard.visible && onKeyboardCloseEvent != null) {
+				onKeyboardCloseEvent();
+			}
+			active = TouchScreenKeyboard.visible;
 		}
 	}
 }
