@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Castle;
 using Castle.Units;
+using Castle.Utilities;
 using UnityEngine;
 using Xunit;
 
@@ -81,6 +84,116 @@ namespace Game.Tests
             }
             Assert.Equal("osy", field.Value);
             Assert.Contains("osy|", Engine.VisibleTexts());
+        }
+
+        [Fact]
+        public void ALayoutReadsTheLayoutFileItReferences()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "castle-layout-" + Guid.NewGuid() + ".xml");
+            File.WriteAllText(file, "<castleUiLayout><wdt name=\"Inner\" type=\"cuiWindow\"><wdt-attr key=\"Pos\">5,6</wdt-attr></wdt></castleUiLayout>");
+            cuiLayoutReader_XML reader = new cuiLayoutReader_XML();
+            reader.loadValue("<castleUiLayout><wdt name=\"Top\" type=\"cuiWindow\"><wdt-ref path=\"" + file + "\" name=\"Panel\"/></wdt></castleUiLayout>");
+
+            Assert.Equal(new Vector2i(5, 6), reader.getTopWindow().getWindowByName("Panel").Pos);
+        }
+
+        [Fact]
+        public void AMarkedUpTextComesBackFromExportAndImport()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "castle-texts-" + Guid.NewGuid() + ".xml");
+            dtManager dt = dtManager.getDTManager();
+            dtText text = dtText.makeText("Test.Marked", "Be <b>bold</b>, Tom &amp; Jerry: <i>10</i> <u>up</u>");
+            dtWriter_CSharpXML writer = new dtWriter_CSharpXML();
+            writer.addText(new List<dtTextInterface> { text });
+            writer.saveToPath(file);
+            dt.removeText(text);
+
+            dt.loadSourceFromPath(file);
+            Assert.Equal("Be <b>bold</b>, Tom &amp; Jerry: <i>10</i> <u>up</u>", dt.getText("Test.Marked").DomValue);
+            Assert.Equal("Be bold, Tom & Jerry: 10 up", dt.getTextValue("Test.Marked"));
+        }
+
+        [Fact]
+        public void ASavedSessionRestoresAWindowsPositionAndATextAtLoad()
+        {
+            Engine.Reset();
+            cuiWindowManager_Unity manager = null;
+            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
+            Engine.Frame();
+            SessionLogManager.get().DefaultSavePath = Path.Combine(Path.GetTempPath(), "castle-session-" + Guid.NewGuid());
+            cuiWindow top = cuiWindow.makeWindow(null, "Top");
+            cuiWindow panel = cuiWindow.makeWindow(top, "Panel");
+            panel.Pos = new Vector2i(10, 20);
+            manager.setTopWindow(top);
+            dtText title = dtText.makeText("Test.Title", "Saved");
+
+            SessionLogManager.defaultSaveAllSession();
+            panel.Pos = new Vector2i(300, 400);
+            title.RawValue = "Changed";
+            SessionLogManager.defaultLoadAllSession();
+
+            Assert.Equal(new Vector2i(10, 20), panel.Pos);
+            Assert.Equal("Saved", title.Value);
+        }
+
+        [Fact]
+        public void APageHandedToABookOrToATabIsKeptThere()
+        {
+            cauPageController page = new cauPageController_Base();
+            cauBookController book = new cauBookController_Base();
+            book.addPageLast(page);
+            Assert.Same(page, book.getPage(0));
+
+            cauTabbedBookController tabs = new cauTabbedBookController_Base();
+            tabs.addTab("Intro", 0);
+            tabs.addPageToOrder("Intro", 0, page);
+            Assert.Same(page, tabs.getPage("Intro", 0));
+            Assert.Equal(1, tabs.getTotalPageCount());
+            tabs.removeTab("Intro");
+            Assert.Empty(tabs.getTabs());
+        }
+
+        [Fact]
+        public void TheCoroutineAgentRunsItsProcessOverFrames()
+        {
+            Engine.Reset();
+            List<object> steps = new List<object>();
+            IEnumerator process(CoroutineAgentInterface sender, object param)
+            {
+                steps.Add(param);
+                yield return null;
+                steps.Add("next frame");
+            }
+
+            CoroutineAgent_Unity.makeAgent().startCoroutine(process, "start");
+            Engine.Frame();
+            Engine.Frame();
+            Assert.Equal(new object[] { "start", "next frame" }, steps);
+        }
+
+        [Fact]
+        public void TheMobileFieldTakesTheOnScreenKeyboardsText()
+        {
+            Engine.Reset();
+            cuiWindowManager_Unity manager = null;
+            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
+            Engine.Frame();
+            cuiWindow top = cuiWindow.makeWindow(null, "Top");
+            cuiTextField_MobileUnity3D field = cuiTextField_MobileUnity3D.makeTextField_MobileUnity3D(top, string.Empty, "Mobile");
+            manager.setTopWindow(top);
+            int closed = 0;
+            cuiVirtualKeyboard.onKeyboardCloseDelegate onClose = () => closed++;
+            cuiVirtualKeyboard.onKeyboardCloseEvent += onClose;
+
+            manager.setWindowFocus(field);
+            foreach (string typed in new[] { "o", "s", "y", "\n" })
+            {
+                Engine.Type(typed);
+                Engine.Frame();
+            }
+            cuiVirtualKeyboard.onKeyboardCloseEvent -= onClose;
+            Assert.Equal("osy", field.Value);
+            Assert.Equal(1, closed);
         }
     }
 }
