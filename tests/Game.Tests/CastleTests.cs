@@ -192,6 +192,8 @@ namespace Game.Tests
                 Engine.Frame();
             }
             cuiVirtualKeyboard.onKeyboardCloseEvent -= onClose;
+            // Out of the manager before the next test's reset: its OnDestroy would destroy the field, whose 3D anchor asks for a manager gone by then.
+            manager.setTopWindow(null);
             Assert.Equal("osy", field.Value);
             Assert.Equal(1, closed);
         }
