@@ -46,7 +46,7 @@ namespace Game.Tests
 
             Run("key Return");
             Assert.Equal("LVL_01", Application.loadedLevelName);
-            Assert.Contains("Scene 0: Boot" + Environment.NewLine + "Scene 1: LVL_TITLE", output.ToString());
+            Assert.Matches("Scene 0: Boot(.|\n)*Scene 1: LVL_TITLE", output.ToString());
         }
 
         [Fact]
@@ -172,6 +172,8 @@ namespace Game.Tests
         {
             Run("key Return", "seconds 1", "hold LeftArrow 35");
             Assert.Contains("metric Osy Died:deathCrystal / Death Position: ( -", output.ToString());
+            Run("seconds 3");
+            Assert.False(Global.respawning);
         }
 
         [Fact]
