@@ -29,9 +29,9 @@ namespace Castle
 
         public override void OnDestroy()
         {
-            base.OnDestroy();
             if (this.topAnchor != null)
                 cuiWindowManager_Unity3DOrtho.destroyWindowAnchor(this.topAnchor.Anchor);
+            base.OnDestroy();
         }
 
         public override sealed void setTopWindow(cuiWindow window)
