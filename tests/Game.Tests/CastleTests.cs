@@ -15,6 +15,16 @@ namespace Game.Tests
 {
     public class CastleTests
     {
+        /// <summary>A fresh engine with a window manager on a GameObject, started.</summary>
+        internal static cuiWindowManager_Unity StartWindowManager()
+        {
+            Engine.Reset();
+            cuiWindowManager_Unity manager = null;
+            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
+            Engine.Frame();
+            return manager;
+        }
+
         [Fact]
         public void EventsAtOrAboveThePriorityThresholdAreAppendedToTheSessionFile()
         {
@@ -50,10 +60,7 @@ namespace Game.Tests
         [Fact]
         public void TheWindowManagerPassesClicksToButtonsAndTypingToTheFocusedField()
         {
-            Engine.Reset();
-            cuiWindowManager_Unity manager = null;
-            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
-            Engine.Frame();
+            cuiWindowManager_Unity manager = StartWindowManager();
             cuiWindow top = cuiWindow.makeWindow(null, "Top");
             top.Size = new Vector2i(Screen.width, Screen.height);
             cuiButton button = cuiButton.makeButton(top, "Press", "Button");
@@ -116,10 +123,7 @@ namespace Game.Tests
         [Fact]
         public void ASavedSessionRestoresAWindowsPositionAndATextAtLoad()
         {
-            Engine.Reset();
-            cuiWindowManager_Unity manager = null;
-            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
-            Engine.Frame();
+            cuiWindowManager_Unity manager = StartWindowManager();
             SessionLogManager.get().DefaultSavePath = Path.Combine(Path.GetTempPath(), "castle-session-" + Guid.NewGuid());
             cuiWindow top = cuiWindow.makeWindow(null, "Top");
             cuiWindow panel = cuiWindow.makeWindow(top, "Panel");
@@ -174,10 +178,7 @@ namespace Game.Tests
         [Fact]
         public void TheMobileFieldTakesTheOnScreenKeyboardsText()
         {
-            Engine.Reset();
-            cuiWindowManager_Unity manager = null;
-            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
-            Engine.Frame();
+            cuiWindowManager_Unity manager = StartWindowManager();
             cuiWindow top = cuiWindow.makeWindow(null, "Top");
             cuiTextField_MobileUnity3D field = cuiTextField_MobileUnity3D.makeTextField_MobileUnity3D(top, string.Empty, "Mobile");
             manager.setTopWindow(top);

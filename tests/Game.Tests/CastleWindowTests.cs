@@ -9,10 +9,7 @@ namespace Game.Tests
     {
         static cuiWindow ManagedTopWindow()
         {
-            Engine.Reset();
-            cuiWindowManager_Unity manager = null;
-            Engine.Build(() => manager = new GameObject("Castle").AddComponent<cuiWindowManager_Unity>());
-            Engine.Frame();
+            cuiWindowManager_Unity manager = CastleTests.StartWindowManager();
             cuiWindow top = cuiWindow.makeWindow(null, "Top");
             top.Size = new Vector2i(Screen.width, Screen.height);
             manager.setTopWindow(top);
