@@ -498,8 +498,9 @@ namespace Host
         static void ParticleVent(Vector3 position)
         {
             GameObject vent = Obj("ParticleVent", null, position);
-            vent.AddComponent<SphereCollider>().isTrigger = true;
-            vent.GetComponent<SphereCollider>().radius = 2;
+            SphereCollider sphere = vent.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 2;
             vent.AddComponent<AudioSource>();
             vent.AddComponent<ParticleTargetTrigger>().newParticleTarget = 3;
             ParticleVentParticleSpawner spawner = vent.AddComponent<ParticleVentParticleSpawner>();
