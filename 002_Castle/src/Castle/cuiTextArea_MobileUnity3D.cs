@@ -18,6 +18,8 @@ namespace Castle
 {
 	public class cuiTextArea_MobileUnity3D : cuiTextArea_Unity3D
 	{
+		protected TouchScreenKeyboard keyboard = null;
+
 		#region Constructors
 		
 		protected cuiTextArea_MobileUnity3D(cuiWindow parent, string name)
@@ -69,6 +71,7 @@ namespace Castle
 
 		public void focusChanged(cuiWindow sender, bool focused) {
 			if (focused) {
+				this.keyboard = TouchScreenKeyboard.Open(this.Value);
 				this.OnUpdateEvent += this.updateText;
 			} else {
 				this.OnUpdateEvent -= this.updateText;
@@ -90,7 +93,8 @@ namespace Castle
 		}
 
 		protected void updateText() {
-
+			this.Value = this.keyboard.text;
+			cuiVirtualKeyboard.update();
 		}
 
 		protected override int returnStringIndex(Vector2i pt) {
