@@ -13,10 +13,20 @@ namespace Castle.Utilities
 		
 		public void addPageToOrder (string tab, int pageNumber, cauPageController controller)
 		{
+			if (!getTabs ().Contains (tab)) {
+				addTab (tab, tabs.Count == 0 ? 0 : tabs.Last.Value.Key + 1);
+			}
 			setPageOrder (getTabPosition (tab), pageNumber, controller);
 		}
 		public void addPageToOrder (int tab, int pageNumber, cauPageController controller)
 		{
+			bool listed = false;
+			foreach (KeyValuePair<int, cauBookController> tablet in this.tabs) {
+				listed |= tablet.Key == tab;
+			}
+			if (!listed) {
+				addTab (tab.ToString (), tab);
+			}
 			setPageOrder (tab, pageNumber, controller);
 		}
 		
