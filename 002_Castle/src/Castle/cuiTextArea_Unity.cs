@@ -194,7 +194,10 @@ namespace Castle
 
         protected override int returnStringIndex(Units.Vector2i pt)
         {
-            return getRenderStyle().GetCursorStringIndex(getDrawRect(), new GUIContent(DrawValue), new Vector2(pt.x, pt.y));
+            // Measured over the drawn text; past the cursor, step back over its mark
+            string drawn = getDrawValue();
+            int index = getRenderStyle().GetCursorStringIndex(getDrawRect(), new GUIContent(drawn), new Vector2(pt.x, pt.y));
+            return (drawn.Length > DrawValue.Length && index > CursorPosition) ? index - 1 : index;
         }
 
         protected override void receiveKeyInput(cuiKeyEvent keyEvent)
