@@ -13,7 +13,7 @@ namespace Host
 {
     public static class Program
     {
-        const string Usage = "usage: Host [--boot resolution|sign-in]";
+        const string Usage = "usage: Host [--boot resolution|sign-in] [--quality 0-5]";
 
         /// <summary>True once "quit" ran or the game asked to quit.</summary>
         public static bool Done { get; private set; }
@@ -21,21 +21,26 @@ namespace Host
         public static int Main(string[] args)
         {
             string boot = string.Empty;
-            if (args.Length == 2 && args[0] == "--boot" && (args[1] == "resolution" || args[1] == "sign-in")) boot = args[1];
-            else if (args.Length != 0) { Console.Error.WriteLine(Usage); return 2; }
+            int quality = 3;
+            for (int i = 0; i < args.Length; i += 2)
+            {
+                if (i + 1 < args.Length && args[i] == "--boot" && (args[i + 1] == "resolution" || args[i + 1] == "sign-in")) boot = args[i + 1];
+                else if (!(i + 1 < args.Length && args[i] == "--quality" && int.TryParse(args[i + 1], out quality) && quality >= 0 && quality <= 5)) { Console.Error.WriteLine(Usage); return 2; }
+            }
 
-            Start(boot);
+            Start(boot, quality);
             string line;
             while (!Done && (line = Console.ReadLine()) != null) Console.Write(Run(line));
             if (!Done) Run("quit");
             return 0;
         }
 
-        /// <summary>A fresh engine with the scenes registered; scene 0 loads and two frames run, in which it
-        /// hands over to the title and the title's menus start.</summary>
-        public static void Start(string boot)
+        /// <summary>A fresh engine at the quality the player picked (3 by default, 0 the lowest) with the scenes
+        /// registered; scene 0 loads and two frames run, in which it hands over to the title and the title's menus start.</summary>
+        public static void Start(string boot, int quality = 3)
         {
             Engine.Reset();
+            QualitySettings.SetQualityLevel(quality);
             Done = false;
             Engine.SceneLoaded += (index, name) => Console.WriteLine("Scene " + index + ": " + name);
             Scenes.Register(boot);

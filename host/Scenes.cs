@@ -459,11 +459,15 @@ namespace Host
             crystal.gameObject.AddComponent<DisableIfInvisible>().componentsToDisable = new Behaviour[] { light };
         }
 
-        /// <summary>The oxygen vent's bubbles: a particle system that plays while the vent is in sight.</summary>
+        /// <summary>The oxygen vent's bubbles: a particle system on a child of the vent that plays while it is in sight,
+        /// left out at the lowest quality.</summary>
         static void Bubbles(OxyventTrigger vent)
         {
-            vent.gameObject.AddComponent<ParticleSystem>();
-            vent.gameObject.AddComponent<ParticleSystemPlayOnVisible>();
+            GameObject bubbles = Obj("Bubbles", vent.transform, vent.transform.position);
+            bubbles.AddComponent<MeshRenderer>();
+            bubbles.AddComponent<ParticleSystem>();
+            bubbles.AddComponent<ParticleSystemPlayOnVisible>();
+            bubbles.AddComponent<DisableOnLowestQualitySetting>();
         }
 
         /// <summary>A zone that shows a tutorial text while Osy is inside it, armed again at each respawn.</summary>

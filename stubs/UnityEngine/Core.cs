@@ -112,9 +112,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The quality level the player picked at start (0 the lowest); the host sets it.</summary>
     public static class QualitySettings
     {
-        public static int GetQualityLevel() { return 3; }
+        static int level = 3;
+        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index) { level = index; }
     }
 
     public static class RenderSettings
