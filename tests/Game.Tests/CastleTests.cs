@@ -158,6 +158,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APageAddedToATabNotYetListedCreatesTheTab()
+        {
+            cauPageController first = new cauPageController_Base(), second = new cauPageController_Base();
+            cauTabbedBookController tabs = new cauTabbedBookController_Base();
+            tabs.addTab("Intro", 0);
+
+            tabs.addPageToOrder("Extra", 0, first);
+            tabs.addPageToOrder(5, 0, second);
+            Assert.Equal(new[] { "Intro", "Extra", "5" }, tabs.getTabs());
+            Assert.Same(first, tabs.getPage("Extra", 0));
+            Assert.Same(second, tabs.getPage(5, 0));
+        }
+
+        [Fact]
         public void TheCoroutineAgentRunsItsProcessOverFrames()
         {
             Engine.Reset();
@@ -176,7 +190,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMobileFieldTakesTheOnScreenKeyboardsText()
+        public void TheMobileFieldAndAreaTakeTheOnScreenKeyboardsText()
         {
             cuiWindowManager_Unity manager = StartWindowManager();
             cuiWindow top = cuiWindow.makeWindow(null, "Top");
@@ -193,10 +207,15 @@ namespace Game.Tests
                 Engine.Frame();
             }
             cuiVirtualKeyboard.onKeyboardCloseEvent -= onClose;
+            cuiTextArea_MobileUnity3D area = cuiTextArea_MobileUnity3D.makeTextArea_MoblieUnity3D(top, string.Empty, "MobileArea");
+            manager.setWindowFocus(area);
+            Engine.Type("bit");
+            Engine.Frame();
             // Out of the manager before the next test's reset: its OnDestroy would destroy the field, whose 3D anchor asks for a manager gone by then.
             manager.setTopWindow(null);
             Assert.Equal("osy", field.Value);
             Assert.Equal(1, closed);
+            Assert.Equal("bit", area.Value);
         }
     }
 }

@@ -58,6 +58,10 @@ namespace Game.Tests
             top.WindowManager.setWindowFocus(field);
             Click(290, 310);
             Assert.Equal(6, field.CursorPosition);
+            // After the cursor the drawn text holds its mark: "|abcdef", a click between a and b
+            field.CursorPosition = 0;
+            Click(116, 310);
+            Assert.Equal(1, field.CursorPosition);
 
             top.WindowManager.setWindowFocus(area);
             Click(112, 126);

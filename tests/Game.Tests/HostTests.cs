@@ -64,10 +64,10 @@ namespace Game.Tests
         }
 
         /// <summary>Starts again with the second level saved, and continues there.</summary>
-        static void ContinueAtLevelTwo()
+        static void ContinueAtLevelTwo(int quality = 3)
         {
             PreviewLabs.PlayerPrefs.SetInt("level", 2);
-            Host.Program.Start("");
+            Host.Program.Start("", quality);
             Run("key Return", "seconds 1");
             Assert.Equal("LVL_02", Application.loadedLevelName);
         }
@@ -174,6 +174,17 @@ namespace Game.Tests
             Assert.Contains("metric Osy Died:deathCrystal / Death Position: ( -", output.ToString());
             Run("seconds 3");
             Assert.False(Global.respawning);
+        }
+
+        [Fact]
+        public void TheOxygenVentsBubblesAreLeftOutAtTheLowestQualityOnly()
+        {
+            ContinueAtLevelTwo();
+            Assert.True(GameObject.Find("OxyVent/Bubbles").GetComponent<ParticleSystem>().isPlaying);
+
+            ContinueAtLevelTwo(0);
+            Assert.NotNull(GameObject.Find("OxyVent"));
+            Assert.Null(GameObject.Find("OxyVent/Bubbles"));
         }
 
         [Fact]
