@@ -77,7 +77,7 @@ public class OsyParticleManager : MonoBehaviour {
         }
 		unSolvatedBits = new List<Bit>();
 
-        //No water quad should be bigger than 90, if there are we need to make this bigger
+        //Steering for the first 90 water quads, any past that are left where they are
         steeringBehaviors = new SteeringBehaviors[90];
         for (int i = 0; i < steeringBehaviors.Length; i++) {
             steeringBehaviors[i] = new SteeringBehaviors();
@@ -124,7 +124,7 @@ public class OsyParticleManager : MonoBehaviour {
             amountThatNeedsToBeAddedOrRemovedAtPerimeter -= amountAddedInPureWater;
             amountAddedInPureWater = 0;
             if (amountThatNeedsToBeAddedOrRemovedAtPerimeter < 0) {
-                for (int i = 0; i < Mathf.Abs(amountThatNeedsToBeAddedOrRemovedAtPerimeter); i++) {
+                for (int i = 0; i < Mathf.Abs(amountThatNeedsToBeAddedOrRemovedAtPerimeter) && i < steeringBehaviors.Length; i++) {
                     steeringBehaviors[i].arriveOrder = 1;
                     steeringBehaviors[i].fleeOrder = 0;
                     steeringBehaviors[i].cohesionOrder = 0;
@@ -142,7 +142,7 @@ public class OsyParticleManager : MonoBehaviour {
                 return;
             //Arrive behavior between water quads and bit
             } else {
-                for (int i = 0; i < osyWaterQuads.Count; i++) {
+                for (int i = 0; i < osyWaterQuads.Count && i < steeringBehaviors.Length; i++) {
 
                     //Find closest bit to osy water quad
                     closestBitDistance = 1000000f;
@@ -275,7 +275,7 @@ public class OsyParticleManager : MonoBehaviour {
     }
 
     public void SetCohesionSeparation() {
-        for (int i = 0; i < osyWaterQuads.Count; i++) {
+        for (int i = 0; i < osyWaterQuads.Count && i < steeringBehaviors.Length; i++) {
             steeringBehaviors[i].arriveOrder = 0;
             steeringBehaviors[i].fleeOrder = 0;
             steeringBehaviors[i].cohesionOrder = 1;
@@ -293,7 +293,7 @@ public class OsyParticleManager : MonoBehaviour {
 
     //Should only be called from this script
     public void SetArrive() {
-        for (int i = 0; i < osyWaterQuads.Count; i++) {
+        for (int i = 0; i < osyWaterQuads.Count && i < steeringBehaviors.Length; i++) {
             steeringBehaviors[i].arriveOrder = 1;
             steeringBehaviors[i].fleeOrder = 0;
             steeringBehaviors[i].cohesionOrder = 0;
@@ -315,7 +315,7 @@ public class OsyParticleManager : MonoBehaviour {
 		}
         amountThatNeedsToBeAddedOrRemovedAtPerimeter -= amountToAddOrRemoveAtPerimeter;
         if (amountThatNeedsToBeAddedOrRemovedAtPerimeter < 0) {
-            for (int i = 0; i < Mathf.Abs(amountThatNeedsToBeAddedOrRemovedAtPerimeter); i++) {
+            for (int i = 0; i < Mathf.Abs(amountThatNeedsToBeAddedOrRemovedAtPerimeter) && i < steeringBehaviors.Length; i++) {
                 steeringBehaviors[i].arriveOrder = 1;
                 steeringBehaviors[i].fleeOrder = 0;
                 steeringBehaviors[i].cohesionOrder = 0;
