@@ -67,6 +67,7 @@ public class MenuManager : MonoBehaviorSingleton<MenuManager>
 		creditsParent.SetActive(false);
 		aboutParent.SetActive(false);
 		osyParent.SetActive(false);
+		iBookParent.SetActive(false);
 		deleteDataParent.SetActive(false);
         BuyGameParent.SetActive(false);
 		SableLoginParent.SetActive(false);
