@@ -81,7 +81,8 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
         else
         {
             // The flag ignores repeat presses while a request is pending; the login controls and
-            // back button stay hidden until Update sees a result.
+            // back button stay hidden until Update sees a result, or show again at once with no
+            // connection.
             if (!attemptingAuth)
             {
                 retryStatusText.text = string.Empty;
@@ -91,8 +92,15 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
                 if (CastleSetup.get().castleConnection == null)
                 {
                     GlobalUtils.DebugLogWarning("null connection on start authentication");
+                    attemptingAuth = false;
+                    DataStoreLoaded();
+                    retryStatusText.text = "Error: Could not connect to server";
+                    loginControlsParent.SetActive(true);
                 }
-                CastleSetup.get().castleConnection.startAuthenication(email.GetText().Trim(), password.GetText().Trim());
+                else
+                {
+                    CastleSetup.get().castleConnection.startAuthenication(email.GetText().Trim(), password.GetText().Trim());
+                }
             }
             
         }
@@ -120,7 +128,10 @@ public class SableDVDMenu : MonoBehaviorSingleton<SableDVDMenu> {
     }
     void ForgotPasswordSelected()
     {
-        Application.OpenURL(CastleSetup.get().castleConnection.ForgotPasswordURL);
+        if (CastleSetup.get().castleConnection != null)
+        {
+            Application.OpenURL(CastleSetup.get().castleConnection.ForgotPasswordURL);
+        }
     }
     /// <summary>
     /// True from the moment the saved-data request is sent until DataStoreLoaded runs.
