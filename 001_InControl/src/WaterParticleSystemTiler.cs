@@ -29,7 +29,8 @@ public class WaterParticleSystemTiler : MonoBehaviour {
 		}
 		public override int GetHashCode()
 		{
-			return (int)position.sqrMagnitude;
+			// KEYS WITHIN 10 UNITS ARE EQUAL (SEE ==), SO THEY ALL SHARE ONE HASH
+			return 0;
 		}
 		public static bool operator==(V3TileKey x, V3TileKey y)
 		{
