@@ -535,10 +535,9 @@ public class WaterParticleSystemTiler : MonoBehaviour {
 					continue;
 				
 				tempParticles = new ParticleSystem.Particle[(int)tempPS.emissionRate];
-				tempPS.GetParticles(tempParticles);
-				CombineInstance[] combine = new CombineInstance[tempParticles.Length];
+				CombineInstance[] combine = new CombineInstance[tempPS.GetParticles(tempParticles)];
 				
-				for (int i = 0; i < tempParticles.Length; i++)
+				for (int i = 0; i < combine.Length; i++)
 				{
 					combine[i].mesh = quadMesh;
 					tempTransform = quadTransform;
