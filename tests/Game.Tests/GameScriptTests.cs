@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,14 @@ namespace Game.Tests
             GameObject found = null;
             Find.FindGameobjectInChildrenIfNull(parent, ref found, "ControlLayout");
             Assert.Same(child, found);
+        }
+
+        [Fact]
+        public void AWaterTileIsFoundByItsKeyWhenOsyIsAtAnotherHeight()
+        {
+            Dictionary<WaterParticleSystemTiler.V3TileKey, int> tiles = new Dictionary<WaterParticleSystemTiler.V3TileKey, int>();
+            tiles.Add(new WaterParticleSystemTiler.V3TileKey(new Vector3(15, -0.5f, 15)), 1);
+            Assert.True(tiles.ContainsKey(new WaterParticleSystemTiler.V3TileKey(new Vector3(15, 1.5f, 15))));
         }
     }
 }

@@ -56,6 +56,8 @@ namespace Game.Tests
             Assert.Equal("LVL_02", Application.loadedLevelName);
             Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("level", 1));
 
+            Run("key Escape", "key Escape");
+            Assert.NotNull(GameObject.Find("pause"));
             Run("key Escape");
             Assert.Contains("PAUSED", Run("show"));
             Run("key DownArrow", "key Return", "seconds 1");
@@ -97,6 +99,11 @@ namespace Game.Tests
             Assert.Contains("Move Osy with the arrow keys and take every star.", Run("show"));
             Run("hold DownArrow 30");
             Assert.DoesNotContain("Move Osy", Run("show"));
+
+            Engine.KeyDown(KeyCode.LeftArrow);
+            Run("frames 5");
+            Assert.True(Global.osySphere.GetComponent<OsyWakeSFX>().myAudioSource.isPlaying);
+            Engine.KeyUp(KeyCode.LeftArrow);
         }
 
         [Fact]
@@ -132,6 +139,26 @@ namespace Game.Tests
 
             Run("click 512 384", "key Return");
             Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("level", 1));
+        }
+
+        [Fact]
+        public void AnotherMenuHidesTheIBookPanel()
+        {
+            MenuManager.singleton.MenuTransition(MenuManager.Menus.iBook);
+            MenuManager.singleton.MenuTransition(MenuManager.Menus.Start);
+            Assert.False(MenuManager.singleton.iBookParent.activeSelf);
+        }
+
+        [Fact]
+        public void LoggingInWithNoConnectionShowsTheLoginAndBackAgain()
+        {
+            CastleSetup.get().castleConnection = null; // as with CastleUserAuthentication off
+            Run("click 512 617", "type student", "key DownArrow", "key Return", "type student123", "key DownArrow", "key Return");
+            string shown = Run("show");
+            Assert.Contains("  LOG IN" + Environment.NewLine, shown);
+            Assert.Contains("  BACK" + Environment.NewLine, shown);
+            Assert.Contains("Error: Could not connect to server", shown);
+            Run("key DownArrow", "key Return");
         }
 
         [Fact]
