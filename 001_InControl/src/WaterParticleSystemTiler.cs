@@ -29,7 +29,8 @@ public class WaterParticleSystemTiler : MonoBehaviour {
 		}
 		public override int GetHashCode()
 		{
-			return (int)position.sqrMagnitude;
+			// KEYS WITHIN 10 UNITS ARE EQUAL (SEE ==), SO THEY ALL SHARE ONE HASH
+			return 0;
 		}
 		public static bool operator==(V3TileKey x, V3TileKey y)
 		{
@@ -534,10 +535,9 @@ public class WaterParticleSystemTiler : MonoBehaviour {
 					continue;
 				
 				tempParticles = new ParticleSystem.Particle[(int)tempPS.emissionRate];
-				tempPS.GetParticles(tempParticles);
-				CombineInstance[] combine = new CombineInstance[tempParticles.Length];
+				CombineInstance[] combine = new CombineInstance[tempPS.GetParticles(tempParticles)];
 				
-				for (int i = 0; i < tempParticles.Length; i++)
+				for (int i = 0; i < combine.Length; i++)
 				{
 					combine[i].mesh = quadMesh;
 					tempTransform = quadTransform;
