@@ -46,9 +46,14 @@ namespace Castle {
         {
             cmPacket packet = null;
             mutex.WaitOne();
-            // Queue.Dequeue throws InvalidOperationException when the queue is empty.
-            packet = packets.Dequeue();
-            mutex.ReleaseMutex();
+            // Queue.Dequeue throws InvalidOperationException when the queue is empty; the mutex is
+            // released all the same.
+            try {
+                packet = packets.Dequeue();
+            }
+            finally {
+                mutex.ReleaseMutex();
+            }
 
             return packet;
         }
