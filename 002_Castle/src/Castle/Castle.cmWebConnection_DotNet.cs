@@ -327,7 +327,7 @@ namespace Castle
 				requestStream.Write(bytes, 0, bytes.Length);
 				requestStream.Close();
 			}
-			catch(WebException ex)
+			catch(Exception ex)
 			{
 				UnityEngine.Debug.LogError("cmWebConnection - Caught exception to get RequestStream. [" + ex.ToString () + "]");
 			}

@@ -501,7 +501,7 @@ namespace Castle
 				requestStream.Write(bytes, 0, bytes.Length);
 				requestStream.Close();
 			}
-			catch(WebException ex)
+			catch(Exception ex)
 			{
 				lastError += "\nException on RequestStream. [" + ex.Message + "]";
 				UnityEngine.Debug.LogError("cmWebConnection - Caught exception to get RequestStream. [" + ex.ToString () +"] on User " + userName);
