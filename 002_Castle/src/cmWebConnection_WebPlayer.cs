@@ -127,6 +127,8 @@ public class cmWebConnection_WebPlayer : MonoBehaviour, cmWebConnectionInterface
 	{
 		this.username = username;
 		this.authenticationDone = false;
+		this.authenticationSuccess = false;
+		this.failedToConnect = false;
 		StartCoroutine(authentication(username,password));
 	}
 
