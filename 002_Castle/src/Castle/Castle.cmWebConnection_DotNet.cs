@@ -180,6 +180,7 @@ namespace Castle
 		public void startAuthenication(string username, string password)
 		{
 			this.authenticationSuccess = false;
+			this.failedToConnect = false;
 			this.userName = username;
 			
 			this.authenticationThread = new Thread(authenticate);
