@@ -365,7 +365,7 @@ namespace Castle
 		
 		protected static byte[] GetBytes(string str)
 		{
-			System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 			byte[] bytes = encoding.GetBytes(str);
 			return bytes;
 		}

@@ -137,7 +137,7 @@ namespace Castle {
         }
 
         protected static byte[] GetBytes(string str) {
-            ASCIIEncoding encoding = new ASCIIEncoding();
+            UTF8Encoding encoding = new UTF8Encoding();
             Byte[] bytes = encoding.GetBytes(str);
 
             return bytes;

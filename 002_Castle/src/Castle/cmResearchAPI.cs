@@ -46,7 +46,7 @@ namespace Castle {
         }
 
         public static byte[] GetBytes(string str) {
-            ASCIIEncoding encoding = new ASCIIEncoding();
+            UTF8Encoding encoding = new UTF8Encoding();
             Byte[] bytes = encoding.GetBytes(str);
 
             return bytes;
