@@ -79,14 +79,14 @@ namespace Castle {
 
         public STATUS Status {
             get { return status; }
-            // SENDING overwrites timeSent, and SUCCESS or FAILED overwrites timeReplied, before
-            // the new status is stored; UNSENT touches neither timestamp.
+            // SENDING sets timeSent, and SUCCESS or FAILED sets timeReplied, to the current time
+            // before the new status is stored; UNSENT touches neither timestamp.
             set {
                 if( value == STATUS.SENDING ) {
-                    timeSent = default( DateTime );
+                    timeSent = DateTime.Now;
                 }
                 else if( value == STATUS.SUCCESS || value == STATUS.FAILED ) {
-                    timeReplied = default( DateTime );
+                    timeReplied = DateTime.Now;
                 }
                 status = value;
             }
