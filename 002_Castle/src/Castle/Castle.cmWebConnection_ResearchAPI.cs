@@ -148,7 +148,7 @@ namespace Castle
 		{
 			get
 			{
-				return this.inst.SessionToken;
+				return this.inst.AssignmentID;
 			}
 		}
 		
