@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -127,9 +128,11 @@ namespace Game.Tests
             cmWebConnection_SableAPI_v2 connection = (cmWebConnection_SableAPI_v2)SignIn(cmConfiguration.ServerType.SABLEv2, "student123");
             connection.assignAssignmentID("5");
             cmSableAPI.StoreDatePacketReply? stored = null;
-            connection.saveToDataStore(connection.AssignmentID, "3 0 1 0.5", (p, reply) => stored = reply);
+            cmPacket sent = null;
+            connection.saveToDataStore(connection.AssignmentID, "3 0 1 0.5", (p, reply) => { sent = p; stored = reply; });
             FramesUntil(() => stored != null);
             Assert.True(stored.Value.success);
+            Assert.True(sent.TimeSent > DateTime.MinValue && sent.TimeReplied >= sent.TimeSent);
 
             cmSableAPI.RetrieveDatePacketReply? loaded = null;
             connection.loadFromDataStore("5", (p, reply) => loaded = reply);
@@ -142,6 +145,29 @@ namespace Game.Tests
             FramesUntil(() => listed != null);
             Assert.True(listed.Value.success);
             Assert.Single(listed.Value.packages);
+        }
+
+        [Theory]
+        [InlineData(cmConfiguration.ServerType.SABLEv2)]
+        [InlineData(cmConfiguration.ServerType.SABLE)]
+        public void AnAccentedLetterIsStoredAndReadBackWhole(cmConfiguration.ServerType type)
+        {
+            cmWebConnectionInterface connection = SignIn(type, "student123");
+            string url = "http://127.0.0.1:" + server.Port + "/api/v1/assignments/save_progress", reply, status;
+            string head = "{\"auth_token\":\"" + connection.SessionToken + "\",\"attempt_id\":\"7\",\"request_type\":\"";
+            Assert.True(connection.sendURL(url, head + "store\",\"data\":\"café\"}", out reply, out status));
+            connection.sendURL(url, head + "retrieve\"}", out reply, out status);
+            Assert.Contains("\"data\":\"café\"", reply);
+        }
+
+        [Fact]
+        public void AnEmptyPacketQueueThrowsAndStaysUsable()
+        {
+            cmPacketQueue queue = new cmPacketQueue();
+            Assert.Throws<InvalidOperationException>(() => queue.dequeue());
+            Thread other = new Thread(() => queue.enqueue(new cmPacket())) { IsBackground = true };
+            other.Start();
+            Assert.True(other.Join(2000));
         }
 
         [Fact]
@@ -158,7 +184,12 @@ namespace Game.Tests
         [Fact]
         public void ResearchSignsInStartsASessionAndSendsMetrics()
         {
+            server.Stop();
             cmWebConnectionInterface connection = SignIn(cmConfiguration.ServerType.RESEARCH, "student123");
+            Assert.Equal(cmWebConnectionState.CANNOT_FIND_SERVER, connection.AuthenticationStatus);
+            server.Start();
+            connection.startAuthenication("student", "student123");
+            FramesUntil(() => connection.AuthenticationStatus != cmWebConnectionState.ATTEMPT_AUTH);
             Assert.Equal(cmWebConnectionState.AUTH_SUCCESS, connection.AuthenticationStatus);
             bool? sessionStarted = null;
             connection.onAssignmentRequestReply += (sender, success, id) => sessionStarted = success;
@@ -166,8 +197,31 @@ namespace Game.Tests
             FramesUntil(() => sessionStarted != null);
             Assert.True(sessionStarted.Value);
 
-            cmManager.AddEvent("Test.researchmetric", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
+            cmManager.AddEvent("Test.researchmetric", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a café click", "button");
             FramesUntil(() => ServerFile("research_metrics.log").Contains("Test.researchmetric"));
+            Assert.Contains("a café click", ServerFile("research_metrics.log"));
+        }
+
+        [Fact]
+        public void TheWebPlayerConnectionTellsEachSignInItsOwnOutcome()
+        {
+            Connect(cmConfiguration.ServerType.RESEARCH);
+            server.Stop();
+            cmWebConnectionInterface web = cmWebConnection_WebPlayer.makeWebConnection("http://127.0.0.1:" + server.Port + "/research");
+            List<cmWebConnectionState> told = new List<cmWebConnectionState>();
+            web.onAuthentication += (sender, state) => told.Add(state);
+            bool? sessionStarted = null;
+            web.onAssignmentRequestReply += (sender, success, id) => sessionStarted = success;
+            void SignInWeb(string password) { web.startAuthenication("student", password); FramesUntil(() => web.AuthenticationDone); }
+            SignInWeb("student123");
+            server.Start();
+            SignInWeb("student123");
+            web.requestAssignmentID();
+            FramesUntil(() => sessionStarted != null);
+            SignInWeb("wrong");
+            Assert.Equal(new[] { cmWebConnectionState.CANNOT_FIND_SERVER, cmWebConnectionState.AUTH_SUCCESS, cmWebConnectionState.AUTH_FAILED }, told);
+            Assert.True(sessionStarted);
+            Assert.False(web.AuthenticationSuccess);
         }
 
         /// <summary>Boots the host's sign-in screen, types the name and password, and presses Return.</summary>
