@@ -277,6 +277,13 @@ namespace Castle
 			if(hasErr == true)
 			{
 				UnityEngine.Debug.Log("requestAssignmentID() - Cannot find Server " + assignmentURL);			
+				cuiWindowManager_Unity.get().OnUpdateOnce += delegate()
+				{
+					if(this.onAssignmentRequestReply != null)
+					{
+						this.onAssignmentRequestReply(this,false,this.AssignmentID);
+					}
+				};
 			}
 			else
 			{
