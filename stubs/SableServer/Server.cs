@@ -148,9 +148,9 @@ namespace SableServer
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }
-            catch (Exception ex) when (ex is HttpListenerException || ex is IOException || ex is ObjectDisposedException)
+            catch (Exception ex) when (ex is HttpListenerException || ex is IOException || ex is ObjectDisposedException || ex is InvalidOperationException)
             {
-                // the client went away
+                // the client went away, or Stop() closed the listener while the reply was being written
             }
         }
 
