@@ -179,6 +179,13 @@ namespace Game.Tests
 
             cmManager.AddEvent("Test.v1metric", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
             FramesUntil(() => ServerFile("metrics.log").Contains("Test.v1metric"));
+
+            bool? replied = null;
+            connection.onAssignmentRequestReply += (sender, success, id) => replied = success;
+            server.Stop();
+            connection.requestAssignmentID();
+            FramesUntil(() => replied != null);
+            Assert.False(replied.Value);
         }
 
         [Fact]
