@@ -180,6 +180,7 @@ namespace Castle
 		public void startAuthenication(string username, string password)
 		{
 			this.authenticationSuccess = false;
+			this.failedToConnect = false;
 			this.userName = username;
 			
 			this.authenticationThread = new Thread(authenticate);
@@ -327,7 +328,7 @@ namespace Castle
 				requestStream.Write(bytes, 0, bytes.Length);
 				requestStream.Close();
 			}
-			catch(WebException ex)
+			catch(Exception ex)
 			{
 				UnityEngine.Debug.LogError("cmWebConnection - Caught exception to get RequestStream. [" + ex.ToString () + "]");
 			}
@@ -364,7 +365,7 @@ namespace Castle
 		
 		protected static byte[] GetBytes(string str)
 		{
-			System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 			byte[] bytes = encoding.GetBytes(str);
 			return bytes;
 		}

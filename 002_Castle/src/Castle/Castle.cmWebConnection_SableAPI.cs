@@ -277,6 +277,13 @@ namespace Castle
 			if(hasErr == true)
 			{
 				UnityEngine.Debug.Log("requestAssignmentID() - Cannot find Server " + assignmentURL);			
+				cuiWindowManager_Unity.get().OnUpdateOnce += delegate()
+				{
+					if(this.onAssignmentRequestReply != null)
+					{
+						this.onAssignmentRequestReply(this,false,this.AssignmentID);
+					}
+				};
 			}
 			else
 			{
@@ -501,7 +508,7 @@ namespace Castle
 				requestStream.Write(bytes, 0, bytes.Length);
 				requestStream.Close();
 			}
-			catch(WebException ex)
+			catch(Exception ex)
 			{
 				lastError += "\nException on RequestStream. [" + ex.Message + "]";
 				UnityEngine.Debug.LogError("cmWebConnection - Caught exception to get RequestStream. [" + ex.ToString () +"] on User " + userName);
@@ -568,7 +575,7 @@ namespace Castle
 		
 		protected static byte[] GetBytes(string str)
 		{
-			System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 			byte[] bytes = encoding.GetBytes(str);
 			return bytes;
 		}
