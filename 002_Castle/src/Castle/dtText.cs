@@ -128,11 +128,17 @@ namespace Castle
 		}
 		protected void referencesValueChange(string val)
 		{
+			if(recursedInterpretation)
+			{
+				return;
+			}
 			interpret();
+			recursedInterpretation = true;
 			if(OnValueChange != null)
 			{
 				OnValueChange(Value);
 			}
+			recursedInterpretation = false;
 		}
 		private bool isReference(string input, out string remainder, out string refID)
 		{
