@@ -319,7 +319,7 @@ namespace Castle
         /// <param name="newUID"></param>
         public void changeTextUID(dtTextInterface text, string newUID)
         {
-            if (this.getText(newUID) == null)
+            if (!this.existsText(newUID))
             {
                 this.removeText(text);
                 ((dtText)text).setUID(newUID);
