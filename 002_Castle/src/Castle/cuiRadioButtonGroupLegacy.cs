@@ -555,10 +555,10 @@ namespace Castle
             switch (gridType)
             {
                 case GridType.Row:
-                    dataAttrs.Add(cuiFactory.makeRowAttr(array.Length));
+                    dataAttrs.Add(cuiFactory.makeRowAttr(array[0].Length));
                     break;
                 case GridType.Column:
-                    dataAttrs.Add(cuiFactory.makeColumnsAttr(array.Length));
+                    dataAttrs.Add(cuiFactory.makeColumnsAttr(array[0].Length));
                     break;
                 case GridType.Grid:
                     dataAttrs.Add(cuiFactory.makeRowAttr(array.Length));
