@@ -105,7 +105,7 @@ namespace Castle.Utilities
 					XmlDocument doc = new XmlDocument ();
 					doc.XmlResolver = null;
 					doc.Load (sr);
-					T rtrnVal = deserialize<T> (doc.FirstChild, knownTypes);
+					T rtrnVal = deserialize<T> (doc.DocumentElement, knownTypes);
 					sr.Close ();
 					return rtrnVal;
 				}
