@@ -26,7 +26,10 @@ namespace Castle.Utilities
         {
             try
             {
-                mgr.removeSound(uid);
+                if (mgr.getSound(uid) == this)
+                {
+                    mgr.removeSound(uid);
+                }
             }
             catch (System.Exception)
             {
