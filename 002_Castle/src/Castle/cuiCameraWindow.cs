@@ -1,6 +1,7 @@
 namespace Castle
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using UnityEngine;
     public class cuiCameraWindow : cuiWindow
     {
@@ -100,7 +101,7 @@ namespace Castle
         public override List<cuiAttributePair> getWindowDataAttributes()
         {
             List<cuiAttributePair> list = base.getWindowDataAttributes();            
-            list.Add(new cuiAttributePair("FOV", FOV.ToString()));
+            list.Add(new cuiAttributePair("FOV", FOV.ToString(CultureInfo.InvariantCulture)));
             list.Add(new cuiAttributePair("Camera", cameraName));
             return list;
         }
@@ -124,7 +125,7 @@ namespace Castle
                 }
                 else
                 {
-                    FOV = float.Parse(pair.Value);
+                    FOV = float.Parse(pair.Value, CultureInfo.InvariantCulture);
                 }
             }
         }

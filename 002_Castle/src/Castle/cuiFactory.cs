@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Castle.Units;
 using UnityEngine;
 
@@ -223,8 +224,8 @@ public class cuiFactory  {
     int x, y; 
     string[] vArray = attribute.Split (delimiterChars);
     try {
-      x = int.Parse (vArray[0]);
-      y = int.Parse (vArray[1]);
+      x = int.Parse (vArray[0], CultureInfo.InvariantCulture);
+      y = int.Parse (vArray[1], CultureInfo.InvariantCulture);
     } catch (Exception) {
       return new Vector2i(0,0);
     }
@@ -235,9 +236,9 @@ public class cuiFactory  {
     x = y = z = 0;
     string[] vArray = attribute.Split (delimiterChars);
     try {
-      x = float.Parse (vArray[0]);
-      y = float.Parse (vArray[1]);
-      z = float.Parse (vArray[2]);
+      x = float.Parse (vArray[0], CultureInfo.InvariantCulture);
+      y = float.Parse (vArray[1], CultureInfo.InvariantCulture);
+      z = float.Parse (vArray[2], CultureInfo.InvariantCulture);
     } catch (Exception) {
       return false;
     }
@@ -249,8 +250,8 @@ public class cuiFactory  {
     float x, y; 
     string[] vArray = attribute.Split (delimiterChars);
     try {
-      x = float.Parse (vArray[0]);
-      y = float.Parse (vArray[1]);
+      x = float.Parse (vArray[0], CultureInfo.InvariantCulture);
+      y = float.Parse (vArray[1], CultureInfo.InvariantCulture);
     } catch (Exception) {
       return new Vector2f(0,0);
     }
@@ -262,8 +263,8 @@ public class cuiFactory  {
     float x, y; 
     string[] vArray = attribute.Split (delimiterChars);
     try {
-      x = float.Parse (vArray[0]);
-      y = float.Parse (vArray[1]);
+      x = float.Parse (vArray[0], CultureInfo.InvariantCulture);
+      y = float.Parse (vArray[1], CultureInfo.InvariantCulture);
     } catch (Exception) {
       return new Vector2(0,0);
     }
@@ -275,9 +276,9 @@ public class cuiFactory  {
     float x, y, z; 
     string[] vArray = attribute.Split (delimiterChars);
     try {
-      x = float.Parse (vArray[0]);
-      y = float.Parse (vArray[1]);
-      z = float.Parse (vArray[2]);
+      x = float.Parse (vArray[0], CultureInfo.InvariantCulture);
+      y = float.Parse (vArray[1], CultureInfo.InvariantCulture);
+      z = float.Parse (vArray[2], CultureInfo.InvariantCulture);
     } catch (Exception e) {
       Debug.Log("UnityVector3 cannot be parsed, format error, returned as default (0,0,0) \nException message: " + e.Message);
       return new Vector3(0,0,0);
@@ -290,7 +291,7 @@ public class cuiFactory  {
     float ret; 
     string[] vArray = attribute.Split (delimiterChars);
     try {
-      ret = float.Parse (vArray[0]);
+      ret = float.Parse (vArray[0], CultureInfo.InvariantCulture);
     } catch (Exception) {
       return 0;
     }
@@ -300,7 +301,7 @@ public class cuiFactory  {
   public static int parseInt (string attribute) {
     int ret; 
     try {
-      ret = int.Parse (attribute);
+      ret = int.Parse (attribute, CultureInfo.InvariantCulture);
     } catch (Exception) {
       return 0;
     }
@@ -368,11 +369,11 @@ public class cuiFactory  {
   }
 
   public static cuiAttributePair makePosAttr (Vector2i pos) {
-    return new cuiAttributePair("Pos", pos.x.ToString() + "," + pos.y.ToString());
+    return new cuiAttributePair("Pos", pos.x.ToString(CultureInfo.InvariantCulture) + "," + pos.y.ToString(CultureInfo.InvariantCulture));
   }
 
   public static cuiAttributePair makeRelativeSizeAttr (Vector2f size) {
-    return new cuiAttributePair("RelativeSize", size.x.ToString() + "," + size.y.ToString());
+    return new cuiAttributePair("RelativeSize", size.x.ToString(CultureInfo.InvariantCulture) + "," + size.y.ToString(CultureInfo.InvariantCulture));
   }
 
   public static cuiAttributePair makeRelativePosAttr (Vector2f pos) {
@@ -380,12 +381,12 @@ public class cuiFactory  {
   }
 
   public static string makeVector2i (Vector2i pos) {
-    string ret = pos.x.ToString() + "," + pos.y.ToString();
+    string ret = pos.x.ToString(CultureInfo.InvariantCulture) + "," + pos.y.ToString(CultureInfo.InvariantCulture);
     return ret;
   }
 
   public static string makeVector2f (Vector2f pos) {
-    string ret = pos.x.ToString() + "," + pos.y.ToString();
+    string ret = pos.x.ToString(CultureInfo.InvariantCulture) + "," + pos.y.ToString(CultureInfo.InvariantCulture);
     return ret;
   }
 
@@ -400,11 +401,11 @@ public class cuiFactory  {
   }
 
   public static cuiAttributePair makeAttr (string key, Vector2i v) {
-    return  new cuiAttributePair(key, v.x.ToString() + "," + v.y.ToString());
+    return  new cuiAttributePair(key, v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture));
   }
 
   public static cuiAttributePair makeAttr (string key, Vector2f v) {
-    return  new cuiAttributePair(key, v.x.ToString() + "," + v.y.ToString());
+    return  new cuiAttributePair(key, v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture));
   }
 
   public static cuiAttributePair makeAttr (string key, string text) {
@@ -412,7 +413,7 @@ public class cuiFactory  {
   }
 
   public static cuiAttributePair makeAttr (string key, float x, float y, float z) {
-    return  new cuiAttributePair(key, x.ToString() + "," +y.ToString() + "," +z.ToString());
+    return  new cuiAttributePair(key, x.ToString(CultureInfo.InvariantCulture) + "," +y.ToString(CultureInfo.InvariantCulture) + "," +z.ToString(CultureInfo.InvariantCulture));
   }
 
   public static cuiAttributePair makeAttr (string key, bool val) {
@@ -420,7 +421,7 @@ public class cuiFactory  {
   }
 
   public static cuiAttributePair makeAttr (string key, int val) {
-    return  new cuiAttributePair(key, val.ToString());
+    return  new cuiAttributePair(key, val.ToString(CultureInfo.InvariantCulture));
   }
 
   public static cuiAttributePair makeBackgroundAttr (cuiGraphicControl background) {
@@ -445,7 +446,7 @@ public class cuiFactory  {
   }
 
   public static cuiAttributePair makeFramerateAttr (float frameRate) {
-    return  new cuiAttributePair("FrameRate", frameRate.ToString());
+    return  new cuiAttributePair("FrameRate", frameRate.ToString(CultureInfo.InvariantCulture));
   }
 
   public static cuiAttributePair makeTexturePathAttr (string path) {
@@ -529,7 +530,7 @@ public class cuiFactory  {
   }
 
   public static cuiAttributePair makeGroupSizeAttr (Vector2i groupSize) {
-    return new cuiAttributePair ("GroupSize", groupSize.x.ToString() + "," + groupSize.y.ToString());
+    return new cuiAttributePair ("GroupSize", groupSize.x.ToString(CultureInfo.InvariantCulture) + "," + groupSize.y.ToString(CultureInfo.InvariantCulture));
   }
 
 

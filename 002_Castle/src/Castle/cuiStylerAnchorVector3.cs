@@ -256,7 +256,7 @@ namespace Castle {
       if(fromCamera != null)
       data.Add(new cuiAttributePair("Camera", fromCamera.name.ToString()));
       
-      data.Add(new cuiAttributePair("Vector3", anchorVector3.x.ToString() + "," + anchorVector3.y.ToString() + "," + anchorVector3.z.ToString()));
+      data.Add(new cuiAttributePair("Vector3", anchorVector3.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + anchorVector3.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + anchorVector3.z.ToString(System.Globalization.CultureInfo.InvariantCulture)));
       
       return data;
     }//getSerialAttributes

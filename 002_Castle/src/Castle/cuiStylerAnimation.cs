@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Castle.Units;
 
 namespace Castle{
@@ -20,17 +21,17 @@ namespace Castle{
 				mode = _mode;
 			}
 			public string getRelativeKeyAttr(){
-				string retVal = timePoint.ToString() + ";" + show.ToString() + ";" + cuiFactory.makeVector2f(pos) + ";" + cuiFactory.makeVector2f(size) + ";" + mode.ToString();
+				string retVal = timePoint.ToString(CultureInfo.InvariantCulture) + ";" + show.ToString() + ";" + cuiFactory.makeVector2f(pos) + ";" + cuiFactory.makeVector2f(size) + ";" + mode.ToString();
 				return retVal;
 			}
 			public static RelativeAnimationKey parseRelativeKeyAttr(string keyAttr){
 				String[] splitd = keyAttr.Split(';');
 				try{
 					if (splitd.Length == 4){
-						return new RelativeAnimationKey(float.Parse(splitd[0]), bool.Parse(splitd[1]), 
+						return new RelativeAnimationKey(float.Parse(splitd[0], CultureInfo.InvariantCulture), bool.Parse(splitd[1]), 
 														cuiFactory.parseVector2f(splitd[2]), cuiFactory.parseVector2f(splitd[3]), cuiWindowAnimation.AnimationKey.MODE.NONE);
 					}else if (splitd.Length == 5){
-						return new RelativeAnimationKey(float.Parse(splitd[0]), bool.Parse(splitd[1]), 
+						return new RelativeAnimationKey(float.Parse(splitd[0], CultureInfo.InvariantCulture), bool.Parse(splitd[1]), 
 														cuiFactory.parseVector2f(splitd[2]), cuiFactory.parseVector2f(splitd[3]), (cuiWindowAnimation.AnimationKey.MODE)Enum.Parse(typeof(cuiWindowAnimation.AnimationKey.MODE), splitd[4]));
 					}
 				}catch (Exception){
@@ -258,7 +259,7 @@ namespace Castle{
         public override List<cuiAttributePair> getSerialAttributes()
         {
             List<cuiAttributePair> attrList = base.getSerialAttributes();
-            attrList.Add(cuiFactory.makeAttr("Speed", animation.Speed.ToString()));
+            attrList.Add(cuiFactory.makeAttr("Speed", animation.Speed.ToString(CultureInfo.InvariantCulture)));
             attrList.Add(cuiFactory.makeAttr("Loop", animation.Loop.ToString()));
 			
 			foreach (cuiWindowAnimation.AnimationKey key in keyList){
@@ -298,7 +299,7 @@ namespace Castle{
                 switch (attr.Key)
                 {
                     case "Speed":
-                        Speed = float.Parse(attr.Value);
+                        Speed = float.Parse(attr.Value, CultureInfo.InvariantCulture);
                         break;
                     case "Loop":
                         Loop = Boolean.Parse(attr.Value);

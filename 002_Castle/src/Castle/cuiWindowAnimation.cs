@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Castle.Units;
 
@@ -315,7 +316,7 @@ namespace Castle
 
             public string getKeyAttr()
             {
-                string possiblyMode = timePoint.ToString() + ";" + 
+                string possiblyMode = timePoint.ToString(CultureInfo.InvariantCulture) + ";" + 
                                                         show.ToString() + ";" +
                                                         cuiFactory.makeVector2i(pos) + ";" +
                                                         cuiFactory.makeVector2i(size) +
@@ -334,7 +335,7 @@ namespace Castle
                 {
                     if (valuez.Length == 4)
                     {
-                        return new AnimationKey(float.Parse(valuez[0]),
+                        return new AnimationKey(float.Parse(valuez[0], CultureInfo.InvariantCulture),
                                                 bool.Parse(valuez[1]),
                                                 cuiFactory.parseVector2i(valuez[2]),
                                                 cuiFactory.parseVector2i(valuez[3]), 
@@ -343,7 +344,7 @@ namespace Castle
                     }
                     else if (valuez.Length == 5)
                     {
-                        return new AnimationKey(float.Parse(valuez[0]),
+                        return new AnimationKey(float.Parse(valuez[0], CultureInfo.InvariantCulture),
                                                 bool.Parse(valuez[1]),
                                                 cuiFactory.parseVector2i(valuez[2]),
                                                 cuiFactory.parseVector2i(valuez[3]),
