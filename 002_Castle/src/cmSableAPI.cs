@@ -109,7 +109,7 @@ public class cmSableAPI {
 
             DateTime shiftedEvontTime = evt.FullTime.Add(timeShift);
 
-            row.AddField("client_time", Escape( shiftedEvontTime.ToString("ddd, dd MMM yyyy HH:mm:ss zzz" ) ) );
+            row.AddField("client_time", Escape( shiftedEvontTime.ToString("ddd, dd MMM yyyy HH:mm:ss zzz", System.Globalization.CultureInfo.InvariantCulture ) ) );
             row.AddField("access", Escape(evt.SafeAccess));
             row.AddField("uid", Escape(evt.SafeID));
             row.AddField("answer", Escape(evt.Value));

@@ -161,7 +161,7 @@ namespace Castle
 		}
 		public string SafeTime
 		{
-			get{ return eTime.ToString("yyyy-MM-dd HH:mm:ss"); }
+			get{ return eTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture); }
 		}
 		public string SafeAccess
 		{
