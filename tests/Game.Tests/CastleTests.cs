@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
 using Castle;
 using Castle.Units;
 using Castle.Utilities;
@@ -55,6 +58,86 @@ namespace Game.Tests
 
             dt.getText("Test.Name").RawValue = "Bob";
             Assert.Equal("Hello Bob, and $5", dt.getTextValue("Test.Greeting"));
+
+            // Two texts that name each other: a change is passed on once, not back and forth without end
+            int changes = 0;
+            dtText.makeText("Test.Ping", "a $Test.Pong").addOnValueChangeDelegate(value => Assert.True(++changes < 10));
+            dtText.makeText("Test.Pong", "b $Test.Ping");
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public void ATextRenamedToAFreeUidIsFoundUnderItAlone()
+        {
+            dtManager dt = dtManager.getDTManager();
+            dtText text = dtText.makeText("Test.OldName", "kept");
+            dt.changeTextUID(text, "Test.NewName");
+
+            Assert.Same(text, dt.getText("Test.NewName"));
+            Assert.False(dt.hasText("Test.OldName"));
+        }
+
+        [Fact]
+        public void UnderACommaDecimalLocaleFractionsAndTimesAreWrittenAndReadInvariantly()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+            try
+            {
+                cuiWindow top = cuiWindow.makeWindow(null, "Top");
+                cuiWindow panel = cuiWindow.makeWindow(top, "Panel");
+                panel.RelativePos = new Vector2f(0.5f, 0.25f);
+                Assert.Equal(new Vector2f(0.5f, 0.25f), cuiFactory.make(panel.getWindowData(), top).RelativePos);
+
+                cuiStylerAnchorVector3 anchor = new cuiStylerAnchorVector3 { AnchorVector3 = new Vector3(1.5f, 2.25f, 3f) }, read = new cuiStylerAnchorVector3();
+                read.setSerialAttributes(anchor.getSerialAttributes());
+                Assert.Equal(anchor.AnchorVector3, read.AnchorVector3);
+
+                // A layout written elsewhere, with a decimal point
+                cuiStylerAnimation animation = new cuiStylerAnimation();
+                animation.setSerialAttributes(new List<cuiAttributePair> { new cuiAttributePair("Speed", "0.5") });
+                Assert.Equal(0.5f, animation.Speed);
+
+                cmEvent ev = cmEvent.makeEvent("Test.time", cmEvent.EventClass.USER_ACTION, cmEvent.EventPriority.HIGH, cmEvent.EventInstance.INSTANCE, "a click", "button");
+                string sent = JsonDocument.Parse(cmSableAPI.createMetricPacket("token", "none", new List<cmEvent> { ev })).RootElement.GetProperty("tuples")[0].GetProperty("client_time").GetString();
+                string seconds = ev.FullTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                Assert.Equal(seconds, DateTime.ParseExact(sent, "ddd, dd MMM yyyy HH:mm:ss zzz", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+                Assert.Equal(seconds, ev.SafeTime);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AnXmlFileThatBeginsWithItsDeclarationIsRead()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "castle-list-" + Guid.NewGuid() + ".xml");
+            dtFileList list = new dtFileList();
+            list.addSample();
+            File.WriteAllText(file, cauSerializer.serializeString(list));
+
+            Assert.Equal(list.Files, cauSerializer.deserializeFromFile<dtFileList>(file).Files);
+        }
+
+        [Fact]
+        public void AnUnregisteredSoundLeftToTheCollectorKeepsTheNewSoundUnderItsId()
+        {
+            casSoundManager mgr = casSoundManager_Unity.getSoundManager();
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            void makeAndDrop()
+            {
+                casSound.makeSound(mgr, "Test.sound", "old");
+                mgr.removeSound("Test.sound");
+            }
+            makeAndDrop();
+            casSound current = casSound.makeSound(mgr, "Test.sound", "new");
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.Same(current, mgr.getSound("Test.sound"));
+            mgr.removeSound("Test.sound");
         }
 
         [Fact]

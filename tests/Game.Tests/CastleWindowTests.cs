@@ -85,6 +85,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALegacyRowOrColumnGroupIsRebuiltWithAllItsButtons()
+        {
+            cuiWindow top = cuiWindow.makeWindow(null, "Top");
+            foreach (cuiRadioButtonGroupLegacy group in new[] { cuiRadioButtonGroupLegacy.makeRow(top, 3, name: "Row"), cuiRadioButtonGroupLegacy.makeColumn(top, 3, name: "Column") })
+            {
+                cuiRadioButtonGroupLegacy copy = (cuiRadioButtonGroupLegacy)cuiFactory.make(group.getWindowData(), top);
+                Assert.NotNull(copy.getButton(2));
+            }
+        }
+
+        [Fact]
         public void AScreenRelativeWidthOnlyPositionSetsXAndKeepsY()
         {
             cuiWindow panel = cuiWindow.makeWindow(ManagedTopWindow(), "Panel");
