@@ -123,9 +123,9 @@ namespace Castle.Utilities
 				book.AddBefore(addAtNode, makePair(pageNumber, controller));
 				if (overwritePageNum)
 				{
-					// The replaced controller leaves the order only; nothing here takes it out of
-					// the group membership.
+					// The replaced controller leaves the group membership as well as the order.
 					book.Remove(addAtNode);
+					base.remove(addAtNode.Value.Value);
 				}
 			}
 
@@ -163,16 +163,16 @@ namespace Castle.Utilities
 		}
 
 		/// <summary>
-		/// Override for remove(controller). Page controllers are removed from the order, others from the group.
+		/// Override for remove(controller). Page controllers are removed from the order and the group, others from the group.
 		/// </summary>
 		public override void remove(cauController controller)
 		{
-			// Page controllers are taken out of the order only, and base.remove is not called for
-			// them. Every other controller goes through the base group removal.
+			// Page controllers are taken out of the order and then out of the group. Every other
+			// controller goes through the base group removal.
 			if (controller is cauPageController)
 			{
 				removePageFromOrder(controller as cauPageController);
-				
+				base.remove(controller);
 			}
 			else
 			{
