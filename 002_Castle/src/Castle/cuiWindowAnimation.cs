@@ -30,6 +30,10 @@ namespace Castle
                 if (key.timePoint > newKey.timePoint)
                 {
                     seq.Insert(index, newKey);
+                    if (state == cuiWindowAnimation.AnimationState.PLAYING)
+                        generateSplines();
+                    else
+                        splines.Clear();
                     return;
                 }
 
@@ -128,6 +132,8 @@ namespace Castle
                         if (loop)
                         {
                             currentTime = currentTime % seq[seq.Count - 1].timePoint;
+                            if (currentTime < 0)
+                                currentTime += seq[seq.Count - 1].timePoint;
                         }
                         else
                         {
