@@ -166,8 +166,8 @@ namespace Castle
                 playSound(state, ButtonStateTransition.Exit);
                 State = ButtonState.Focused;
 
-                if(onHoverDelegate != null)
-                    onHoverDelegate.Invoke(this);
+                if(onFocusDelegate != null)
+                    onFocusDelegate.Invoke(this);
                 playSound(State, ButtonStateTransition.Enter);
             }
         }
