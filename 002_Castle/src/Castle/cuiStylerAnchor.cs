@@ -130,7 +130,7 @@ namespace Castle {
       target.OnSizeEvent += targetEventSize;
       target.OnParentEvent += targetParentEvent;
       addParentEvents(target.Parent);
-      base.removeTargetEvents(target);
+      base.addTargetEvents(target);
     } // addTargetEvents
     
     

@@ -184,7 +184,7 @@ namespace Castle {
       target.OnParentEvent += targetParentEvent;
       target.OnWindowUpdateEvent += OnUpdate;
       addParentEvents(target.Parent);
-      base.removeTargetEvents(target);
+      base.addTargetEvents(target);
     } // addTargetEvents
 
     // When a new parent is assigned to the target, update the event bindings
