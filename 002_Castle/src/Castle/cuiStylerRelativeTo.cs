@@ -82,7 +82,7 @@ namespace Castle {
       if (preventFallacy || Target == null || Source == null || Source == Target)
         return;
       preventFallacy = true;
-      Vector2i targetSize = Target.Size;
+      Vector2i targetSize = Target.Size - padding;
       if (sizeOptions == RelativeOptions.HEIGHT)
         targetSize = new Vector2i(size.x * Source.Size.y, size.y * Source.Size.y);
       else if (sizeOptions == RelativeOptions.WIDTH)
@@ -90,9 +90,9 @@ namespace Castle {
       else if (sizeOptions == RelativeOptions.WIDTHHEIGHT)
         targetSize = new Vector2i(size.x * Source.Size.x, size.y * Source.Size.y);
       else if (sizeOptions == RelativeOptions.WIDTHONLY)
-        targetSize = new Vector2i(size.x * Source.Size.x, Target.Size.y);
+        targetSize = new Vector2i(size.x * Source.Size.x, targetSize.y);
       else if (sizeOptions == RelativeOptions.HEIGHTONLY)
-        targetSize = new Vector2i(Target.Size.x, size.y * Source.Size.y);
+        targetSize = new Vector2i(targetSize.x, size.y * Source.Size.y);
 
       if (targetSize + padding != Target.Size)
         Target.Size = targetSize + padding;
@@ -108,9 +108,9 @@ namespace Castle {
       else if (posOptions == RelativeOptions.WIDTHHEIGHT)
         targetPos = new Vector2i(pos.x * Source.Size.x, pos.y * Source.Size.y) - parentScreenPos + Source.ScreenPos + AppliableOffset;
       else if (posOptions == RelativeOptions.WIDTHONLY)
-        targetPos = new Vector2i(pos.x * Source.Size.x, Target.Pos.y) - parentScreenPos + Source.ScreenPos + AppliableOffset;
+        targetPos = new Vector2i((int)(pos.x * Source.Size.x) - parentScreenPos.x + Source.ScreenPos.x + AppliableOffset.x, Target.Pos.y);
       else if (posOptions == RelativeOptions.HEIGHTONLY)
-        targetPos = new Vector2i(Target.Pos.x, pos.y * Source.Size.y) - parentScreenPos + Source.ScreenPos + AppliableOffset;
+        targetPos = new Vector2i(Target.Pos.x, (int)(pos.y * Source.Size.y) - parentScreenPos.y + Source.ScreenPos.y + AppliableOffset.y);
 
       if (targetPos != Target.Pos)
         Target.Pos = targetPos;

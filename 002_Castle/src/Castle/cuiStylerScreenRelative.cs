@@ -75,7 +75,7 @@ namespace Castle {
                 return;
             preventFallacy = true;
             Vector2i wRes = Target.WindowManager.getViewport().Resolution;
-            Vector2i targetSize = Target.Size;
+            Vector2i targetSize = Target.Size - padding;
             //do size
             if (sizeOptions == RelativeOptions.HEIGHT)
                 targetSize = new Vector2i(size.x * wRes.y, size.y * wRes.y);
