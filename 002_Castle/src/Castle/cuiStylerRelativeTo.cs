@@ -22,6 +22,10 @@ namespace Castle {
       this.pos = copy.pos;
       posOptions = copy.posOptions;
       sizeOptions = copy.sizeOptions;
+      padding = copy.padding;
+      useRelativeOffset = copy.useRelativeOffset;
+      offset = copy.offset;
+      relativeOffset = copy.relativeOffset;
     }
 
     public cuiStylerRelativeTo setSize(RelativeOptions options, Vector2f relative) {

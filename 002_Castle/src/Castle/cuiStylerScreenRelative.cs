@@ -14,6 +14,7 @@ namespace Castle {
             this.pos = copy.pos;
             posOptions = copy.posOptions;
             sizeOptions = copy.sizeOptions;
+            padding = copy.padding;
         }
 
         public cuiStylerScreenRelative setSize(RelativeOptions options, Vector2f relative) {

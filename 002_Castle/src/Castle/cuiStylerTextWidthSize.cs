@@ -8,6 +8,9 @@ namespace Castle {
 
         public cuiStylerTextWidthSize(cuiStylerTextWidthSize copy)
             : base(copy) {
+            useRelativeRange = copy.useRelativeRange;
+            range = copy.range;
+            relativeRange = copy.relativeRange;
         }
 
         public Vector2i Range {

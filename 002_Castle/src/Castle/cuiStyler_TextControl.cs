@@ -20,7 +20,9 @@ namespace Castle
         protected cuiStyler_TextControl(cuiStyler_TextControl copy)
             : base(copy)
         {
-
+            useRelativeOffset = copy.useRelativeOffset;
+            offset = copy.offset;
+            relativeOffset = copy.relativeOffset;
         }
 
         public cuiTextControl SourceText
@@ -127,6 +129,11 @@ namespace Castle
                     return offset;
                 }
             }
+        }
+
+        public override cuiStyler copy()
+        {
+            return new cuiStyler_TextControl(this);
         }
 
         protected virtual void removeSourceEvents(cuiTextControl source)
