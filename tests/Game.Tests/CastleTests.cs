@@ -72,6 +72,8 @@ namespace Game.Tests
             manager.setTopWindow(top);
             int clicks = 0;
             button.onClickDelegate += sender => clicks++;
+            string changed = null;
+            field.onValueChange += value => changed = value;
 
             foreach (int y in new[] { 120, 200 })
             {
@@ -90,6 +92,7 @@ namespace Game.Tests
                 Engine.Frame();
             }
             Assert.Equal("osy", field.Value);
+            Assert.Equal("osy", changed);
             Assert.Contains("osy|", Engine.VisibleTexts());
         }
 
@@ -169,6 +172,20 @@ namespace Game.Tests
             Assert.Equal(new[] { "Intro", "Extra", "5" }, tabs.getTabs());
             Assert.Same(first, tabs.getPage("Extra", 0));
             Assert.Same(second, tabs.getPage(5, 0));
+        }
+
+        [Fact]
+        public void ARemovedOrReplacedPageLeavesTheBooksGroup()
+        {
+            cauPageController first = new cauPageController_Base(), second = new cauPageController_Base();
+            cauBookController book = new cauBookController_Base();
+            book.addPageToOrder(1, first);
+            book.addPageToOrder(1, second);
+            Assert.False(book.has(first));
+
+            book.remove(second);
+            Assert.False(book.has(second));
+            Assert.Empty(book.getGroup());
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using Castle;
 using Castle.Units;
 using UnityEngine;
@@ -40,6 +41,7 @@ namespace Game.Tests
             cuiWindow item = cuiWindow.makeWindow(cuiWindow.makeWindow(top, "Menu"), "Item");
 
             Assert.Same(item, top.getWindowByPath("Menu:Item"));
+            Assert.Equal("Top:Menu:Item", item.getURL().URL);
             Assert.Null(top.getWindowByPath("Menu:Missing"));
             Assert.Null(top.getWindowByPath<cuiWindow>("Menu:Missing"));
         }
@@ -95,6 +97,79 @@ namespace Game.Tests
             new cuiStylerScreenRelative { Target = window }.setPos(cuiStylerScreenRelative.RelativeOptions.WIDTHONLY, new Vector2f(0.5f, 0.25f));
 
             Assert.Equal(new Vector2i(Screen.width / 2 - 100, 9), window.Pos);
+        }
+
+        [Fact]
+        public void AnAnimationPlaysAKeyAddedBeforeAnotherAndLoopsBackwards()
+        {
+            cuiWindow top = ManagedTopWindow();
+            cuiWindow forward = cuiWindow.makeWindow(top, "Forward"), backward = cuiWindow.makeWindow(top, "Backward");
+            cuiWindowAnimation played = new cuiWindowAnimation(forward);
+            played.addKey(new cuiWindowAnimation.AnimationKey(0, true, new Vector2i(0, 0), new Vector2i(10, 10)));
+            played.addKey(new cuiWindowAnimation.AnimationKey(2, true, new Vector2i(200, 0), new Vector2i(10, 10)));
+            played.play();
+            played.addKey(new cuiWindowAnimation.AnimationKey(1, true, new Vector2i(0, 0), new Vector2i(10, 10)));
+            cuiWindowAnimation looped = new cuiWindowAnimation(backward) { Loop = true, Speed = -1 };
+            looped.addKey(new cuiWindowAnimation.AnimationKey(0, true, new Vector2i(0, 0), new Vector2i(10, 10)));
+            looped.addKey(new cuiWindowAnimation.AnimationKey(1, true, new Vector2i(100, 0), new Vector2i(10, 10)));
+            looped.play();
+
+            for (int frame = 0; frame < 60; frame++)
+                Engine.Frame();
+
+            Assert.InRange(forward.Pos.x, 35, 45);
+            Assert.InRange(backward.Pos.x, 75, 85);
+        }
+
+        [Fact]
+        public void ARelativeStylerAppliedAgainKeepsWhatItsOptionsDoNotSet()
+        {
+            cuiWindow top = ManagedTopWindow();
+            cuiWindow source = cuiWindow.makeWindow(top, "Source");
+            source.Pos = new Vector2i(100, 200);
+            source.Size = new Vector2i(100, 50);
+            cuiWindow window = cuiWindow.makeWindow(top, "Window"), screenWindow = cuiWindow.makeWindow(top, "Screen");
+            window.Pos = new Vector2i(0, 10);
+            window.Size = screenWindow.Size = new Vector2i(30, 30);
+
+            cuiStylerRelativeTo relative = new cuiStylerRelativeTo { Source = source, Target = window, Padding = new Vector2i(4, 4) };
+            relative.setSize(cuiStylerRelativeTo.RelativeOptions.WIDTHONLY, new Vector2f(0.5f, 0)).setPos(cuiStylerRelativeTo.RelativeOptions.WIDTHONLY, new Vector2f(0.5f, 0)).apply();
+            new cuiStylerScreenRelative { Target = screenWindow, Padding = new Vector2i(4, 4) }.setSize(cuiStylerScreenRelative.RelativeOptions.WIDTHONLY, new Vector2f(0.5f, 0)).apply();
+
+            Assert.Equal(new Vector2i(54, 30), window.Size);
+            Assert.Equal(new Vector2i(150, 10), window.Pos);
+            Assert.Equal(new Vector2i(Screen.width / 2 + 4, 30), screenWindow.Size);
+        }
+
+        [Fact]
+        public void ACopiedStylerKeepsItsSettings()
+        {
+            cuiStyler_Base[] stylers = {
+                new cuiStylerRelativeTo { Padding = new Vector2i(3, 3), Offset = new Vector2i(2, 2) },
+                new cuiStylerScreenRelative { Padding = new Vector2i(3, 3) },
+                new cuiStylerSimpleTextSize { Range = new Vector2i(10, 20), Offset = new Vector2i(1, 1) },
+                new cuiStylerTextWidthSize { RelativeRange = new Vector2f(0.1f, 0.2f) },
+            };
+            static string Settings(cuiStyler styler) => string.Join(";", ((cuiStyler_Base)styler).getSerialAttributes().Select(a => a.Key + "=" + a.Value));
+
+            foreach (cuiStyler_Base styler in stylers)
+                Assert.Equal(Settings(styler), Settings(styler.copy()));
+        }
+
+        [Fact]
+        public void ARemovedTextStylerNoLongerSizesItsTarget()
+        {
+            cuiWindow top = ManagedTopWindow();
+            cuiTextField field = cuiTextField.makeTextField(top, "one", "Field");
+            field.Size = new Vector2i(200, 20);
+            cuiWindow label = cuiWindow.makeWindow(top, "Label");
+            cuiStylerSimpleTextSize styler = new cuiStylerSimpleTextSize { Source = field, Target = label };
+            Vector2i sized = label.Size;
+
+            styler.remove();
+            field.Value = "one\ntwo\nthree";
+
+            Assert.Equal(sized, label.Size);
         }
     }
 }
