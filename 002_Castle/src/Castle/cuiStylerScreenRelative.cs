@@ -14,6 +14,7 @@ namespace Castle {
             this.pos = copy.pos;
             posOptions = copy.posOptions;
             sizeOptions = copy.sizeOptions;
+            padding = copy.padding;
         }
 
         public cuiStylerScreenRelative setSize(RelativeOptions options, Vector2f relative) {
@@ -75,7 +76,7 @@ namespace Castle {
                 return;
             preventFallacy = true;
             Vector2i wRes = Target.WindowManager.getViewport().Resolution;
-            Vector2i targetSize = Target.Size;
+            Vector2i targetSize = Target.Size - padding;
             //do size
             if (sizeOptions == RelativeOptions.HEIGHT)
                 targetSize = new Vector2i(size.x * wRes.y, size.y * wRes.y);

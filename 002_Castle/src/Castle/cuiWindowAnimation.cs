@@ -31,6 +31,10 @@ namespace Castle
                 if (key.timePoint > newKey.timePoint)
                 {
                     seq.Insert(index, newKey);
+                    if (state == cuiWindowAnimation.AnimationState.PLAYING)
+                        generateSplines();
+                    else
+                        splines.Clear();
                     return;
                 }
 
@@ -129,6 +133,8 @@ namespace Castle
                         if (loop)
                         {
                             currentTime = currentTime % seq[seq.Count - 1].timePoint;
+                            if (currentTime < 0)
+                                currentTime += seq[seq.Count - 1].timePoint;
                         }
                         else
                         {
