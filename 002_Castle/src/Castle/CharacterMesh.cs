@@ -174,6 +174,8 @@ namespace Castle
 
 		protected void setCursorPosition(int value)
 		{
+			// breaks are not drawn: the first drawn letter at or past the cursor, by its place in the text
+			int index = this.allCharacters.FindIndex(letter => letter.totalPosition >= value);
 			if (value == 0 || this.allCharacters.Count == 0)
 			{
 				var horzOffset = 0.0f;
@@ -198,15 +200,17 @@ namespace Castle
 				this.cursorMesh.deltaX = horzOffset - this.cursorMesh.width / 2.0f;
 				this.cursorMesh.deltaY = 0;
 			}
-			else if (value < this.allCharacters.Count)
+			else if (index == 0 || (index > 0 && allCharacters[index].totalPosition == value))
 			{
-				cursorMesh.deltaX = allCharacters[value].Vert(0).x - this.cursorMesh.width / 2.0f;
-				cursorMesh.deltaY = -1 * allCharacters[value].line * style.lineHeight;	
+				cursorMesh.deltaX = allCharacters[index].Vert(0).x - this.cursorMesh.width / 2.0f;
+				cursorMesh.deltaY = -1 * allCharacters[index].line * style.lineHeight;	
 			}
-			else if (value >= this.allCharacters.Count)
+			else
 			{
-				cursorMesh.deltaX = allCharacters[this.allCharacters.Count - 1].Vert(1).x;
-				cursorMesh.deltaY = -1 * allCharacters[this.allCharacters.Count - 1].line * style.lineHeight;
+				// after the last drawn letter before the cursor
+				var before = allCharacters[(index < 0 ? this.allCharacters.Count : index) - 1];
+				cursorMesh.deltaX = before.Vert(1).x;
+				cursorMesh.deltaY = -1 * before.line * style.lineHeight;
 			}
 			cursorPosition = value;
 		}
