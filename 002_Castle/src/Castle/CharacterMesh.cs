@@ -37,7 +37,7 @@ namespace Castle
 			set {
 				if (showCursor != value) {
 					showCursor = value;
-					setMesh(allCharacters);
+					updateMeshByHeight();
 					if (onUpdateMeshEvent != null)
 						onUpdateMeshEvent();
 				}
@@ -50,7 +50,7 @@ namespace Castle
 			set {
 				if (cursorPosition != value) {
 					this.setCursorPosition(value);
-					setMesh(allCharacters);
+					updateMeshByHeight();
 					if (onUpdateMeshEvent != null)
 						onUpdateMeshEvent();
 				}
@@ -95,6 +95,7 @@ namespace Castle
 			this.setStyle(style, viewportHeight);
 
 			this.maxWidth = maxWidth;
+			this.availableHeight = availableHeight;
 			this.showCursor = showCursor;
 			this.multiline = multiline;
 
@@ -781,7 +782,7 @@ namespace Castle
 		{
 			this.generateCursor();
 			this.setUV(this.allCharacters);
-			this.setMesh(this.allCharacters);
+			this.updateMeshByHeight();
 			if (onUpdateMeshEvent != null)
 				onUpdateMeshEvent();
 		}
