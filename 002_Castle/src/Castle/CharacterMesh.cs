@@ -561,6 +561,7 @@ namespace Castle
 
 				offsetX += letter.width;
 				letter.line += 1;
+				letter.topEdge = offsetY - style.lineHeight;
 				nextLine.Add(letter);
 
 				if (letter.isUnderlined)
