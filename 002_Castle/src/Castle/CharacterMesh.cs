@@ -793,11 +793,11 @@ namespace Castle
 			foreach (var letter in list) {
 				CharacterInfo theChar;
 				FontStyle fontStyle = FontStyle.Normal;
-				if (letter.node.bold && letter.node.italic) { 
+				if (letter.node.bold && letter.node.italic || (letter.node.italic && letter.node.anchor != string.Empty)) { 
 					fontStyle = FontStyle.BoldAndItalic;
 				} else if (letter.node.italic) { 
 					fontStyle = FontStyle.Italic;
-				}else if (letter.node.bold) { 
+				}else if (letter.node.bold || letter.node.anchor != string.Empty) { 
 					fontStyle = FontStyle.Bold;
 				}
 
