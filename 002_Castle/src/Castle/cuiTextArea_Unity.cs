@@ -264,7 +264,7 @@ namespace Castle
         {
             string fullText = DrawValue;
             string subString = string.Empty;
-            if ((fullText.Length > 0) && (CursorPosition < fullText.Length))
+            if ((fullText.Length > 0) && (CursorPosition <= fullText.Length))
             {
                 subString = DrawValue.Substring(0, CursorPosition);
             }
