@@ -161,10 +161,6 @@ namespace Castle
             {
                 if (mouseEvent.isButton(0, cuiMouseEvent.MouseState.PRESS))
                 {
-                    UnityEngine.Rect r = getDrawRect();
-                    r.x -= ScrollPosition.x;
-                    r.y -= ScrollPosition.y;
-                    r.height = Size.y * 10;
                     CursorPosition = returnStringIndex(mouseEvent.Pos);
                     mouseEvent.use();
                     startMousePos = mouseEvent.Pos;
@@ -194,9 +190,13 @@ namespace Castle
 
         protected override int returnStringIndex(Units.Vector2i pt)
         {
-            // Measured over the drawn text; past the cursor, step back over its mark
+            // Measured over the drawn text where it is drawn, scrolled; past the cursor, step back over its mark
+            UnityEngine.Rect r = getDrawRect();
+            r.x -= ScrollPosition.x;
+            r.y -= ScrollPosition.y;
+            r.height = Size.y * 10;
             string drawn = getDrawValue();
-            int index = getRenderStyle().GetCursorStringIndex(getDrawRect(), new GUIContent(drawn), new Vector2(pt.x, pt.y));
+            int index = getRenderStyle().GetCursorStringIndex(r, new GUIContent(drawn), new Vector2(pt.x, pt.y));
             return (drawn.Length > DrawValue.Length && index > CursorPosition) ? index - 1 : index;
         }
 
