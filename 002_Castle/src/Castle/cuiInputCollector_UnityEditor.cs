@@ -172,7 +172,7 @@ namespace Castle
                     buttons[i] = cuiMouseEvent.MouseState.UP;
                 }
             }
-            Castle.Units.Vector2i pt = new Units.Vector2i(0, 0);
+            Castle.Units.Vector2i pt = (prev != null) ? prev.Pos : new Units.Vector2i(0, 0);
             foreach (Event me in eves)
             {
                 if (me.isMouse)
