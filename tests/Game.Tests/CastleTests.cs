@@ -94,6 +94,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheEditorInputCollectorKeepsTheMousePositionOnAFrameWithoutMouseEvents()
+        {
+            cuiInputCollector_UnityEditor input = new cuiInputCollector_UnityEditor();
+            input.addUnityEvent(new UnityEngine.Event { type = EventType.MouseDown, button = 0, mousePosition = new Vector2(30, 40) });
+            input.update();
+            input.update();
+            Assert.Equal(new Vector2i(30, 40), input.getMousePos(null));
+        }
+
+        [Fact]
         public void ALayoutReadsTheLayoutFileItReferences()
         {
             string file = Path.Combine(Path.GetTempPath(), "castle-layout-" + Guid.NewGuid() + ".xml");

@@ -71,6 +71,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATextAreaScrollsToTheCursorAtTheEndAndAClickCountsTheScroll()
+        {
+            cuiWindow top = ManagedTopWindow();
+            cuiTextArea_Unity area = (cuiTextArea_Unity)cuiTextArea.makeTextArea(top, "a\nb\nc\nd\ne\nf\ng\nh", "Area");
+            area.Pos = new Vector2i(100, 100);
+            area.Size = new Vector2i(200, 50);
+            top.WindowManager.setWindowFocus(area);
+
+            area.CursorPosition = area.Value.Length;
+            // The last of the eight 19-pixel lines lies in the 50-pixel view
+            Assert.InRange(area.ScrollPosition.y, 8 * 19 - 50, 7 * 19);
+            // The top of the view shows g
+            Click(104, 110);
+            Assert.Equal(12, area.CursorPosition);
+        }
+
+        [Fact]
+        public void ACharacterMeshPutsTheCursorByTheTextAndKeepsToItsHeight()
+        {
+            GUIStyle style = new GUIStyle { font = new Font(), fontSize = 16 };
+            CharacterMesh text = new CharacterMesh(style, new TextDOM("ab\ncd"), 200, -1, 600, true, 0);
+            // The mesh holds four vertices for each of a, b, c, d, then the cursor's: at the break it follows b, past it it comes before c
+            foreach ((int position, int corner) in new[] { (2, 5), (3, 8) })
+            {
+                text.CursorPosition = position;
+                Vector3[] v = text.mesh.vertices;
+                Assert.InRange(v[v.Length - 4].x - v[corner].x, -2f, 2f);
+                Assert.InRange(v[v.Length - 4].y - v[corner].y, -style.lineHeight / 2, style.lineHeight / 2);
+            }
+
+            // One line high: the second line is left out, also when the cursor moves or the font's texture is rebuilt
+            text = new CharacterMesh(style, new TextDOM("ab\ncd"), 200, style.lineHeight, 600, true, 0);
+            Assert.True(text.mesh.bounds.min.y > -style.lineHeight);
+            text.CursorPosition = 1;
+            Assert.True(text.mesh.bounds.min.y > -style.lineHeight);
+            text.ShowCursor = false;
+            Assert.True(text.mesh.bounds.min.y > -style.lineHeight);
+            style.font.textureRebuildCallback();
+            Assert.True(text.mesh.bounds.min.y > -style.lineHeight);
+        }
+
+        [Fact]
         public void SelectingARadioButtonFromCodeReleasesTheOtherInAnExclusiveGroup()
         {
             cuiRadioButtonGroup group = cuiRadioButtonGroup.makeRadioButtonGroup(ManagedTopWindow(), "", "Group");
