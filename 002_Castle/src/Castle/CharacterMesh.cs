@@ -37,7 +37,7 @@ namespace Castle
 			set {
 				if (showCursor != value) {
 					showCursor = value;
-					setMesh(allCharacters);
+					updateMeshByHeight();
 					if (onUpdateMeshEvent != null)
 						onUpdateMeshEvent();
 				}
@@ -50,7 +50,7 @@ namespace Castle
 			set {
 				if (cursorPosition != value) {
 					this.setCursorPosition(value);
-					setMesh(allCharacters);
+					updateMeshByHeight();
 					if (onUpdateMeshEvent != null)
 						onUpdateMeshEvent();
 				}
@@ -95,6 +95,7 @@ namespace Castle
 			this.setStyle(style, viewportHeight);
 
 			this.maxWidth = maxWidth;
+			this.availableHeight = availableHeight;
 			this.showCursor = showCursor;
 			this.multiline = multiline;
 
@@ -174,6 +175,8 @@ namespace Castle
 
 		protected void setCursorPosition(int value)
 		{
+			// breaks are not drawn: the first drawn letter at or past the cursor, by its place in the text
+			int index = this.allCharacters.FindIndex(letter => letter.totalPosition >= value);
 			if (value == 0 || this.allCharacters.Count == 0)
 			{
 				var horzOffset = 0.0f;
@@ -198,15 +201,17 @@ namespace Castle
 				this.cursorMesh.deltaX = horzOffset - this.cursorMesh.width / 2.0f;
 				this.cursorMesh.deltaY = 0;
 			}
-			else if (value < this.allCharacters.Count)
+			else if (index == 0 || (index > 0 && allCharacters[index].totalPosition == value))
 			{
-				cursorMesh.deltaX = allCharacters[value].Vert(0).x - this.cursorMesh.width / 2.0f;
-				cursorMesh.deltaY = -1 * allCharacters[value].line * style.lineHeight;	
+				cursorMesh.deltaX = allCharacters[index].Vert(0).x - this.cursorMesh.width / 2.0f;
+				cursorMesh.deltaY = -1 * allCharacters[index].line * style.lineHeight;	
 			}
-			else if (value >= this.allCharacters.Count)
+			else
 			{
-				cursorMesh.deltaX = allCharacters[this.allCharacters.Count - 1].Vert(1).x;
-				cursorMesh.deltaY = -1 * allCharacters[this.allCharacters.Count - 1].line * style.lineHeight;
+				// after the last drawn letter before the cursor
+				var before = allCharacters[(index < 0 ? this.allCharacters.Count : index) - 1];
+				cursorMesh.deltaX = before.Vert(1).x;
+				cursorMesh.deltaY = -1 * before.line * style.lineHeight;
 			}
 			cursorPosition = value;
 		}
@@ -556,6 +561,7 @@ namespace Castle
 
 				offsetX += letter.width;
 				letter.line += 1;
+				letter.topEdge = offsetY - style.lineHeight;
 				nextLine.Add(letter);
 
 				if (letter.isUnderlined)
@@ -777,7 +783,7 @@ namespace Castle
 		{
 			this.generateCursor();
 			this.setUV(this.allCharacters);
-			this.setMesh(this.allCharacters);
+			this.updateMeshByHeight();
 			if (onUpdateMeshEvent != null)
 				onUpdateMeshEvent();
 		}
@@ -787,11 +793,11 @@ namespace Castle
 			foreach (var letter in list) {
 				CharacterInfo theChar;
 				FontStyle fontStyle = FontStyle.Normal;
-				if (letter.node.bold && letter.node.italic) { 
+				if (letter.node.bold && letter.node.italic || (letter.node.italic && letter.node.anchor != string.Empty)) { 
 					fontStyle = FontStyle.BoldAndItalic;
 				} else if (letter.node.italic) { 
 					fontStyle = FontStyle.Italic;
-				}else if (letter.node.bold) { 
+				}else if (letter.node.bold || letter.node.anchor != string.Empty) { 
 					fontStyle = FontStyle.Bold;
 				}
 
