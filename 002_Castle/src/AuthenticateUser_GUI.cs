@@ -326,7 +326,7 @@ public class AuthenticateUser_GUI
 		
 		guestButton = cuiButton.makeButton(topWindow, "Login as Guest", "Authenication.GuestLogin");
 		guestButton.sizeRelativeToParent(0.5f, 0.08f);
-		cuiSizer.centerHorizontalOnParent(guestButton, (int)((loginGroup.Pos.y + loginGroup.Size.y) * 1.05f));
+		cuiSizer.centerHorizontalOnParent(guestButton, (int)((loginButton.Pos.y + loginButton.Size.y) * 1.02f));
 		guestButton.onClickDelegate += onGuestLogin;
 		guestButton.Font = textFont;
 		guestButton.setTexture(cuiButton.ButtonState.Normal, cuiTexturedWindow.makeTexturedWindow(null, "CastleResources/Textures/shadeBackground", string.Empty));
