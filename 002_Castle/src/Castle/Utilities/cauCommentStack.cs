@@ -18,8 +18,8 @@ namespace Castle.Utilities
 	public class cauCommentStack
 	{
 		/// <summary>
-		/// The position of the first window ever added; after a removal, the new head slides back
-		/// here.
+		/// The screen position of the first window ever added; after a removal, the new head slides
+		/// back here.
 		/// </summary>
 		private Vector2i screenPos;
 		private cuiWindowAnimation topAnimation;

@@ -1,7 +1,7 @@
 /*
  * Routes each new comment window to the first existing stack it overlaps. If none overlaps, it
- * starts a new stack anchored at the window's position, discarding emptied stacks found along the
- * way.
+ * starts a new stack anchored at the window's screen position, discarding emptied stacks found
+ * along the way.
  */
 namespace Castle.Utilities
 {
@@ -50,7 +50,7 @@ namespace Castle.Utilities
 				}
 			}
 			//Otherwise, make a new stack specifically for this window at the top.
-			cauCommentStack cauCommentStack = new cauCommentStack(window.Pos);
+			cauCommentStack cauCommentStack = new cauCommentStack(window.ScreenPos);
 			cauCommentStack.addWindow(window);
 			commentStackList.Add(cauCommentStack);
 		}
