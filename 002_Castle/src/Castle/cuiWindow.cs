@@ -779,7 +779,7 @@ namespace Castle
             set
             {
                 if (Parent != null)
-                    Pos = value - Parent.ScreenPos;
+                    Pos = value - Parent.ScreenPos - (Parent.isBackground(this) ? new Vector2i(0, 0) : Parent.ChildScreenOffset);
                 else
                 
                     Pos = value;
