@@ -60,7 +60,7 @@ namespace Castle
         //scrolls the window based on percentage of a pane (eg. 0 equals current scroll, 0.5f equals 1/2 the pane down, 1.0f equals a pane down)
         public void scrollPercent(Vector2f direction)
         {
-            ScrollPos = ScrollPos + new Vector2i(new Vector2f(ScrollSize) * direction);
+            ScrollPos = ScrollPos + new Vector2i(new Vector2f(Size) * direction);
         }
 
         //scrolling window can automatically size themselves based on the sub window positions
