@@ -471,7 +471,7 @@ namespace Castle
 							{
 								if(isColumn)
 								{
-									array[r][c].Pos = new Vector2i(r * rowWidth, c * colWidth);
+									array[r][c].Pos = new Vector2i(r * (value.x / array.Length), c * (value.y / array[r].Length));
 								}
 								else
 								{
