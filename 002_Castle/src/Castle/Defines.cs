@@ -40,7 +40,7 @@ namespace Castle
         /// </summary>
         public enum Keycode
         {
-            A, B, C, D, E, F, G, H, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, 
+            A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, 
             Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
             NumPad0, NumPad1, NumPad2, NumPad3, NumPad4, NumPad5, NumPad6, NumPad7, NumPad8, NumPad9, NumPadEnter,
             ENTER, SPACE, DELETE, BACKSPACE, CTRL_RIGHT, CTRL_LEFT, ALT_RIGHT, ALT_LEFT, ESC, LEFT, RIGHT, UP, DOWN, NONE, TAB, SHIFT_LEFT, SHIFT_RIGHT,
@@ -58,6 +58,7 @@ namespace Castle
             if (castleKeyCode == Keycode.F) { return UnityEngine.KeyCode.F; }
             if (castleKeyCode == Keycode.G) { return UnityEngine.KeyCode.G; }
             if (castleKeyCode == Keycode.H) { return UnityEngine.KeyCode.H; }
+            if (castleKeyCode == Keycode.I) { return UnityEngine.KeyCode.I; }
             if (castleKeyCode == Keycode.J) { return UnityEngine.KeyCode.J; }
             if (castleKeyCode == Keycode.K) { return UnityEngine.KeyCode.K; }
             if (castleKeyCode == Keycode.L) { return UnityEngine.KeyCode.L; }
