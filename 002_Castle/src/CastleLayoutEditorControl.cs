@@ -44,7 +44,8 @@ public class CastleLayoutEditorControl : MonoBehaviour
 		{
 			windowManager=cuiWindowManager_Unity.get();
 
-			onSetTopWindow(windowManager.getTopWindow());
+			if(windowManager!=null)
+				onSetTopWindow(windowManager.getTopWindow());
 		}
 		
 		if(WysWidget==null)
