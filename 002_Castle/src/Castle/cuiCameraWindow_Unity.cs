@@ -115,7 +115,8 @@ namespace Castle
                 if (this.fov != value)
                 {
                     this.fov = value;
-                    this.camera.fieldOfView = value;
+                    if (this.camera != null)
+                        this.camera.fieldOfView = value;
                 }
             }
         }
