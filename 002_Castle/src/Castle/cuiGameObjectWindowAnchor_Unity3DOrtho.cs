@@ -242,8 +242,8 @@ namespace Castle
 					if (target.Parent != null) {
 						Parent = target.Parent.Anchor;
 					}
+					onObjectChange(target.getWindow(), target.UnityGameObject);
 				}
-				onObjectChange(target.getWindow(), target.UnityGameObject);
 			}
 		}
 	}

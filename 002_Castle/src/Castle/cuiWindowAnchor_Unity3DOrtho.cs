@@ -335,7 +335,7 @@ namespace Castle
                 }
 
 
-                this.WindowManager = aw.WindowManager;
+                this.WindowManager = aw != null ? aw.WindowManager : null;
                 this.RunUpdatePose();
 
             }
