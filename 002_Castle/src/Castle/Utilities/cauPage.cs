@@ -18,7 +18,7 @@ namespace Castle.Utilities
 			this.book = book;
 			this.dtMgr = dtMgr;
 			Type type = this.GetType ();
-			System.Reflection.MethodBase getPageNameMethod = type.GetMethod ("getPageName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+			System.Reflection.MethodBase getPageNameMethod = type.GetMethod ("getPageName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy);
 			topWindow = cuiWindow.makeWindow (parent, (string)getPageNameMethod.Invoke (null, null));
 			topWindow.Show = false;
 			topWindow.onWindowShowEvent += new Defines.OnWindowShow (privateOnPageShow);
@@ -89,7 +89,7 @@ namespace Castle.Utilities
 		public string getThisPageName ()
 		{
 			Type type = this.GetType ();
-			System.Reflection.MethodBase magicMethod = type.GetMethod ("getPageName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+			System.Reflection.MethodBase magicMethod = type.GetMethod ("getPageName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy);
 			return (string)magicMethod.Invoke (null, null);
 		}
 
