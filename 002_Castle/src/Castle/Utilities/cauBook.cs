@@ -525,7 +525,7 @@ using CommonGenius.Collections;
     public virtual void ShowPreviousPage()
     {
 		startCreate();
-      if(OnFirstPage())
+      if(OnFirstPage() || currentPageIndex < 0)
       {
         UnityEngine.Debug.Log("Can't show the previous page, we are on the first page of the book.");
         return;
@@ -642,9 +642,14 @@ using CommonGenius.Collections;
         // closed parent.
         if(topWindow.Show == false)
           gotoOpen();
-        // The remaining terms are rejoined together with the parameter and passed to showBook as
-        // the page string for the child.
-        if(terms.Length > 1)
+        // A page of the child is passed to showBook with the parameter as the page string for the
+        // child; any other next term is walked from the child, once it is shown.
+        if(terms.Length > 1 && !bookDict[nextBook].hasPage(terms[1]))
+        {
+          showBook(nextBook);
+          bookDict[nextBook].openURL(removeFirst(terms), param);
+        }
+        else if(terms.Length > 1)
           showBook(nextBook, String.Join(URL_DELIM.ToString(), removeFirst(terms))+param);
         else showBook(nextBook);
       }
@@ -766,7 +771,7 @@ using CommonGenius.Collections;
 	public cauPage getCurrentPageObject()
 	{
 		startCreate();
-		return pageDict[currentPageIndex];
+		return currentPageIndex >= 0 ? pageDict[currentPageIndex] : null;
 	}
 
     public String getPreviousPage()
