@@ -1435,7 +1435,7 @@ namespace Castle
                 return true;
             }
 
-            if (this.parent == windowManager.getTopWindow())
+            if (windowManager != null && this.parent == windowManager.getTopWindow())
             {
                 return false;
             }
