@@ -167,7 +167,7 @@ namespace Castle
         {
             if (Target != null)
             {
-                if (!Target.isDescendantOf(ancestorOfTarget) || Target == ancestorOfTarget)
+                if (Target.isDescendantOf(ancestorOfTarget) || Target == ancestorOfTarget)
                 {
                     return ancestorOfTarget.getWindowData();
                 }

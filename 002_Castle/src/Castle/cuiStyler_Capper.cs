@@ -101,7 +101,7 @@ namespace Castle{
         public override void apply()
         {
             if(Target != null){Castle.Utilities.DebugLight.log(GetType().ToString() + " apply to target " + Target.getPathToParent(null));}
-            if (preventFallacy) return;
+            if (preventFallacy || Target == null) return;
             preventFallacy = true;
 			
 			cuiWindowManager manager = Target.WindowManager;
