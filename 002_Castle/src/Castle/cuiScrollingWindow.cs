@@ -315,7 +315,7 @@ namespace Castle
             base.receiveMouseInput(mouseEvent);
         }
 
-        public bool Moving { get { return scrollVelocityX.isDone() && scrollVelocityY.isDone(); } }
+        public bool Moving { get { return scrollVelocityX != null && !(scrollVelocityX.isDone() && scrollVelocityY.isDone()); } }
 
         //variables used in active or momentum scrolling
         private bool scrolled = false;
