@@ -107,6 +107,9 @@ namespace Castle.Utilities
 
 		public static cURLAddressable getAddressable (cURL url, cURLAddressable startAt)
 		{
+			if (url.ElementCount == 0) {
+				return startAt;
+			}
 			if (startAt.getURLElement() == url.FirstElement && url.ElementCount == 1) {
 				return startAt;
 			}
