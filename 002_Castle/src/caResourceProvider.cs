@@ -41,6 +41,14 @@ public class caResourceProvider : MonoBehaviour
 		}
 	}
 
+	void OnEnable() {
+		list = null;
+	}
+
+	void OnDisable() {
+		list = null;
+	}
+
 	public void printAllNames() {
 		foreach (Object obj in this.resources) {
 			Debug.Log ("caResourceProvider Name: " + obj.name);
