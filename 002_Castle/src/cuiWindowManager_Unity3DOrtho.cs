@@ -23,6 +23,7 @@ public class cuiWindowManager_Unity3DOrtho : cuiWindowManager_Unity
     private bool updateRequest_Ortho3D = true;
 
     private static int castle_layer_counter = 32;
+    private static Stack<int> castle_layers_freed = new Stack<int>();
     public static void make()
     {
         GameObject go = new GameObject("Castle.Instance");              
@@ -45,7 +46,7 @@ public class cuiWindowManager_Unity3DOrtho : cuiWindowManager_Unity
     }
 
     protected int CullingMask { get { return 1 << castle_layer; } }
-    protected static int getNewCastleLayer() { castle_layer_counter--; return castle_layer_counter; }
+    protected static int getNewCastleLayer() { if (castle_layers_freed.Count > 0) return castle_layers_freed.Pop(); castle_layer_counter--; return castle_layer_counter; }
     
     public override int CASTLE_LAYER{get { return castle_layer; }}    
     public override float CastleDepthIncrement { get { return CASTLE_DEPTH_INCREMENT; } }
@@ -143,6 +144,9 @@ public class cuiWindowManager_Unity3DOrtho : cuiWindowManager_Unity
     {
         this.destroyAllWindows();
         cuiWindowManager_Unity.instances.Remove(this);
+        // A layer is taken at start, with guiHome: a child, which already reads as destroyed here.
+        if (!object.ReferenceEquals(this.guiHome, null))
+            castle_layers_freed.Push(this.castle_layer);
         cauGameObjectPool.DestroyThis(this.guiCamera);
         cauGameObjectPool.DestroyThis(this.guiTop);
         cauGameObjectPool.DestroyThis(this.guiHome);                
