@@ -281,13 +281,14 @@ namespace Castle
 		
 		protected void updatePose(int new_width,int new_height,int new_pos_x,int new_pos_y)
 		{
+			Vector2i parentSize=targetWindow.Parent!=null?targetWindow.Parent.Size:viewport.Resolution;
 			if(!targetWindow.UseRelativePos)
 			{
 				targetWindow.Pos=new Vector2i(new_pos_x,new_pos_y);
 			}
 			else
 			{
-				targetWindow.RelativePos=new Vector2f(new_pos_x/(targetWindow.Pos.x/targetWindow.RelativePos.x),new_pos_y/(targetWindow.Pos.y/targetWindow.RelativePos.y));
+				targetWindow.RelativePos=new Vector2f((float)new_pos_x/parentSize.x,(float)new_pos_y/parentSize.y);
 			}
 			
 			if(!targetWindow.UseRelativeSize)
@@ -296,7 +297,7 @@ namespace Castle
 			}
 			else
 			{
-				targetWindow.RelativeSize=new Vector2f(new_width/(targetWindow.Size.x/targetWindow.RelativeSize.x),new_height/(targetWindow.Size.y/targetWindow.RelativeSize.y));
+				targetWindow.RelativeSize=new Vector2f((float)new_width/parentSize.x,(float)new_height/parentSize.y);
 			}
 		}
 		
