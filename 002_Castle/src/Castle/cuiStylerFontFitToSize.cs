@@ -41,7 +41,7 @@ namespace Castle {
 					float newSize = font.FontSize / diff;
 					
 					if (newSize > FontMinimum){
-						font.FontSize = newSize;
+						font.FontSize = System.Math.Min(newSize, orginalFont.FontSize);
 					}
 					
 					if (reqY > Source.Size.y){
