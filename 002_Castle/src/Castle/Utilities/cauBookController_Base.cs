@@ -3,7 +3,8 @@
  * membership inherited from cauGroupController_Base. setPageOrder is the single insertion path,
  * and both addPageToOrder and addPageLast route through it. It removes the controller's old entry,
  * inserts the controller at its sorted position, replaces any entry with the same number, and then
- * adds the controller to the group. Lookups are linear scans, either by page number (getPage,
+ * adds the controller to the group; addPageToOrder first moves the pages at or after that number up
+ * by one, so none is replaced. Lookups are linear scans, either by page number (getPage,
  * which returns null on a miss) or by list position (getNthPage, getNthByPage). The position-based
  * and controller-based getters throw when nothing matches.
  */
@@ -42,6 +43,15 @@ namespace Castle.Utilities
 		/// </remarks>
 		public void addPageToOrder(int pageNumber, cauPageController controller)
 		{
+			// The pages from pageNumber on move up by one, so the page there is kept after this one.
+			removePageFromOrder(controller);
+			for (LinkedListNode<KeyValuePair<int, cauPageController>> node = book.First; node != null; node = node.Next)
+			{
+				if (node.Value.Key >= pageNumber)
+				{
+					node.Value = makePair(node.Value.Key + 1, node.Value.Value);
+				}
+			}
 			//Note that this will also remove it from this specific group before adding it.
 			setPageOrder(pageNumber, controller);
 		}

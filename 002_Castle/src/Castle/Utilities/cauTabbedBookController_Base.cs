@@ -16,7 +16,7 @@ namespace Castle.Utilities
 			if (!getTabs ().Contains (tab)) {
 				addTab (tab, tabs.Count == 0 ? 0 : tabs.Last.Value.Key + 1);
 			}
-			setPageOrder (getTabPosition (tab), pageNumber, controller);
+			addPageToOrder (getTabPosition (tab), pageNumber, controller);
 		}
 		public void addPageToOrder (int tab, int pageNumber, cauPageController controller)
 		{
@@ -27,7 +27,7 @@ namespace Castle.Utilities
 			if (!listed) {
 				addTab (tab.ToString (), tab);
 			}
-			setPageOrder (tab, pageNumber, controller);
+			getBook (tab).addPageToOrder (pageNumber, controller);
 		}
 		
 		public void setPageOrder (string tab, int pageNumber, cauPageController controller)
