@@ -118,6 +118,7 @@ namespace Game.Tests
             dt.loadSourceFromPath(file);
             Assert.Equal("Be <b>bold</b>, Tom &amp; Jerry: <i>10</i> <u>up</u>", dt.getText("Test.Marked").DomValue);
             Assert.Equal("Be bold, Tom & Jerry: 10 up", dt.getTextValue("Test.Marked"));
+            Assert.Equal("c", new TextDOM("a<b></b>c").getNodeAtIndex(1).text);
         }
 
         [Fact]
@@ -153,6 +154,10 @@ namespace Game.Tests
             tabs.addPageToOrder("Intro", 0, page);
             Assert.Same(page, tabs.getPage("Intro", 0));
             Assert.Equal(1, tabs.getTotalPageCount());
+            cauPageController second = new cauPageController_Base();
+            tabs.addPageToOrder("Intro", 0, second);
+            Assert.Same(second, tabs.getPage("Intro", 0));
+            Assert.Same(page, tabs.getPage("Intro", 1));
             tabs.removeTab("Intro");
             Assert.Empty(tabs.getTabs());
         }
@@ -169,6 +174,75 @@ namespace Game.Tests
             Assert.Equal(new[] { "Intro", "Extra", "5" }, tabs.getTabs());
             Assert.Same(first, tabs.getPage("Extra", 0));
             Assert.Same(second, tabs.getPage(5, 0));
+        }
+
+        class Page : cauPage
+        {
+            public Page(cauBook book, cuiWindow parent) : base(book, parent, dtManager.getDTManager()) { }
+        }
+
+        /// <summary>A book whose books and pages are added by name; Logs keeps them for leaving the session log.</summary>
+        class Book : cauBook
+        {
+            public static readonly List<SessionLog> Logs = new List<SessionLog>();
+            public Book(cauBook parent) : base(parent, cuiWindow.makeWindow(null, "Book"), dtManager.getDTManager(), new Vector2i(100, 100)) { Logs.Add(this); }
+            public Book Add(string name, Book book) { bookDict[name] = book; return this; }
+            public Book Add(string name)
+            {
+                pageDict[name] = new Page(this, pagesTopWindow);
+                Logs.Add(pageDict[name]);
+                return this;
+            }
+        }
+
+        [Fact]
+        public void ABookOpensANestedPathAndStepsBackFromAnUnknownPage()
+        {
+            Book root = new Book(null), outer = new Book(root), inner = new Book(outer);
+            root.Add("Outer", outer.Add("Start").Add("Inner", inner.Add("First").Add("Second")));
+
+            root.openURL("Outer:Inner:Second");
+            Assert.Equal("Second", inner.getCurrentPage());
+            Assert.Equal("InsertYourPageName", inner.getPage("Second").getTopWindow().Name);
+            inner.showPage("Missing");
+            inner.ShowPreviousPage();
+            Assert.Equal("Missing", inner.getCurrentPage());
+            Assert.Null(inner.getCurrentPageObject());
+            Book.Logs.ForEach(SessionLogManager.deregister);
+        }
+
+        [Fact]
+        public void AResourceProviderMadeAfterTheFirstLookupIsFound()
+        {
+            Engine.Reset();
+            foreach (string name in new[] { "First", "Second" })
+            {
+                caResourceProvider provider = new GameObject(name).AddComponent<caResourceProvider>();
+                provider.resources = new UnityEngine.Object[] { new Texture2D(1, 1) { name = name + ".png" } };
+                provider.alternateNames = new string[0];
+                Assert.Same(provider.resources[0], caResourceProvider.getResource(name + ".png"));
+                UnityEngine.Object.Destroy(provider.gameObject);
+                Engine.Frame();
+            }
+        }
+
+        [Fact]
+        public void TheLayoutEditorControlAndA3DManagerStartAndLeaveCleanly()
+        {
+            Engine.Reset();
+            Assert.NotNull(new GameObject("Editor").AddComponent<CastleLayoutEditorControl>().WysWidget);
+
+            int[] layers = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                cuiWindowManager_Unity3DOrtho manager = new GameObject("Castle3D").AddComponent<cuiWindowManager_Unity3DOrtho>();
+                Engine.Frame();
+                layers[i] = manager.CASTLE_LAYER;
+                UnityEngine.Object.Destroy(manager.gameObject);
+                Engine.Frame();
+            }
+            Defines.UseCastleImpl = Defines.CastleImplementation.UNITY_GUI;
+            Assert.Equal(layers[0], layers[1]);
         }
 
         [Fact]

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using Castle;
 using Castle.Units;
+using Castle.Utilities;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +45,98 @@ namespace Game.Tests
             Assert.Same(item, top.getWindowByPath("Menu:Item"));
             Assert.Null(top.getWindowByPath("Menu:Missing"));
             Assert.Null(top.getWindowByPath<cuiWindow>("Menu:Missing"));
+            Assert.True(item.isAncestorOf(top));
+            Assert.False(item.isAncestorOf(cuiWindow.makeWindow(null, "Other")));
+            Assert.Same(item.Parent, cURL.getAddressable(new cURL("Menu:Item:.."), top));
+            Assert.Same(item, cURL.getAddressable(new cURL("Menu:Item:."), top));
+        }
+
+        [Fact]
+        public void ACapperAppliesOnceItHasATargetAndReportsTheDataUnderAnAncestor()
+        {
+            cuiWindow top = ManagedTopWindow();
+            cuiWindow window = cuiWindow.makeWindow(top, "Window");
+            window.Size = new Vector2i(200, 200);
+            cuiStylerCapper capper = new cuiStylerCapper().capSize(new Vector2i(0, 0), new Vector2i(50, 50), Defines.ResolutionType.ANY);
+
+            capper.apply();
+            capper.Target = window;
+            capper.apply();
+            Assert.Equal(new Vector2i(50, 50), window.Size);
+            Assert.Equal("Top", capper.calcAppliedWindowData(top).Name);
+            Assert.Throws<Exception>(() => capper.calcAppliedWindowData(cuiWindow.makeWindow(null, "Other")));
+        }
+
+        [Fact]
+        public void TextFitToItsBoxGrowsBackNoLargerThanItsFont()
+        {
+            cuiLabel label = cuiLabel.makeLabel(ManagedTopWindow(), "one two three four five six seven eight nine ten", "Label");
+            label.Size = new Vector2i(100, 40);
+            label.Font = dtFont.makeFont(null, "Test.Fit", "", "black", 20);
+            cuiStylerFontFitToSize fit = new cuiStylerFontFitToSize { Source = label };
+            Assert.True(label.Font.FontSize < 20);
+
+            label.Value = "a";
+            fit.apply();
+            Assert.Equal(20f, label.Font.FontSize);
+        }
+
+        [Fact]
+        public void AnAnimationWithNoKeysRunsBackwardsAndClears()
+        {
+            new cuiWindowAnimation(cuiWindow.makeWindow(null, "Window")) { Speed = -1 }.clear();
+        }
+
+        class PoseWidget : WYSWidget
+        {
+            public void MoveTo(cuiWindow window, int x, int y) { assign(window); updatePose(window.Size.x, window.Size.y, x, y); }
+        }
+
+        [Fact]
+        public void MovingARelativelyPlacedWindowFromTheEdgeKeepsItRelative()
+        {
+            cuiWindow window = cuiWindow.makeWindow(ManagedTopWindow(), "Window");
+            window.RelativePos = new Vector2f(0f, 0.5f);
+
+            new PoseWidget().MoveTo(window, 512, 384);
+            Assert.Equal(new Vector2i(512, 384), window.Pos);
+        }
+
+        [Fact]
+        public void AScrollingWindowIsMovingOnlyWhileItsMomentumLasts()
+        {
+            cuiScrollingWindow list = cuiScrollingWindow.makeScrollingWindow(ManagedTopWindow(), "List");
+            list.Size = new Vector2i(300, 300);
+            list.EnableScrollingMomentum = true;
+            Assert.False(list.Moving);
+
+            Engine.MouseMove(100, 100);
+            Engine.MouseDown(0);
+            Engine.Frame();
+            Engine.MouseMove(100, 50);
+            Engine.Frame();
+            Engine.MouseUp(0);
+            Engine.Frame();
+            Assert.True(list.Moving);
+            for (int i = 0; i < 100; i++)
+                Engine.Frame();
+            Assert.False(list.Moving);
+        }
+
+        [Fact]
+        public void ADetachedAnchorAndACameraWindowSetBeforeItsCameraKeepTheirSettings()
+        {
+            CastleTests.StartWindowManager();
+            cuiWindow_Unity3D plain = cuiWindow_Unity3D.makeWindow_Unity3D(null, "Plain");
+            cuiGameObjectWindow_Unity3D shape = cuiGameObjectWindow_Unity3D.makeGameObjectWindow_Unity3D(null, (GameObject)null, "Shape");
+            ((cuiWindowAnchor_Unity3DOrtho)plain.Anchor).Target = null;
+            ((cuiGameObjectWindowAnchor_Unity3DOrtho)shape.Anchor).Target = null;
+            Assert.Null(((cuiGameObjectWindowAnchor_Unity3DOrtho)shape.Anchor).Target);
+
+            Camera camera = new GameObject("Cam").AddComponent<Camera>();
+            cuiCameraWindow_Unity view = cuiCameraWindow_Unity.makeCameraWindow_Unity(null, "View");
+            view.setWindowDataAttributes(new List<cuiAttributePair> { new cuiAttributePair("FOV", "40"), new cuiAttributePair("Camera", "Cam") });
+            Assert.Equal(40f, camera.fieldOfView);
         }
 
         [Fact]
