@@ -347,7 +347,7 @@ namespace Game.Tests
             cauPageController first = new cauPageController_Base(), second = new cauPageController_Base();
             cauBookController book = new cauBookController_Base();
             book.addPageToOrder(1, first);
-            book.addPageToOrder(1, second);
+            book.setPageOrder(1, second);
             Assert.False(book.has(first));
 
             book.remove(second);
