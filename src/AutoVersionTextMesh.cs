@@ -1,5 +1,5 @@
 /*
- * Shows the GitAutoVersion version string on a TextMesh label once, at Start, after the word
+ * Shows the AutoVersion version string on a TextMesh label once, at Start, after the word
  * version.
  */
 using UnityEngine;
