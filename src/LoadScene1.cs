@@ -7,6 +7,6 @@ public class LoadScene1 : MonoBehaviour {
 	
 	void Awake ()
 	{
-		Application.LoadLevel(1);
+		Application.LoadLevel(Global.titleMenu);
 	}
 }
