@@ -1,7 +1,7 @@
 /*
  * A zone that shows a tutorial text, on the black backdrop, while Osy is inside it: the desktop
  * text, or on mobile the text MobileControlTutorialText picks for the control type. It shows once
- * per life; LevelManager's Reset after a respawn arms it again.
+ * per life; LevelManager's ResetTutorialTriggers after a respawn arms it again.
  */
 using UnityEngine;
 
