@@ -68,7 +68,7 @@ public class SableHelper : MonoBehaviorSingleton<SableHelper> {
     {
         cmWebConnectionInterface castleConnection = CastleSetup.get().castleConnection;
         // Saves the connection's AssignmentID, not the parameter, under the email key in
-        // PreviewLabs.PlayerPrefs, where SableDVDMenu reads it back at the next login.
+        // PreviewLabs.PlayerPrefs, where SignedIn reads it back at the next login.
         PreviewLabs.PlayerPrefs.SetString(sessionEmail, castleConnection.AssignmentID);
         Debug.Log("new AssignmentID: " + castleConnection.AssignmentID);
     }
