@@ -40,7 +40,6 @@ public class CoroutineAgent_Unity : MonoBehaviour, CoroutineAgentInterface
             }
         }
         // Each call adds another component to the host object.
-        CoroutineAgent_Unity returnObj = (CoroutineAgent_Unity)obj.AddComponent (typeof(CoroutineAgent_Unity));
-        return returnObj;
+        return (CoroutineAgent_Unity)obj.AddComponent (typeof(CoroutineAgent_Unity));
     }
 }

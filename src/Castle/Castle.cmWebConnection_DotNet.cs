@@ -366,8 +366,7 @@ namespace Castle
 		protected static byte[] GetBytes(string str)
 		{
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-			byte[] bytes = encoding.GetBytes(str);
-			return bytes;
+			return encoding.GetBytes(str);
 		}
 		
 		public static bool AcceptAllCertifications(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certification, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)

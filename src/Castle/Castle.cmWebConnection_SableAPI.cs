@@ -576,8 +576,7 @@ namespace Castle
 		protected static byte[] GetBytes(string str)
 		{
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-			byte[] bytes = encoding.GetBytes(str);
-			return bytes;
+			return encoding.GetBytes(str);
 		}
 		
 		public static bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)

@@ -76,7 +76,7 @@ namespace Castle
 										string _value,
 		                                EventAccess access = EventAccess.PUBLIC)
 		{
-			cmEvent ev = new cmEvent(_ID,
+			return new cmEvent(_ID,
 			                         _class,
 			                         _priority,
 			                         _type,
@@ -84,18 +84,16 @@ namespace Castle
 									_value,
 									DateTime.Now,
 			                         access);
-			return ev;
 		}
 		public override string ToString ()
 		{
-			string outString = eTime.ToString("yyyy-MM-dd HH:mm:ss")+","+
+			return eTime.ToString("yyyy-MM-dd HH:mm:ss")+","+
 								       	   ePriority.ToString()+", " +
 								           eClass.ToString()+", " +
 								           eType.ToString()+", " +
 								           eID +", " +
 										   eValue +", " +
 								           eDescription;
-			return outString;
 		}
 		
 		public string Priority

@@ -138,9 +138,7 @@ namespace Castle {
 
         protected static byte[] GetBytes(string str) {
             UTF8Encoding encoding = new UTF8Encoding();
-            Byte[] bytes = encoding.GetBytes(str);
-
-            return bytes;
+            return encoding.GetBytes(str);
         }
         
         public static bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors) {

@@ -47,9 +47,7 @@ namespace Castle {
 
         public static byte[] GetBytes(string str) {
             UTF8Encoding encoding = new UTF8Encoding();
-            Byte[] bytes = encoding.GetBytes(str);
-
-            return bytes;
+            return encoding.GetBytes(str);
         }
     }
 }

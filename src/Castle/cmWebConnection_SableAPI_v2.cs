@@ -181,7 +181,7 @@ namespace Castle
 			this.config = config;
 			this.connection = new cmHTTPPostJSONRequest_ThreadSafe(3000,config.ProxyURL);
 			cmManager.get().addWriter(this);
-			SessionLogManager manager = SessionLogManager.get();
+			SessionLogManager.get();
 		}
 
 
