@@ -14,8 +14,8 @@ public class casSoundManager_Unity : MonoBehaviour, casSoundManager
     {
         if (sMgr == null)
         {
-            GameObject tmp = new GameObject("Castle.SoundManagerObject");
-            sMgr = tmp.AddComponent<casSoundManager_Unity>();
+            GameObject go = new GameObject("Castle.SoundManagerObject");
+            sMgr = go.AddComponent<casSoundManager_Unity>();
         }
         return sMgr;
     }

@@ -108,9 +108,9 @@ namespace Castle {
             req.Accept = "application/json";
             req.ContentLength = pdata.Length;
 
-            Stream log = req.GetRequestStream();
-            log.Write(pdata, 0, pdata.Length);
-            log.Close();
+            Stream requestStream = req.GetRequestStream();
+            requestStream.Write(pdata, 0, pdata.Length);
+            requestStream.Close();
 
             WebResponse resp = null;
             resp = req.GetResponse();

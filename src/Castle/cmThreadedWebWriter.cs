@@ -105,9 +105,9 @@ namespace Castle
 			}
 
 			aliveMutex.WaitOne();
-			bool temp = alive;
+			bool stillAlive = alive;
 			aliveMutex.ReleaseMutex();
-			while(temp)
+			while(stillAlive)
 			{
 				string sendString = string.Empty;
 				writeMutex.WaitOne();
@@ -134,7 +134,7 @@ namespace Castle
 					wake.WaitOne();
 				}
 				aliveMutex.WaitOne();
-				temp = alive;
+				stillAlive = alive;
 				aliveMutex.ReleaseMutex();
 			}
 
