@@ -108,9 +108,9 @@ namespace Castle {
             req.Accept = "application/json";
             req.ContentLength = pdata.Length;
 
-            Stream log = req.GetRequestStream();
-            log.Write(pdata, 0, pdata.Length);
-            log.Close();
+            Stream requestStream = req.GetRequestStream();
+            requestStream.Write(pdata, 0, pdata.Length);
+            requestStream.Close();
 
             WebResponse resp = null;
             resp = req.GetResponse();
@@ -138,9 +138,7 @@ namespace Castle {
 
         protected static byte[] GetBytes(string str) {
             UTF8Encoding encoding = new UTF8Encoding();
-            Byte[] bytes = encoding.GetBytes(str);
-
-            return bytes;
+            return encoding.GetBytes(str);
         }
         
         public static bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors) {
