@@ -567,15 +567,15 @@ namespace Castle
 				if (letter.isUnderlined)
 				{	
 					//generate the underline vert coords
-					var gotBump = new Vector2f(endPoint.x, offsetY + underlineInfo.vert.y + underlineInfo.vert.height - 2);
+					var underlineEndPoint = new Vector2f(endPoint.x, offsetY + underlineInfo.vert.y + underlineInfo.vert.height - 2);
 					float startX = startPoint.x;
 					if (firstUnderlineOnLine)
 						startX = lastUnderlineStartX;
 					
-					letter.underline[0] = new Vector3(startX, gotBump.y, 0);
-					letter.underline[2] = new Vector3(startX, gotBump.y-1, 0);
-					letter.underline[1] = new Vector3(gotBump.x, gotBump.y, 0);
-					letter.underline[3] = new Vector3(gotBump.x, gotBump.y-1, 0);
+					letter.underline[0] = new Vector3(startX, underlineEndPoint.y, 0);
+					letter.underline[2] = new Vector3(startX, underlineEndPoint.y-1, 0);
+					letter.underline[1] = new Vector3(underlineEndPoint.x, underlineEndPoint.y, 0);
+					letter.underline[3] = new Vector3(underlineEndPoint.x, underlineEndPoint.y-1, 0);
 
 					firstUnderlineOnLine = true;
 					lastUnderlineStartX = endPoint.x;
