@@ -453,13 +453,13 @@ namespace Castle
 						}if (node.superscript)
 						{
 							var superscriptPercentage = 0.90f;
-							var height = ((float)characterInfo.vert.height + (float)characterInfo.vert.y) *(superscriptPercentage);
+							var height = (characterInfo.vert.height + characterInfo.vert.y) *(superscriptPercentage);
 							startPoint = new Vector2f(currentX + characterInfo.vert.x, currentY + characterInfo.vert.y - height + fontSizeOffset);
 						}
 						else if (node.subscript)
 						{
 							var subscriptPercentage = 0.15f;
-							var height = ((float)characterInfo.vert.height + (float)characterInfo.vert.y)*(subscriptPercentage);
+							var height = (characterInfo.vert.height + characterInfo.vert.y)*(subscriptPercentage);
 							startPoint = new Vector2f(currentX + characterInfo.vert.x, currentY + characterInfo.vert.y + height + fontSizeOffset);
 						}
 						else
@@ -542,13 +542,13 @@ namespace Castle
 				if (letter.superscript)
 				{
 					var superscriptPercentage = 0.90f;
-					var height = ((float)letter.characterVertInfo.height + (float)letter.characterVertInfo.y) *(superscriptPercentage);
+					var height = (letter.characterVertInfo.height + letter.characterVertInfo.y) *(superscriptPercentage);
 					startPoint = new Vector2f(offsetX + letter.characterVertInfo.x, offsetY + letter.characterVertInfo.y - height);
 				}
 				else if (letter.subscript)
 				{
 					var subscriptPercentage = 0.15f;
-					var height = ((float)letter.characterVertInfo.height + (float)letter.characterVertInfo.y)*(subscriptPercentage);
+					var height = (letter.characterVertInfo.height + letter.characterVertInfo.y)*(subscriptPercentage);
 					startPoint = new Vector2f(offsetX + letter.characterVertInfo.x, offsetY + letter.characterVertInfo.y + height);
 				}
 
