@@ -203,14 +203,14 @@ namespace Castle
 			}
 			else if (index == 0 || (index > 0 && allCharacters[index].totalPosition == value))
 			{
-				cursorMesh.deltaX = allCharacters[index].Vert(0).x - this.cursorMesh.width / 2.0f;
+				cursorMesh.deltaX = allCharacters[index].Vert(LetterMesh.UpperLeft).x - this.cursorMesh.width / 2.0f;
 				cursorMesh.deltaY = -1 * allCharacters[index].line * style.lineHeight;	
 			}
 			else
 			{
 				// after the last drawn letter before the cursor
 				var before = allCharacters[(index < 0 ? this.allCharacters.Count : index) - 1];
-				cursorMesh.deltaX = before.Vert(1).x;
+				cursorMesh.deltaX = before.Vert(LetterMesh.UpperRight).x;
 				cursorMesh.deltaY = -1 * before.line * style.lineHeight;
 			}
 			cursorPosition = value;
