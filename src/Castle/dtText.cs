@@ -165,22 +165,22 @@ namespace Castle
 			remainder = input;
 
 			string rem;
-			string temp = string.Empty;
+			string idPart = string.Empty;
 			if(input.Length == 0)
 			{
 				return false;
 			}
 
-			if(Regex.IsMatch(input.Substring(0,1),"[a-zA-Z0-9\\.]") && midCharacter(input.Substring(1),out rem, ref temp) )
+			if(Regex.IsMatch(input.Substring(0,1),"[a-zA-Z0-9\\.]") && midCharacter(input.Substring(1),out rem, ref idPart) )
 			{
 				refID += input[0];
-				refID += temp;
+				refID += idPart;
 				remainder = rem;
 				return true;
             }
-			else if(finalCharacter(input, out rem, ref temp) )
+			else if(finalCharacter(input, out rem, ref idPart) )
 			{
-				refID += temp;
+				refID += idPart;
 				remainder = rem;
 				return true;
 			}
