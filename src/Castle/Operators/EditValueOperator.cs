@@ -137,12 +137,12 @@ namespace Castle.Operators
         {
             if (originalRawValue != textControl.Text.RawValue)
             {
-                string windowName = "WindowName:[" + textControl.Name + "]  dt.UID:[" + textControl.Text.getUID() + "]  OriginalRawValue:[" + originalRawValue + "]";
+                string description = "WindowName:[" + textControl.Name + "]  dt.UID:[" + textControl.Text.getUID() + "]  OriginalRawValue:[" + originalRawValue + "]";
                 cmManager.AddEvent("EditValueOperation",
                                     cmEvent.EventClass.EDIT_COMMENT,
                                     cmEvent.EventPriority.HIGH,
                                     cmEvent.EventInstance.INSTANCE,
-                                    windowName,
+                                    description,
                                     textControl.Text.RawValue);
             }
 
