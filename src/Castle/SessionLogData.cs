@@ -6,7 +6,7 @@ namespace Castle
 	/// <summary>
 	/// Session log data.
 	/// Represents a duple (or make it a juple, :) ) that contains a "String key" which are the actual
-	/// session log data as well as an "ILog instance" which is the exact instance that the data is
+	/// session log data as well as a "SessionLog instance" which is the exact instance that the data is
 	/// associated with.
 	/// 
 	/// Note: sometimes null pointers can be present.
@@ -26,7 +26,7 @@ namespace Castle
 		
 		/// <summary>
 		/// I have decided to keep the pointer. It is now impossible to set a null pointer because you have to 
-		/// use the fact that it is a ILog object.
+		/// use the fact that it is a SessionLog object.
 		/// </summary>
 		/// <param name="logger">
 		/// A <see cref="SessionLog"/>
