@@ -163,9 +163,7 @@ namespace Castle
 					}
 					
 					
-					string texts = childNode.InnerText;
-					
-					data.data.Add(key,texts);
+					data.data.Add(key,childNode.InnerText);
 					
 				}
 				

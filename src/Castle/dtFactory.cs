@@ -17,15 +17,13 @@ namespace Castle
 
         public static dtFont makeFont(dtManager dtm, dtFontData fd)
         {
-            dtFont font = dtFont.makeFont(dtm, fd._uid, fd._file, fd._color, fd._size, fd._style,
+            return dtFont.makeFont(dtm, fd._uid, fd._file, fd._color, fd._size, fd._style,
                 fd._vAlign, fd._hAlign);
-
-            return font;
         }
 
         public static GUIStyle makeGUIStyle(dtFontInterface font)
         {
-            GUIStyle style = new GUIStyle()
+            return new GUIStyle()
             {
                 name = font.getUID(),
                 font = (Font)Resources.Load(font.getFontPath(), typeof(Font)),
@@ -37,9 +35,6 @@ namespace Castle
                 alignment = makeTextAnchor(font),
                 wordWrap = true,
             };
-
-
-            return style;
         }
 
         public static FontStyle makeFontStyle(dtFontInterface font)
@@ -79,8 +74,7 @@ namespace Castle
 
         public static Color32 makeColor32(string fontColor)
         {
-            Color c = makeColor(fontColor);
-            return c;
+            return makeColor(fontColor);
         }
 
         public static Color makeColor(string fontColor)

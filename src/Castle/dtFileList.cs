@@ -22,11 +22,7 @@ namespace Castle
 
         public static dtFileList readConfiguration(string path)
         {
-            dtFileList list = null;
-
-            list = cauSerializer.deserializeFromResources<dtFileList>(path, null);
-
-            return list;
+            return cauSerializer.deserializeFromResources<dtFileList>(path, null);
         }
 
         public static void writeConfiguration(string path, dtFileList list)

@@ -26,8 +26,7 @@ namespace Castle
 
         public static dtFont makeFont(dtManager manager, string uid)
         {
-            dtFont font = new dtFont(manager, uid);
-            return font;
+            return new dtFont(manager, uid);
         }
 
         public static dtFont makeFont(dtManager manager, string uid, string fontPath, string fontColor, float fontSize,

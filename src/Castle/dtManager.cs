@@ -239,9 +239,7 @@ namespace Castle
         /// <returns></returns>
         public List<dtTextInterface> getAllText()
         {
-            List<dtTextInterface> texts = new List<dtTextInterface>(this.textDict.Values);
-
-            return texts;
+            return new List<dtTextInterface>(this.textDict.Values);
         }
 
         /// <summary>
@@ -250,8 +248,7 @@ namespace Castle
         /// <returns></returns>
         public List<dtFontInterface> getAllFont()
         {
-            List<dtFontInterface> fonts = new List<dtFontInterface>(this.fontDict.Values);
-            return fonts;
+            return new List<dtFontInterface>(this.fontDict.Values);
         }
         #endregion
 

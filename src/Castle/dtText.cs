@@ -40,8 +40,7 @@ namespace Castle
 		}
 		public static dtText makeText(string uid, string rawValue)
 		{
-			dtManager manager = dtManager.getDTManager();
-			return makeText(manager, uid, rawValue);
+			return makeText(dtManager.getDTManager(), uid, rawValue);
 
 		}
 		~dtText()
