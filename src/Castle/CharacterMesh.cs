@@ -203,14 +203,14 @@ namespace Castle
 			}
 			else if (index == 0 || (index > 0 && allCharacters[index].totalPosition == value))
 			{
-				cursorMesh.deltaX = allCharacters[index].Vert(0).x - this.cursorMesh.width / 2.0f;
+				cursorMesh.deltaX = allCharacters[index].Vert(LetterMesh.UpperLeft).x - this.cursorMesh.width / 2.0f;
 				cursorMesh.deltaY = -1 * allCharacters[index].line * style.lineHeight;	
 			}
 			else
 			{
 				// after the last drawn letter before the cursor
 				var before = allCharacters[(index < 0 ? this.allCharacters.Count : index) - 1];
-				cursorMesh.deltaX = before.Vert(1).x;
+				cursorMesh.deltaX = before.Vert(LetterMesh.UpperRight).x;
 				cursorMesh.deltaY = -1 * before.line * style.lineHeight;
 			}
 			cursorPosition = value;
@@ -453,13 +453,13 @@ namespace Castle
 						}if (node.superscript)
 						{
 							var superscriptPercentage = 0.90f;
-							var height = ((float)characterInfo.vert.height + (float)characterInfo.vert.y) *(superscriptPercentage);
+							var height = (characterInfo.vert.height + characterInfo.vert.y) *(superscriptPercentage);
 							startPoint = new Vector2f(currentX + characterInfo.vert.x, currentY + characterInfo.vert.y - height + fontSizeOffset);
 						}
 						else if (node.subscript)
 						{
 							var subscriptPercentage = 0.15f;
-							var height = ((float)characterInfo.vert.height + (float)characterInfo.vert.y)*(subscriptPercentage);
+							var height = (characterInfo.vert.height + characterInfo.vert.y)*(subscriptPercentage);
 							startPoint = new Vector2f(currentX + characterInfo.vert.x, currentY + characterInfo.vert.y + height + fontSizeOffset);
 						}
 						else
@@ -542,13 +542,13 @@ namespace Castle
 				if (letter.superscript)
 				{
 					var superscriptPercentage = 0.90f;
-					var height = ((float)letter.characterVertInfo.height + (float)letter.characterVertInfo.y) *(superscriptPercentage);
+					var height = (letter.characterVertInfo.height + letter.characterVertInfo.y) *(superscriptPercentage);
 					startPoint = new Vector2f(offsetX + letter.characterVertInfo.x, offsetY + letter.characterVertInfo.y - height);
 				}
 				else if (letter.subscript)
 				{
 					var subscriptPercentage = 0.15f;
-					var height = ((float)letter.characterVertInfo.height + (float)letter.characterVertInfo.y)*(subscriptPercentage);
+					var height = (letter.characterVertInfo.height + letter.characterVertInfo.y)*(subscriptPercentage);
 					startPoint = new Vector2f(offsetX + letter.characterVertInfo.x, offsetY + letter.characterVertInfo.y + height);
 				}
 
@@ -567,15 +567,15 @@ namespace Castle
 				if (letter.isUnderlined)
 				{	
 					//generate the underline vert coords
-					var gotBump = new Vector2f(endPoint.x, offsetY + underlineInfo.vert.y + underlineInfo.vert.height - 2);
+					var underlineEndPoint = new Vector2f(endPoint.x, offsetY + underlineInfo.vert.y + underlineInfo.vert.height - 2);
 					float startX = startPoint.x;
 					if (firstUnderlineOnLine)
 						startX = lastUnderlineStartX;
 					
-					letter.underline[0] = new Vector3(startX, gotBump.y, 0);
-					letter.underline[2] = new Vector3(startX, gotBump.y-1, 0);
-					letter.underline[1] = new Vector3(gotBump.x, gotBump.y, 0);
-					letter.underline[3] = new Vector3(gotBump.x, gotBump.y-1, 0);
+					letter.underline[0] = new Vector3(startX, underlineEndPoint.y, 0);
+					letter.underline[2] = new Vector3(startX, underlineEndPoint.y-1, 0);
+					letter.underline[1] = new Vector3(underlineEndPoint.x, underlineEndPoint.y, 0);
+					letter.underline[3] = new Vector3(underlineEndPoint.x, underlineEndPoint.y-1, 0);
 
 					firstUnderlineOnLine = true;
 					lastUnderlineStartX = endPoint.x;
