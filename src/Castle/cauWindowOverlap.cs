@@ -35,11 +35,11 @@ namespace Castle
 			if(onWindowOverlap != null) {
 				for(int i=0; i < list.Count; i++)
 				{
-					cuiWindow bDiet = list [i];
+					cuiWindow window0 = list [i];
 					for (int j=i+1; j < list.Count; j++) {
 						cuiWindow window1 = list [j];
-						if(bDiet.WindowShow && window1.WindowShow && bDiet.isWindowOverlap(window1)) {
-							onWindowOverlap(bDiet, window1);
+						if(window0.WindowShow && window1.WindowShow && window0.isWindowOverlap(window1)) {
+							onWindowOverlap(window0, window1);
 						}
 					}
 				}
