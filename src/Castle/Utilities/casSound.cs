@@ -54,8 +54,7 @@ namespace Castle.Utilities
 			if(Defines.UseCastleImpl == Defines.CastleImplementation.UNITY_GUI) {
 				return casSound_Unity.makeSound_Unity(mgr, uid, filePath, soundType);
             } else {
-				casSound newObj = new casSound(mgr, uid, filePath, soundType);
-				return newObj;
+				return new casSound(mgr, uid, filePath, soundType);
             }
 
 		}

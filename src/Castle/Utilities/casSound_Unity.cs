@@ -18,8 +18,7 @@ namespace Castle.Utilities
         public static casSound_Unity makeSound_Unity(casSoundManager mgr, string uid, string filePath, string soundType="")
         {
 
-            casSound_Unity newObj = new casSound_Unity(mgr, uid, filePath, soundType);
-            return newObj;
+            return new casSound_Unity(mgr, uid, filePath, soundType);
         }
 
         ~casSound_Unity()

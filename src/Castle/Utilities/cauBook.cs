@@ -214,8 +214,7 @@ using CommonGenius.Collections;
 		// cauBook.
 		MethodInfo mInfo = type.GetMethod("getBookName", BindingFlags.Public|BindingFlags.Static|BindingFlags.FlattenHierarchy);
 
-		string bookName = (string)mInfo.Invoke(null, null);
-		return bookName;
+		return (string)mInfo.Invoke(null, null);
 	}
 
     /// <remarks>

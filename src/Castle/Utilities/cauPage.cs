@@ -189,9 +189,7 @@ namespace Castle.Utilities
 
 		public virtual SessionLogData getSessionData ()
 		{
-			SessionLogData sessionData = new SessionLogData (this);
-
-			return sessionData;
+			return new SessionLogData (this);
 		}
 
 		public virtual void setSessionData (SessionLogData data)
