@@ -14,7 +14,7 @@ namespace Castle.Utilities
 			get {
 				if (topWindow == null) {
 					UnityEngine.Debug.Log ("create window");
-					topWindow = cuiWindow.makeWindow ((cuiWindow)null);
+					topWindow = cuiWindow.makeWindow (null);
 					topWindow.Name = this.Name + "_Window";
 					topWindow.RelativeSize = new Castle.Units.Vector2f (1.0f, 1.0f);
 					topWindow.Show = Active;
