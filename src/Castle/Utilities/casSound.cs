@@ -43,10 +43,10 @@ namespace Castle.Utilities
 		}
 
 		/// <summary>
-		/// Make a new Castle.Audio.casSound object.
+		/// Make a new Castle.Utilities.casSound object.
 		/// </summary>
 		/// <returns>
-		/// A new Castle.Audio.casSound.
+		/// A new Castle.Utilities.casSound.
 		/// </returns>
 		public static casSound makeSound(casSoundManager mgr, string uid, string filePath, string soundType="default")
 		{
