@@ -269,7 +269,7 @@ using CommonGenius.Collections;
     /// <summary>
     /// Derived classes MUST call the base class gotoClose() BEFORE new,
     /// custom behaviors are implemented.
-    /// This must accessoraly call: topWindow.toggleShow();
+    /// This must accessoraly set: topWindow.Show = false;
     /// </summary>
     protected virtual void gotoClose() {
       topWindow.Show = false;
@@ -284,7 +284,7 @@ using CommonGenius.Collections;
     /// <summary>
     /// Derived classes MUST call the base class gotoOpen() BEFORE new,
     /// custom behaviors are implemented.
-    /// This must accessoraly call: topWindow.toggleShow();
+    /// This must accessoraly set: topWindow.Show = true;
     /// </summary>
     /// <remarks>
     /// This is to be overriden if a book does not want to display
