@@ -1,5 +1,4 @@
 using UnityEngine;
-using Defines = Castle.Utilities;
 
 namespace Castle
 {
