@@ -43,10 +43,10 @@ namespace Castle.Utilities
 		}
 
 		/// <summary>
-		/// Make a new Castle.Audio.casSound object.
+		/// Make a new Castle.Utilities.casSound object.
 		/// </summary>
 		/// <returns>
-		/// A new Castle.Audio.casSound.
+		/// A new Castle.Utilities.casSound.
 		/// </returns>
 		public static casSound makeSound(casSoundManager mgr, string uid, string filePath, string soundType="default")
 		{
@@ -54,8 +54,7 @@ namespace Castle.Utilities
 			if(Defines.UseCastleImpl == Defines.CastleImplementation.UNITY_GUI) {
 				return casSound_Unity.makeSound_Unity(mgr, uid, filePath, soundType);
             } else {
-				casSound newObj = new casSound(mgr, uid, filePath, soundType);
-				return newObj;
+				return new casSound(mgr, uid, filePath, soundType);
             }
 
 		}
