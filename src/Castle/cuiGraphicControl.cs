@@ -80,8 +80,7 @@ namespace Castle
         switch (attr.Key)
         {
           case "ResourcePath":
-            string s2 = attr.value;
-            setResourcePath(s2);
+            setResourcePath(attr.value);
             break;
         }
       }
