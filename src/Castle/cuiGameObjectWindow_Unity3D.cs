@@ -18,15 +18,15 @@ namespace Castle
         public static cuiGameObjectWindow_Unity3D makeGameObjectWindow_Unity3D(cuiWindow parent, string prefabResource, string name)
         {
             GameObject gameObject = null;
-            cuiGameObjectWindow_Unity3D btn = makeGameObjectWindow_Unity3D(parent, gameObject, name);
-            btn.PrefabPath = prefabResource;
-            return btn;
+            cuiGameObjectWindow_Unity3D window = makeGameObjectWindow_Unity3D(parent, gameObject, name);
+            window.PrefabPath = prefabResource;
+            return window;
         }
 
         public static cuiGameObjectWindow_Unity3D makeGameObjectWindow_Unity3D(cuiWindow parent, GameObject gameObject, string name)
         {
-            cuiGameObjectWindow_Unity3D btn = new cuiGameObjectWindow_Unity3D(parent, gameObject, name);
-            return btn;
+            cuiGameObjectWindow_Unity3D window = new cuiGameObjectWindow_Unity3D(parent, gameObject, name);
+            return window;
         }
 
 
