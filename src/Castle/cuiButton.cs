@@ -41,44 +41,44 @@ namespace Castle
 
         public static cuiButton makeButton(cuiWindow parent)
         {
-            cuiButton okButton = null;
+            cuiButton button = null;
             if (Defines.UseCastleImpl == Defines.CastleImplementation.UNITY)
             {
-                okButton = cuiButton_Unity.makeButton_Unity(parent, string.Empty);
+                button = cuiButton_Unity.makeButton_Unity(parent, string.Empty);
             }
             else if (Defines.UseCastleImpl == Defines.CastleImplementation.UNITY3D)
             {
-                okButton = cuiButton_Unity3D.makeButton_Unity3D(parent, string.Empty);
+                button = cuiButton_Unity3D.makeButton_Unity3D(parent, string.Empty);
             }
-            return okButton;
+            return button;
         }
 
         public static cuiButton makeButton(cuiWindow parent, string val, string name = "")
         {
-            cuiButton okButton = null;
+            cuiButton button = null;
             if (Defines.UseCastleImpl == Defines.CastleImplementation.UNITY)
             {
-                okButton = cuiButton_Unity.makeButton_Unity(parent, val, name);
+                button = cuiButton_Unity.makeButton_Unity(parent, val, name);
             }
             else if (Defines.UseCastleImpl == Defines.CastleImplementation.UNITY3D)
             {
-                okButton = cuiButton_Unity3D.makeButton_Unity3D(parent, val, name);
+                button = cuiButton_Unity3D.makeButton_Unity3D(parent, val, name);
             }
-            return okButton;
+            return button;
         }
 
         public static cuiButton makeButton(cuiWindow parent, dtTextInterface text, string name = "")
         {
-            cuiButton okButton = null;
+            cuiButton button = null;
             if (Defines.UseCastleImpl == Defines.CastleImplementation.UNITY)
             {
-                okButton = cuiButton_Unity.makeButton_Unity(parent, text, name);
+                button = cuiButton_Unity.makeButton_Unity(parent, text, name);
             }
             else if (Defines.UseCastleImpl == Defines.CastleImplementation.UNITY3D)
             {
-                okButton = cuiButton_Unity3D.makeButton_Unity3D(parent, text, name);
+                button = cuiButton_Unity3D.makeButton_Unity3D(parent, text, name);
             }
-            return okButton;
+            return button;
         }
 
         #endregion
