@@ -26,13 +26,11 @@ namespace Castle
         }
         public static cuiLabel_Unity makeLabel_Unity(cuiWindow parent, string val, string name)
         {
-            cuiLabel_Unity lbl = new cuiLabel_Unity(parent,val,name);
-            return lbl;
+            return new cuiLabel_Unity(parent,val,name);
         }
         public static cuiLabel_Unity makeLabel_Unity(cuiWindow parent, dtTextInterface text, string name)
         {
-            cuiLabel_Unity lbl = new cuiLabel_Unity(parent,text,name);
-            return lbl;
+            return new cuiLabel_Unity(parent,text,name);
         }
 
         protected override void drawThis()

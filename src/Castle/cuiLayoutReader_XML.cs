@@ -14,8 +14,7 @@ namespace Castle {
         }
 
         public cuiWindow getTopWindow() {
-            cuiWindow topWindow = cuiFactory.make( topWindowDataType, null );
-            return topWindow;
+            return cuiFactory.make( topWindowDataType, null );
         }
 
         public cuiWindowDataType getTopWindowDataType() {

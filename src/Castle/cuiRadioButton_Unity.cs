@@ -19,15 +19,11 @@ namespace Castle
         }
 
         public static cuiRadioButton_Unity makeRadioButton_Unity(cuiWindow parent, string val = "", string name = "") {
-            cuiRadioButton_Unity btn = null;
-            btn = new cuiRadioButton_Unity(parent,val,name);
-            return btn;
+            return new cuiRadioButton_Unity(parent,val,name);
         }
         public static cuiRadioButton_Unity makeRadioButton_Unity(cuiWindow parent, dtTextInterface text, string name = "")
         {
-            cuiRadioButton_Unity btn = null;
-            btn = new cuiRadioButton_Unity(parent,text,name);
-            return btn;
+            return new cuiRadioButton_Unity(parent,text,name);
         }
 
         protected override void drawTexture()

@@ -27,8 +27,7 @@ namespace Castle
 		}
 
 		public static cuiScrollingWindow_Unity3D makeScrollingWindow_Unity3D(cuiWindow parent, string name = "") {
-			cuiScrollingWindow_Unity3D newWindow = new cuiScrollingWindow_Unity3D(parent, name);
-			return newWindow;
+			return new cuiScrollingWindow_Unity3D(parent, name);
 		}
 		#endregion Constructors
 

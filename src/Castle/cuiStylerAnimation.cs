@@ -21,8 +21,7 @@ namespace Castle{
 				mode = _mode;
 			}
 			public string getRelativeKeyAttr(){
-				string retVal = timePoint.ToString(CultureInfo.InvariantCulture) + ";" + show.ToString() + ";" + cuiFactory.makeVector2f(pos) + ";" + cuiFactory.makeVector2f(size) + ";" + mode.ToString();
-				return retVal;
+				return timePoint.ToString(CultureInfo.InvariantCulture) + ";" + show.ToString() + ";" + cuiFactory.makeVector2f(pos) + ";" + cuiFactory.makeVector2f(size) + ";" + mode.ToString();
 			}
 			public static RelativeAnimationKey parseRelativeKeyAttr(string keyAttr){
 				String[] splitd = keyAttr.Split(';');
