@@ -33,7 +33,7 @@ namespace Castle
 
     public void addLine( string label, object val )
     {
-      dtTextInterface d1 = dtText.makeText( (dtManager)null, string.Empty, label );
+      dtTextInterface d1 = dtText.makeText( null, string.Empty, label );
       list.Add( new KeyValuePair<dtTextInterface, object>( d1, val ) );
     }
 

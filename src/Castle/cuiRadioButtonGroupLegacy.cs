@@ -283,7 +283,7 @@ namespace Castle
 				// update legacy listener
 				if(onButtonEvent != null)
 				{
-					onButtonEvent((cuiRadioButtonGroupInterface)this, (cuiRadioButton)sender, buttonNumber);
+					onButtonEvent(this, (cuiRadioButton)sender, buttonNumber);
 				}
 			}
 		}
