@@ -19,7 +19,7 @@ namespace Castle {
 
             xmlDoc.AppendChild( xmlDoc.CreateNode( XmlNodeType.Element, "castleUiLayout", null ) );
 
-            readWDT( xmlDoc.DocumentElement, topWindow );
+            writeWDT( xmlDoc.DocumentElement, topWindow );
         }
 
         public void saveToPath( string resoursePath ) {
@@ -30,7 +30,7 @@ namespace Castle {
             return xmlDoc.OuterXml;
         }
 
-        protected XmlNode readWDT( XmlNode parent, cuiWindowDataType wdt ) {
+        protected XmlNode writeWDT( XmlNode parent, cuiWindowDataType wdt ) {
             XmlNode wdtNode = xmlDoc.CreateNode( XmlNodeType.Element, "wdt", null );
             parent.AppendChild( wdtNode );
 
@@ -57,18 +57,18 @@ namespace Castle {
             }
 
             foreach ( cuiWindowDataType childWdt in wdt.children ) {
-                readWDT( wdtNode, childWdt );
+                writeWDT( wdtNode, childWdt );
             }
 
             foreach ( cuiStylerDataType stylerWdt in wdt.stylers ) {
-                readWDTStyler( wdtNode, stylerWdt );
+                writeWDTStyler( wdtNode, stylerWdt );
             }
 
             return wdtNode;
         }
 
 
-        protected XmlNode readWDTStyler( XmlNode parent, cuiStylerDataType wdt ) {
+        protected XmlNode writeWDTStyler( XmlNode parent, cuiStylerDataType wdt ) {
             XmlNode wdtNode = xmlDoc.CreateNode( XmlNodeType.Element, "wdt-styler", null );
             parent.AppendChild( wdtNode );
 
