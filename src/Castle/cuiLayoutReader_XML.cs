@@ -266,20 +266,20 @@ namespace Castle {
 
         protected void readWDTStyler( XmlNode node, cuiWindowDataType parent ) {
             if ( node.Name == "wdt-styler" ) {
-                cuiStylerDataType closest = new cuiStylerDataType();
+                cuiStylerDataType styler = new cuiStylerDataType();
                 
                 if ( parent != null ) {
-                    parent.stylers.Add( closest );
+                    parent.stylers.Add( styler );
                 }
                 
                 XmlAttributeCollection attributes = node.Attributes;
                 foreach ( XmlAttribute attribute in attributes ) {
                     switch ( attribute.Name ) {
                         case "type":
-                            closest.type = attribute.Value;
+                            styler.type = attribute.Value;
                             break;
                         case "name":
-                            closest.name = attribute.Value;
+                            styler.name = attribute.Value;
                             break;                           
                     }
                 }
@@ -288,7 +288,7 @@ namespace Castle {
 
                 foreach ( XmlNode childNode in childNodes ) {
                     if ( childNode.Name == "wdt-attr" ) {
-                        closest.attributes.Add( cuiFactory.makeAttr( childNode.Attributes[ 0 ].Value, childNode.InnerText ) );
+                        styler.attributes.Add( cuiFactory.makeAttr( childNode.Attributes[ 0 ].Value, childNode.InnerText ) );
                     }
                 }
             }
