@@ -199,12 +199,12 @@ namespace Castle
         //can't be set to any value less then the current size.
         private void checkMinimumScrollSize(cuiWindow sender)
         {
-            Vector2i validateSignal = new Vector2i(ScrollSize);
-            if (Size.x > validateSignal.x)
-                validateSignal.x = Size.x;
-            if (Size.y > validateSignal.y)
-                validateSignal.y = Size.y;
-            ScrollSize = validateSignal;
+            Vector2i minScrollSize = new Vector2i(ScrollSize);
+            if (Size.x > minScrollSize.x)
+                minScrollSize.x = Size.x;
+            if (Size.y > minScrollSize.y)
+                minScrollSize.y = Size.y;
+            ScrollSize = minScrollSize;
         }
         #endregion
         //#################################################
