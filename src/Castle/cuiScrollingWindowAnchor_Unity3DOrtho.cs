@@ -184,16 +184,16 @@ namespace Castle
 		}
 
 		protected void removeQueue(GameObject removeFrom) {
-			SetRenderQueue[] itsel = removeFrom.GetComponents<SetRenderQueue> ();
-			foreach ( SetRenderQueue removeTarget in itsel) {
+			SetRenderQueue[] renderQueues = removeFrom.GetComponents<SetRenderQueue> ();
+			foreach ( SetRenderQueue removeTarget in renderQueues) {
 				if(renderQueueList.Contains(removeTarget)) {
 					removeTarget.HideQueueDepth = -500;
 					renderQueueList.Remove(removeTarget);
 				}
 			}
 		
-			itsel = removeFrom.GetComponentsInChildren<SetRenderQueue>();
-			foreach ( SetRenderQueue removeTarget in itsel) {
+			renderQueues = removeFrom.GetComponentsInChildren<SetRenderQueue>();
+			foreach ( SetRenderQueue removeTarget in renderQueues) {
 					if(renderQueueList.Contains(removeTarget)) {
 						removeTarget.HideQueueDepth = -500;
 						renderQueueList.Remove(removeTarget);
