@@ -33,8 +33,8 @@ namespace Castle
 
     public void addLine( string label, object val )
     {
-      dtTextInterface d1 = dtText.makeText( null, string.Empty, label );
-      list.Add( new KeyValuePair<dtTextInterface, object>( d1, val ) );
+      dtTextInterface text = dtText.makeText( null, string.Empty, label );
+      list.Add( new KeyValuePair<dtTextInterface, object>( text, val ) );
     }
 
     protected void sendLineSelected()
@@ -69,8 +69,8 @@ namespace Castle
       {
         try
         {
-          KeyValuePair< dtTextInterface, object > d1 = list[ SelectedLine ];
-          return d1.Key.Value;
+          KeyValuePair< dtTextInterface, object > line = list[ SelectedLine ];
+          return line.Key.Value;
         }
         catch( System.Exception )
         {
@@ -85,8 +85,8 @@ namespace Castle
       {
         try
         {
-          KeyValuePair< dtTextInterface, object > d1 = list[ SelectedLine ];
-          return d1.Value;
+          KeyValuePair< dtTextInterface, object > line = list[ SelectedLine ];
+          return line.Value;
         }
         catch( System.Exception )
         {
