@@ -516,7 +516,7 @@ namespace Castle
             }
         }
 
-		// IView2D PERSISTENCE
+		// PERSISTENCE
         public override Type getUnityType()
         {
             return this.GetType();
@@ -572,6 +572,6 @@ namespace Castle
 
             return dataAttrs;
         }
-        // END OF IView2D PERSISTENCE
+        // END OF PERSISTENCE
 	}
 }
