@@ -283,7 +283,7 @@ namespace Castle
 				// update legacy listener
 				if(onButtonEvent != null)
 				{
-					onButtonEvent((cuiRadioButtonGroupInterface)this, (cuiRadioButton)sender, buttonNumber);
+					onButtonEvent(this, (cuiRadioButton)sender, buttonNumber);
 				}
 			}
 		}
@@ -516,7 +516,7 @@ namespace Castle
             }
         }
 
-		// IView2D PERSISTENCE
+		// PERSISTENCE
         public override Type getUnityType()
         {
             return this.GetType();
@@ -572,6 +572,6 @@ namespace Castle
 
             return dataAttrs;
         }
-        // END OF IView2D PERSISTENCE
+        // END OF PERSISTENCE
 	}
 }
