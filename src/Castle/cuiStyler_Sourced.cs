@@ -92,16 +92,16 @@ namespace Castle
         {
             if ((Target != null) && (Source != null))
             {
-                List<cuiWindow> targetStane = Target.getHierarchy();
-                List<cuiWindow> sourceStane = Source.getHierarchy();
+                List<cuiWindow> targetHierarchy = Target.getHierarchy();
+                List<cuiWindow> sourceHierarchy = Source.getHierarchy();
 
-                targetStane.Reverse();
-                sourceStane.Reverse();
+                targetHierarchy.Reverse();
+                sourceHierarchy.Reverse();
 
                 //newest elements in list so we don't overshoot.. inefficient but doable for now.
-                foreach (cuiWindow tParent in targetStane)
+                foreach (cuiWindow tParent in targetHierarchy)
                 {
-                    foreach (cuiWindow sParent in sourceStane)
+                    foreach (cuiWindow sParent in sourceHierarchy)
                     {
                         if (sParent == tParent)
                         {
