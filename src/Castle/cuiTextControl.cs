@@ -296,9 +296,9 @@ namespace Castle
             anchor = string.Empty;
             if (Text != null && Text.Dom != null)
             {
-                TextDOM.TextNode sibling = Text.Dom.getNodeAtIndex(index);
-                if (sibling != null)
-                    anchor = sibling.anchor;
+                TextDOM.TextNode node = Text.Dom.getNodeAtIndex(index);
+                if (node != null)
+                    anchor = node.anchor;
             }
             return anchor != string.Empty;
         }
