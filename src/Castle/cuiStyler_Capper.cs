@@ -235,7 +235,7 @@ namespace Castle{
             apply();
         }
 
-        protected void targetEvent(Vector2i pos)
+        protected void targetEvent(Vector2i resolution)
         {
            	apply();
         }
