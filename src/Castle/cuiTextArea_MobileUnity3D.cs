@@ -44,18 +44,15 @@ namespace Castle
 		}
 
 		public static cuiTextArea_MobileUnity3D makeTextArea_MoblieUnity3D(cuiWindow parent, string name = "") {
-			cuiTextArea_MobileUnity3D newWindow = new cuiTextArea_MobileUnity3D (parent, name);
-			return newWindow;
+			return new cuiTextArea_MobileUnity3D (parent, name);
 		}
 
 		public static cuiTextArea_MobileUnity3D makeTextArea_MoblieUnity3D(cuiWindow parent, string val, string name) {
-			cuiTextArea_MobileUnity3D newWindow = new cuiTextArea_MobileUnity3D (parent, val, name);
-			return newWindow;
+			return new cuiTextArea_MobileUnity3D (parent, val, name);
 		}
 		
 		public static cuiTextArea_MobileUnity3D makeTextArea_MoblieUnity3D(cuiWindow parent, dtTextInterface text, string name) {
-			cuiTextArea_MobileUnity3D newWindow = new cuiTextArea_MobileUnity3D (parent, text, name);
-			return newWindow;
+			return new cuiTextArea_MobileUnity3D (parent, text, name);
 		}
 
 		#endregion Constructors

@@ -29,16 +29,13 @@ namespace Castle
         public event Defines.BasicWindowDelegate OnScrollPosition;
 
         public static cuiTextArea_Unity makeTextArea_Unity(cuiWindow parent, string name = "") {
-            cuiTextArea_Unity txt = new cuiTextArea_Unity(parent, name);
-            return txt;
+            return new cuiTextArea_Unity(parent, name);
         }
         public static cuiTextArea_Unity makeTextArea_Unity(cuiWindow parent, string val, string name) {
-            cuiTextArea_Unity txt = new cuiTextArea_Unity(parent, val, name);
-            return txt;
+            return new cuiTextArea_Unity(parent, val, name);
         }
         public static cuiTextArea_Unity makeTextArea_Unity(cuiWindow parent, dtTextInterface text, string name) {
-            cuiTextArea_Unity txt = new cuiTextArea_Unity(parent, text, name);
-            return txt;
+            return new cuiTextArea_Unity(parent, text, name);
         }
 
         public override int CursorPosition

@@ -42,18 +42,15 @@ namespace Castle
 		}
 
 		public static cuiTextArea_Unity3D makeTextArea_Unity3D(cuiWindow parent, string name = "") {
-			cuiTextArea_Unity3D newWindow = new cuiTextArea_Unity3D (parent, name);
-			return newWindow;
+			return new cuiTextArea_Unity3D (parent, name);
 		}
 
 		public static cuiTextArea_Unity3D makeTextArea_Unity3D(cuiWindow parent, string val, string name) {
-			cuiTextArea_Unity3D newWindow = new cuiTextArea_Unity3D (parent, val, name);
-			return newWindow;
+			return new cuiTextArea_Unity3D (parent, val, name);
 		}
 		
 		public static cuiTextArea_Unity3D makeTextArea_Unity3D(cuiWindow parent, dtTextInterface text, string name) {
-			cuiTextArea_Unity3D newWindow = new cuiTextArea_Unity3D (parent, text, name);
-			return newWindow;
+			return new cuiTextArea_Unity3D (parent, text, name);
 		}
 		#endregion Constructors
 		

@@ -44,18 +44,15 @@ namespace Castle
 		}
 
 		public static cuiTextField_MobileUnity3D makeTextField_MobileUnity3D(cuiWindow parent, string name = "") {
-			cuiTextField_MobileUnity3D newWindow = new cuiTextField_MobileUnity3D (parent, name);
-			return newWindow;
+			return new cuiTextField_MobileUnity3D (parent, name);
 		}
 
 		public static cuiTextField_MobileUnity3D makeTextField_MobileUnity3D(cuiWindow parent, string val, string name) {
-			cuiTextField_MobileUnity3D newWindow = new cuiTextField_MobileUnity3D (parent, val, name);
-			return newWindow;
+			return new cuiTextField_MobileUnity3D (parent, val, name);
 		}
 		
 		public static cuiTextField_MobileUnity3D makeTextField_MobileUnity3D(cuiWindow parent, dtTextInterface text, string name) {
-			cuiTextField_MobileUnity3D newWindow = new cuiTextField_MobileUnity3D (parent, text, name);
-			return newWindow;
+			return new cuiTextField_MobileUnity3D (parent, text, name);
 		}
 
 		#endregion Constructors

@@ -27,18 +27,15 @@ namespace Castle
         }
 
         public static cuiTextField_Unity makeTextField_Unity(cuiWindow parent, string name = "") {
-            cuiTextField_Unity txt = new cuiTextField_Unity(parent,name);
-            return txt;
+            return new cuiTextField_Unity(parent,name);
         }
         public static cuiTextField_Unity makeTextField_Unity(cuiWindow parent, string val, string name)
         {
-            cuiTextField_Unity txt = new cuiTextField_Unity(parent, val, name);
-            return txt;
+            return new cuiTextField_Unity(parent, val, name);
         }
         public static cuiTextField_Unity makeTextField_Unity(cuiWindow parent, dtTextInterface text, string name)
         {
-            cuiTextField_Unity txt = new cuiTextField_Unity(parent, text, name);
-            return txt;
+            return new cuiTextField_Unity(parent, text, name);
         }
 
         public override int getRequiredHeight()

@@ -42,18 +42,15 @@ namespace Castle
 		}
 
 		public static cuiTextField_Unity3D makeTextField_Unity3D(cuiWindow parent, string name = "") {
-			cuiTextField_Unity3D newWindow = new cuiTextField_Unity3D (parent, name);
-			return newWindow;
+			return new cuiTextField_Unity3D (parent, name);
 		}
 
 		public static cuiTextField_Unity3D makeTextField_Unity3D(cuiWindow parent, string val, string name) {
-			cuiTextField_Unity3D newWindow = new cuiTextField_Unity3D (parent, val, name);
-			return newWindow;
+			return new cuiTextField_Unity3D (parent, val, name);
 		}
 		
 		public static cuiTextField_Unity3D makeTextField_Unity3D(cuiWindow parent, dtTextInterface text, string name) {
-			cuiTextField_Unity3D newWindow = new cuiTextField_Unity3D (parent, text, name);
-			return newWindow;
+			return new cuiTextField_Unity3D (parent, text, name);
 		}
 		#endregion Constructors
 

@@ -22,13 +22,11 @@ namespace Castle
 
 		public static cuiTexturedWindow_Unity makeTexturedWindow_Unity(cuiWindow parent, string name = "")
 		{
-			cuiTexturedWindow_Unity window = new cuiTexturedWindow_Unity(parent, name);
-			return window;
+			return new cuiTexturedWindow_Unity(parent, name);
 		}
 		public static cuiTexturedWindow_Unity makeTexturedWindow_Unity(cuiWindow parent, Texture texture, string name = "")
 		{
-			cuiTexturedWindow_Unity window = new cuiTexturedWindow_Unity(parent, texture, name, string.Empty);
-			return window;
+			return new cuiTexturedWindow_Unity(parent, texture, name, string.Empty);
 		}
 
 		public static cuiTexturedWindow_Unity makeTexturedWindow_Unity(cuiWindow parent, string texturePath, string name)
@@ -96,8 +94,7 @@ namespace Castle
 		{
 			Vector2i start = getScreenPos ();
 			Vector2i end = getRenderSize();
-			Rect rect = new Rect (start.x, start.y, end.x, end.y);
-			return rect;
+			return new Rect (start.x, start.y, end.x, end.y);
 		}
 
 		public Texture getTexture ()
