@@ -69,8 +69,7 @@ namespace Castle {
 
           Target.UseRelativeSize = true;
           if (relativeRange.min > Target.RelativeSize.y) {
-            Vector2f newRel = new Vector2f(Target.RelativeSize.x, relativeRange.min);
-            Target.RelativeSize = newRel;
+            Target.RelativeSize = new Vector2f(Target.RelativeSize.x, relativeRange.min);
           } else if (relativeRange.max < Target.RelativeSize.y)
             Target.RelativeSize = new Vector2f(Target.RelativeSize.x, relativeRange.max);
         }

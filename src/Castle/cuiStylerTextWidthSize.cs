@@ -69,8 +69,7 @@ namespace Castle {
 
                         Target.UseRelativeSize = true;
                         if (relativeRange.min > Target.RelativeSize.x) {
-                            Vector2f newRel = new Vector2f(relativeRange.min, Target.RelativeSize.y);
-                            Target.RelativeSize = newRel;
+                            Target.RelativeSize = new Vector2f(relativeRange.min, Target.RelativeSize.y);
                         } else if (relativeRange.max < Target.RelativeSize.x)
                             Target.RelativeSize = new Vector2f(relativeRange.max, Target.RelativeSize.y);
                     }

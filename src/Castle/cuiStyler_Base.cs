@@ -191,8 +191,7 @@ namespace Castle
             cuiStylerDataType data = new cuiStylerDataType();
 
             data.name = Name;
-            String cs = "Castle.";
-            data.type = getUnityType().ToString().TrimStart(cs.ToCharArray());
+            data.type = getUnityType().ToString().TrimStart("Castle.".ToCharArray());
             data.attributes = getSerialAttributes();
             return data;
         }

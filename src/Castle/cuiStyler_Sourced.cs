@@ -164,8 +164,7 @@ namespace Castle
                     case "SourcePath":
                         if (relativeTo != null)
                         {
-                            cuiWindow sw = relativeTo.getWindowByPath(ap.Value);
-                            Source = sw;
+                            Source = relativeTo.getWindowByPath(ap.Value);
                         }
                         else
                         {

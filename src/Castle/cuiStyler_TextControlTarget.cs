@@ -85,8 +85,7 @@ namespace Castle
 
         public override System.Collections.Generic.List<cuiAttributePair> getSerialAttributes()
         {
-            List<cuiAttributePair> attrList = base.getSerialAttributes();
-            return attrList;
+            return base.getSerialAttributes();
         }
 
         public override void setSerialAttributes(System.Collections.Generic.List<cuiAttributePair> attrList, cuiWindow relativeTo = null)

@@ -167,9 +167,8 @@ namespace Castle
         //triggered when text is edited
         protected void textEditEvent()
         {
-            string deltaVal = Value;
             if (onTextEditDelegate != null)
-                onTextEditDelegate(this, deltaVal);
+                onTextEditDelegate(this, Value);
         }
 
         //Focused Event
