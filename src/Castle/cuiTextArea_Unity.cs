@@ -247,7 +247,7 @@ namespace Castle
         {
             UnityEngine.GUIStyle gs = getRenderStyle();
 
-            float lineHeight = (float)gs.CalcHeight(new GUIContent(" "), 50);
+            float lineHeight = gs.CalcHeight(new GUIContent(" "), 50);
             UnityEngine.Vector2 pos = (gs.GetCursorPixelPosition(new UnityEngine.Rect(0,0,Size.x,Size.y*10), new GUIContent(DrawValue), CursorPosition));
             pos.y += direction * lineHeight;
             if (pos.y < 0)
@@ -280,8 +280,8 @@ namespace Castle
         private void scrollByLine(int direction)
         {
             string subString = DrawValue.Substring(0,CursorPosition);
-            float pSize = (float)getRenderStyle().lineHeight;
-            float height = (float)getRenderStyle().CalcHeight(new GUIContent(subString), Size.x);
+            float pSize = getRenderStyle().lineHeight;
+            float height = getRenderStyle().CalcHeight(new GUIContent(subString), Size.x);
             scrollPosition.y += direction * pSize;
             if (height > (scrollPosition.y + Size.y))
             {
