@@ -225,7 +225,7 @@ namespace Castle
 
         public virtual void setSerialAttributes(List<cuiAttributePair> attrList, cuiWindow relativeTo = null)
         {
-            //this method has to distribute target and source in the same fashion as getSerialDate
+            //this method has to distribute target and source in the same fashion as getSerialData
             //else switching between relative options may result into failed results
             //getSerialData has to be tested against parsed results
             foreach (cuiAttributePair ap in attrList)

@@ -124,7 +124,7 @@ namespace Castle
                 onValueChange(val);
         }
 
-        //this alows for the classes that inherit cuiText to share the same dtText instance
+        //this alows for the classes that inherit cuiTextControl to share the same dtText instance
         public void setText(dtTextInterface text)
         {
             Text = text;

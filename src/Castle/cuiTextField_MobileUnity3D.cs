@@ -1,7 +1,7 @@
 #region Header
 /**
  * cuiTextField_MobileUnity3D.cs
- *   Provides a text program that responds to mobile input
+ *   Provides a text field that responds to mobile input
  */
 #endregion Header
 
