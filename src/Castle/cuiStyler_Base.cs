@@ -191,8 +191,7 @@ namespace Castle
             cuiStylerDataType data = new cuiStylerDataType();
 
             data.name = Name;
-            String cs = "Castle.";
-            data.type = getUnityType().ToString().TrimStart(cs.ToCharArray());
+            data.type = getUnityType().ToString().TrimStart("Castle.".ToCharArray());
             data.attributes = getSerialAttributes();
             return data;
         }
@@ -226,7 +225,7 @@ namespace Castle
 
         public virtual void setSerialAttributes(List<cuiAttributePair> attrList, cuiWindow relativeTo = null)
         {
-            //this method has to distribute target and source in the same fashion as getSerialDate
+            //this method has to distribute target and source in the same fashion as getSerialData
             //else switching between relative options may result into failed results
             //getSerialData has to be tested against parsed results
             foreach (cuiAttributePair ap in attrList)

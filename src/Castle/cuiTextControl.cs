@@ -124,7 +124,7 @@ namespace Castle
                 onValueChange(val);
         }
 
-        //this alows for the classes that inherit cuiText to share the same dtText instance
+        //this alows for the classes that inherit cuiTextControl to share the same dtText instance
         public void setText(dtTextInterface text)
         {
             Text = text;
@@ -167,9 +167,8 @@ namespace Castle
         //triggered when text is edited
         protected void textEditEvent()
         {
-            string deltaVal = Value;
             if (onTextEditDelegate != null)
-                onTextEditDelegate(this, deltaVal);
+                onTextEditDelegate(this, Value);
         }
 
         //Focused Event
@@ -296,9 +295,9 @@ namespace Castle
             anchor = string.Empty;
             if (Text != null && Text.Dom != null)
             {
-                TextDOM.TextNode sibling = Text.Dom.getNodeAtIndex(index);
-                if (sibling != null)
-                    anchor = sibling.anchor;
+                TextDOM.TextNode node = Text.Dom.getNodeAtIndex(index);
+                if (node != null)
+                    anchor = node.anchor;
             }
             return anchor != string.Empty;
         }
