@@ -25,12 +25,10 @@ namespace Castle {
 		}
 
 		public Vector2i transformMouseToWindow(Vector2i mousePosition) {
-			Vector2i screenPosInWindowCoordinates = new Vector2i((int)(mousePosition.x / Ratio.x), (int)((ScreenSize.y - mousePosition.y) / Ratio.y));
-			return screenPosInWindowCoordinates;
+			return new Vector2i((int)(mousePosition.x / Ratio.x), (int)((ScreenSize.y - mousePosition.y) / Ratio.y));
 		}
 		public Vector2f transformWindowToMouse(Vector2i windowPosition) {
-			Vector2f mousePositionInWindowCoordinates = new Vector2f(windowPosition.x * Ratio.x, ScreenSize.y - windowPosition.y * Ratio.y);
-			return mousePositionInWindowCoordinates;
+			return new Vector2f(windowPosition.x * Ratio.x, ScreenSize.y - windowPosition.y * Ratio.y);
 		}
 
 		/// <summary>

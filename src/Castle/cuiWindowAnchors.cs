@@ -160,14 +160,12 @@ namespace Castle
 
         public static cuiLabel_Unity3D makeLabel_Unity3D(cuiWindow parent, string val, string name)
         {
-            cuiLabel_Unity3D lbl = new cuiLabel_Unity3D(parent, val, name);
-            return lbl;
+            return new cuiLabel_Unity3D(parent, val, name);
         }
 
         public static cuiLabel_Unity3D makeLabel_Unity3D(cuiWindow parent, dtTextInterface text, string name)
         {
-            cuiLabel_Unity3D lbl = new cuiLabel_Unity3D(parent, text, name);
-            return lbl;
+            return new cuiLabel_Unity3D(parent, text, name);
         }
 
         protected override void drawThis()
@@ -325,10 +323,7 @@ namespace Castle
 
         public static cuiRadioButtonGroup_Unity3D makeRadioButtonGroup_Unity3D(cuiWindow parent, string uid, string name = "")
         {
-            cuiRadioButtonGroup_Unity3D btnGroup = null;
-
-            btnGroup = new cuiRadioButtonGroup_Unity3D(parent, uid, name);
-            return btnGroup;
+            return new cuiRadioButtonGroup_Unity3D(parent, uid, name);
         }
 
         protected override void drawThis()

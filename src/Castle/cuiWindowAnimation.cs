@@ -322,14 +322,11 @@ namespace Castle
 
             public string getKeyAttr()
             {
-                string possiblyMode = timePoint.ToString(CultureInfo.InvariantCulture) + ";" + 
+                return timePoint.ToString(CultureInfo.InvariantCulture) + ";" + 
                                                         show.ToString() + ";" +
                                                         cuiFactory.makeVector2i(pos) + ";" +
                                                         cuiFactory.makeVector2i(size) +
                                                         ";" + this.mode.ToString();
-
-
-                return possiblyMode;
             }
 
             public static AnimationKey parseKeyAttr(string keyAttr)

@@ -14,8 +14,7 @@ namespace Castle
 
         public static cuiWindow_Unity3D makeWindow_Unity3D(cuiWindow parent, string name = "")
         {
-            cuiWindow_Unity3D window = new cuiWindow_Unity3D(parent, name);                        
-            return window;
+            return new cuiWindow_Unity3D(parent, name);
         }
 
         protected override void drawThis()
