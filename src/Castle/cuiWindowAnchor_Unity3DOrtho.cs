@@ -211,7 +211,7 @@ namespace Castle
             if (this.aw.WindowManager != null)
             {
                 Vector2f finalWindowPos = PointTo3D(new Vector2f(aw.getScreenPos()));
-                windowGeometry.transform.localPosition = new Vector3((float)finalWindowPos.x, (float)finalWindowPos.y, this.GeoLocalZ);
+                windowGeometry.transform.localPosition = new Vector3(finalWindowPos.x, finalWindowPos.y, this.GeoLocalZ);
             }
         }
         protected virtual void updateSize()
@@ -249,8 +249,8 @@ namespace Castle
             if (aw != null && aw.WindowManager != null)
             {
                 cuiViewport viewp = aw.WindowManager.getViewport();
-                finalPos.x = (((float)screenPoint.x / viewp.Resolution.x) - 0.5f) * ((float)viewp.ScreenSize.x / viewp.ScreenSize.y);
-                finalPos.y = ((float)(viewp.Resolution.y - screenPoint.y) / viewp.Resolution.y) - 0.5f;
+                finalPos.x = ((screenPoint.x / viewp.Resolution.x) - 0.5f) * ((float)viewp.ScreenSize.x / viewp.ScreenSize.y);
+                finalPos.y = ((viewp.Resolution.y - screenPoint.y) / viewp.Resolution.y) - 0.5f;
 
             }
             return finalPos;

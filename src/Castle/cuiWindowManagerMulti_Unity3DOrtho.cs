@@ -41,7 +41,7 @@ namespace Castle
         public override sealed void setTopWindow(cuiAnchoredWindow window)
         {
             if (window != null)
-                this.addTopWindow(((cuiAnchoredWindow)window).getWindow());
+                this.addTopWindow(window.getWindow());
         }
         public override bool isTopWindow(cuiWindow window)
         {
