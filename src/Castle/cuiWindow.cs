@@ -1073,7 +1073,7 @@ namespace Castle
             }
         }
 
-        //only to be used by CUIManager
+        //only to be used by cuiWindowManager
         public void setFocusOnWindow(cuiWindow window)
         {
             bool newFocus = this == window;
@@ -1405,7 +1405,7 @@ namespace Castle
 
         /// <summary>
         /// "depth first search" to determine if the provided window handle is on top. 
-        /// used by CUIWindow
+        /// used by cuiWindow
         /// </summary>
         /// <returns>true if it is on top, false otherwise</returns>
         public bool isOnTop()

@@ -4,7 +4,7 @@ using Castle.Units;
 
 namespace Castle
 {
-    #region cuiGraphControl
+    #region cuiGraphicControl
 
     public partial class cuiGraphicControl_Unity3D : cuiGraphicControl
     {
@@ -59,7 +59,7 @@ namespace Castle
         event BasicObjectDelegate cuiAnchoredWindow.OnWindowManagerChange { add { OnWindowManagerChange += value; } remove { OnWindowManagerChange -= value; } }
     #endregion cuiAnchoredWindow interface
     }
-    #endregion cuiGraphControl
+    #endregion cuiGraphicControl
 
     #region cuiImageSequenceWindow
 
